@@ -1,0 +1,2318 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class DictionaryPanel : MonoBehaviour
+{
+    private DataManager dataManager;
+
+    [Header("Sort Button")]
+    public GameObject sortByPriceButton;
+
+    public GameObject sortByNameButton;
+
+    public GameObject sortByLevelButton;
+
+    [Header("Slot Transform")]
+    public DictionarySlot slotPrefab;
+
+    public RectTransform slotTransform;
+
+    public CanvasGroup slotLayout;
+
+    [Header("Menu")]
+    public CanvasGroup menuLayout;
+
+    public Button mineralButton;
+
+    [Header("Dictionary")]
+    public CanvasGroup dictionaryLayout;
+
+    public RectTransform dictionaryContents;
+
+    public DictionaryButton buttonPrefab;
+
+    public Sprite fieldImage;
+
+    public Sprite mineImage;
+
+    public Image objectImage;
+
+    public Text objectNameText;
+
+    public Text object1Text;
+
+    public Text object2Text;
+
+    public Text object3Text;
+
+    public Text object4Text;
+
+    public Text objectTransNameText;
+
+    public Text objectTrans1Text;
+
+    public Text objectTrans2Text;
+
+    public Text objectTrans3Text;
+
+    public Text objectTrans4Text;
+
+    public Text specTitleText;
+
+    public GameObject specBar;
+
+    public RectTransform specSlot;
+
+    public GameObject craftBar;
+
+    public RectTransform craftSlot;
+
+    public GameObject meltBar;
+
+    public RectTransform meltSlot;
+
+    public GameObject fieldBar;
+
+    public Text fieldText;
+
+    public RectTransform fieldSlot;
+
+    public GameObject monsterBar;
+
+    public Text monsterText;
+
+    public RectTransform monsterSlot;
+
+    public GameObject goodsBar;
+
+    public Text goodsText;
+
+    public RectTransform goodsSlot;
+
+    public GameObject materialsBar;
+
+    public Text materialsText;
+
+    public RectTransform materialsSlot;
+
+    private DictionaryMode OpenMode;
+
+    private List<ItemData> sortingGems = new List<ItemData>();
+
+    private List<ItemData> sortingBullets = new List<ItemData>();
+
+    private List<ItemData> sortingHelmets = new List<ItemData>();
+
+    private List<ItemData> sortingTools = new List<ItemData>();
+
+    private List<ItemData> sortingSwords = new List<ItemData>();
+
+    private List<ItemData> sortingGuns = new List<ItemData>();
+
+    private List<ItemData> sortingArmors = new List<ItemData>();
+
+    private List<ItemData> sortingMinerals = new List<ItemData>();
+
+    private List<MonsterData> sortingMonsters = new List<MonsterData>();
+
+    private ItemDataNameComparaer sortNameComparaer = new ItemDataNameComparaer();
+
+    private ItemDataPriceComparaer sortPriceComparaer = new ItemDataPriceComparaer();
+
+    private ItemDataLevelComparaer sortLevelComparaer = new ItemDataLevelComparaer();
+
+    private MonsterNameComparaer sortMonsterNameComparaer = new MonsterNameComparaer();
+
+    private MonsterLevelComparaer sortMonsterLevelComparaer = new MonsterLevelComparaer();
+
+    private void Start()
+    {
+        dataManager = DataManager.Instance;
+        GameManager.isSceneOpen = true;
+        sortingMinerals = new List<ItemData>();
+        menuLayout.blocksRaycasts = true;
+        menuLayout.alpha = 1f;
+        slotLayout.blocksRaycasts = false;
+        slotLayout.alpha = 0f;
+        dictionaryLayout.blocksRaycasts = false;
+        dictionaryLayout.alpha = 0f;
+    }
+
+    private void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            OnCloseButtonClick();
+        }
+    }
+
+    public void OnCloseButtonClick()
+    {
+        if (dictionaryLayout.alpha == 1f)
+        {
+            dictionaryLayout.blocksRaycasts = false;
+            dictionaryLayout.alpha = 0f;
+            slotLayout.blocksRaycasts = true;
+            slotLayout.alpha = 1f;
+        }
+        else if (slotLayout.alpha == 1f)
+        {
+            menuLayout.blocksRaycasts = true;
+            menuLayout.alpha = 1f;
+            slotLayout.blocksRaycasts = false;
+            slotLayout.alpha = 0f;
+        }
+        else
+        {
+			UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync("UIDictionaryPanel");
+            GameManager.isSceneOpen = false;
+        }
+    }
+
+    public void OnMenuMineralButtonClick()
+    {
+        OpenMode = DictionaryMode.MINERAL;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingMinerals.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.MINERAL)
+                {
+                    sortingMinerals.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllMinerals();
+    }
+
+    public void OnMenuToolButtonClick()
+    {
+        OpenMode = DictionaryMode.TOOL;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingTools.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.TOOL)
+                {
+                    sortingTools.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllTools();
+    }
+
+    public void OnMenuSwordButtonClick()
+    {
+        OpenMode = DictionaryMode.SWORD;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingSwords.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.WEAPON && dataManager.items[i].WeaponParam.Type.CompareTo("SWORD") == 0)
+                {
+                    sortingSwords.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllSwords();
+    }
+
+    public void OnMenuGunButtonClick()
+    {
+        OpenMode = DictionaryMode.GUN;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingGuns.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.WEAPON && dataManager.items[i].WeaponParam.Type.CompareTo("GUN") == 0)
+                {
+                    sortingGuns.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllGuns();
+    }
+
+    public void OnMenuHelmetButtonClick()
+    {
+        OpenMode = DictionaryMode.HELMET;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingHelmets.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.HELMET)
+                {
+                    sortingHelmets.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllHelmets();
+    }
+
+    public void OnMenuArmorButtonClick()
+    {
+        OpenMode = DictionaryMode.ARMOR;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingArmors.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.ARMOR)
+                {
+                    sortingArmors.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllArmors();
+    }
+
+    public void OnMenuMonsterButtonClick()
+    {
+        OpenMode = DictionaryMode.MONSTER;
+        sortByPriceButton.SetActive(false);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(true);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingMonsters.Count == 0)
+        {
+            int count = dataManager.sheetEnemy.sheets[0].list.Count;
+            for (int i = 0; i < count; i++)
+            {
+                MonsterData monsterData = new MonsterData();
+                monsterData.level = dataManager.sheetEnemy.sheets[0].list[i].Level;
+                monsterData.monsterName = dataManager.sheetEnemy.sheets[0].list[i].Name;
+                monsterData.monsterAlias = dataManager.GetTranslation(monsterData.monsterName);
+                int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterData.monsterName);
+                Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
+                monsterData.monsterImage = enemy.enemyImage;
+                sortingMonsters.Add(monsterData);
+            }
+        }
+
+        ViewAllMonsters();
+    }
+
+    public void OnMenuBulletButtonClick()
+    {
+        OpenMode = DictionaryMode.BULLET;
+        sortByPriceButton.SetActive(true);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(false);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingBullets.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.BULLET)
+                {
+                    sortingBullets.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllBullets();
+    }
+
+    public void OnMenuGemButtonClick()
+    {
+        OpenMode = DictionaryMode.GEM;
+        sortByPriceButton.SetActive(false);
+        sortByNameButton.SetActive(true);
+        sortByLevelButton.SetActive(true);
+        menuLayout.blocksRaycasts = false;
+        menuLayout.alpha = 0f;
+        slotLayout.blocksRaycasts = true;
+        slotLayout.alpha = 1f;
+        if (sortingGems.Count == 0)
+        {
+            int num = dataManager.items.Length;
+            for (int i = 0; i < num; i++)
+            {
+                if (dataManager.items[i].category == ItemCategory.GEM)
+                {
+                    sortingGems.Add(dataManager.items[i]);
+                }
+            }
+        }
+
+        ViewAllGems();
+    }
+
+    private void ViewAllMonsters()
+    {
+        int num = sortingMonsters.Count;
+        for (int i = 0; i < num; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingMonsters[i].monsterAlias, sortingMonsters[i].monsterImage, sortingMonsters[i].monsterName);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnMonsterClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingMonsters[i].monsterAlias, sortingMonsters[i].monsterImage, sortingMonsters[i].monsterName);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMonsterClickEventListener);
+            }
+        }
+        int num2 = sortingMonsters.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = num2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num3 = sortingMonsters.Count / 7 + ((sortingMonsters.Count % 7 > 0) ? 1 : 0);
+        if (num3 > 0)
+        {
+            int num4 = num3 * 220;
+            if (num4 < 660)
+            {
+                num4 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num4);
+        }
+    }
+
+    private void ViewAllGems()
+    {
+        int count = sortingGems.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingGems[i].itemAlias, sortingGems[i].image, sortingGems[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingGems[i].itemAlias, sortingGems[i].image, sortingGems[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+        }
+
+        int count2 = sortingGems.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingGems.Count / 7 + ((sortingGems.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllTools()
+    {
+        int count = sortingTools.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingTools[i].itemAlias, sortingTools[i].image, sortingTools[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingTools[i].itemAlias, sortingTools[i].image, sortingTools[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+        }
+
+        int count2 = sortingTools.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingTools.Count / 7 + ((sortingTools.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllHelmets()
+    {
+        int count = sortingHelmets.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingHelmets[i].itemAlias, sortingHelmets[i].image, sortingHelmets[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingHelmets[i].itemAlias, sortingHelmets[i].image, sortingHelmets[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+        }
+
+        int count2 = sortingHelmets.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingHelmets.Count / 7 + ((sortingHelmets.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllArmors()
+    {
+        int count = sortingArmors.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingArmors[i].itemAlias, sortingArmors[i].image, sortingArmors[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingArmors[i].itemAlias, sortingArmors[i].image, sortingArmors[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+        }
+
+        int count2 = sortingArmors.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingArmors.Count / 7 + ((sortingArmors.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllSwords()
+    {
+        int count = sortingSwords.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingSwords[i].itemAlias, sortingSwords[i].image, sortingSwords[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingSwords[i].itemAlias, sortingSwords[i].image, sortingSwords[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+        }
+
+        int count2 = sortingSwords.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingSwords.Count / 7 + ((sortingSwords.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllGuns()
+    {
+        int count = sortingGuns.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingGuns[i].itemAlias, sortingGuns[i].image, sortingGuns[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingGuns[i].itemAlias, sortingGuns[i].image, sortingGuns[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
+            }
+        }
+
+        int count2 = sortingGuns.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingGuns.Count / 7 + ((sortingGuns.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllBullets()
+    {
+        int count = sortingBullets.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingBullets[i].itemAlias, sortingBullets[i].image, sortingBullets[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnMineralClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingBullets[i].itemAlias, sortingBullets[i].image, sortingBullets[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMineralClickEventListener);
+            }
+        }
+
+        int count2 = sortingBullets.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingBullets.Count / 7 + ((sortingBullets.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    private void ViewAllMinerals()
+    {
+        int count = sortingMinerals.Count;
+        for (int i = 0; i < count; i++)
+        {
+            if (i < slotTransform.childCount)
+            {
+                if (!slotTransform.GetChild(i).gameObject.activeSelf)
+                {
+                    slotTransform.GetChild(i).gameObject.SetActive(true);
+                }
+
+                slotTransform.GetChild(i).GetComponent<DictionarySlot>().SetDictionarySlotAttr(sortingMinerals[i].itemAlias, sortingMinerals[i].image, sortingMinerals[i].name);
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.RemoveAllListeners();
+                slotTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(OnMineralClickEventListener);
+            }
+            else
+            {
+                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                dictionarySlot.SetDictionarySlotAttr(sortingMinerals[i].itemAlias, sortingMinerals[i].image, sortingMinerals[i].name);
+                dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMineralClickEventListener);
+            }
+        }
+
+        int count2 = sortingMinerals.Count;
+        int childCount = slotTransform.childCount;
+        for (int j = count2; j < childCount; j++)
+        {
+            if (slotTransform.GetChild(j).gameObject.activeSelf)
+            {
+                slotTransform.GetChild(j).gameObject.SetActive(false);
+            }
+        }
+
+        int num = sortingMinerals.Count / 7 + ((sortingMinerals.Count % 7 > 0) ? 1 : 0);
+        if (num > 0)
+        {
+            int num2 = num * 220;
+            if (num2 < 660)
+            {
+                num2 = 660;
+            }
+
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+        }
+    }
+
+    public void OnSortByNameButtonClick()
+    {
+        if (OpenMode == DictionaryMode.MONSTER)
+        {
+            sortingMonsters.Sort(sortMonsterNameComparaer);
+            ViewAllMonsters();
+        }
+        else if (OpenMode == DictionaryMode.MINERAL)
+        {
+            sortingMinerals.Sort(sortNameComparaer);
+            ViewAllMinerals();
+        }
+        else if (OpenMode == DictionaryMode.ARMOR)
+        {
+            sortingArmors.Sort(sortNameComparaer);
+            ViewAllArmors();
+        }
+        else if (OpenMode == DictionaryMode.HELMET)
+        {
+            sortingHelmets.Sort(sortNameComparaer);
+            ViewAllHelmets();
+        }
+        else if (OpenMode == DictionaryMode.TOOL)
+        {
+            sortingTools.Sort(sortNameComparaer);
+            ViewAllTools();
+        }
+        else if (OpenMode == DictionaryMode.SWORD)
+        {
+            sortingSwords.Sort(sortNameComparaer);
+            ViewAllSwords();
+        }
+        else if (OpenMode == DictionaryMode.GUN)
+        {
+            sortingGuns.Sort(sortNameComparaer);
+            ViewAllGuns();
+        }
+        else if (OpenMode == DictionaryMode.BULLET)
+        {
+            sortingBullets.Sort(sortNameComparaer);
+            ViewAllBullets();
+        }
+        else if (OpenMode == DictionaryMode.GEM)
+        {
+            sortingGems.Sort(sortNameComparaer);
+            ViewAllGems();
+        }
+    }
+
+    public void OnSortByPriceButtonClick()
+    {
+        if (OpenMode == DictionaryMode.MINERAL)
+        {
+            sortingMinerals.Sort(sortPriceComparaer);
+            ViewAllMinerals();
+        }
+        else if (OpenMode == DictionaryMode.ARMOR)
+        {
+            sortingArmors.Sort(sortPriceComparaer);
+            ViewAllArmors();
+        }
+        else if (OpenMode == DictionaryMode.HELMET)
+        {
+            sortingHelmets.Sort(sortPriceComparaer);
+            ViewAllHelmets();
+        }
+        else if (OpenMode == DictionaryMode.TOOL)
+        {
+            sortingTools.Sort(sortPriceComparaer);
+            ViewAllTools();
+        }
+        else if (OpenMode == DictionaryMode.SWORD)
+        {
+            sortingSwords.Sort(sortPriceComparaer);
+            ViewAllSwords();
+        }
+        else if (OpenMode == DictionaryMode.GUN)
+        {
+            sortingGuns.Sort(sortPriceComparaer);
+            ViewAllGuns();
+        }
+        else if (OpenMode == DictionaryMode.BULLET)
+        {
+            sortingBullets.Sort(sortPriceComparaer);
+            ViewAllBullets();
+        }
+    }
+
+    public void OnSortByLevelButtonClick()
+    {
+        if (OpenMode == DictionaryMode.MONSTER)
+        {
+            sortingMonsters.Sort(sortMonsterLevelComparaer);
+            ViewAllMonsters();
+        }
+        else if (OpenMode == DictionaryMode.GEM)
+        {
+            sortingGems.Sort(sortLevelComparaer);
+            ViewAllGems();
+        }
+    }
+
+    public void OnDictionaryButtonMineralClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
+            ItemData itemData = dataManager.GetItemData(slotName);
+            switch (itemData.category)
+            {
+                case ItemCategory.WEAPON:
+                case ItemCategory.TOOL:
+                case ItemCategory.ARMOR:
+                case ItemCategory.GEM:
+                case ItemCategory.HELMET:
+                    OpenEquipmentDictionaryPage(itemData);
+                    break;
+                case ItemCategory.MINERAL:
+                case ItemCategory.BULLET:
+                    OpenMineralDictionaryPage(itemData);
+                    break;
+            }
+        }
+    }
+
+    public void OnDictionaryButtonMonsterClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
+            OpenMonsterDictionaryPage(slotName);
+        }
+    }
+
+    public void OnDictionaryButtonFieldClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
+            OpenFieldDictionaryPage(slotName);
+        }
+    }
+
+    private void OpenFieldDictionaryPage(string fieldName)
+    {
+        objectTransNameText.text = dataManager.GetTranslation("DictionaryName");
+        objectTrans1Text.text = dataManager.GetTranslation("EnterLevel");
+        objectTrans2Text.text = dataManager.GetTranslation("DictionaryMinerals");
+        objectTrans3Text.text = dataManager.GetTranslation("DictionaryMonsters");
+        objectTrans4Text.text = dataManager.GetTranslation("DictionaryBossMonster");
+        int num = 180;
+        if (specBar.gameObject.activeSelf)
+        {
+            specBar.gameObject.SetActive(false);
+        }
+
+        if (specSlot.gameObject.activeSelf)
+        {
+            specSlot.gameObject.SetActive(false);
+        }
+
+        if (craftBar.gameObject.activeSelf)
+        {
+            craftBar.gameObject.SetActive(false);
+        }
+
+        if (craftSlot.gameObject.activeSelf)
+        {
+            craftSlot.gameObject.SetActive(false);
+        }
+
+        if (meltBar.gameObject.activeSelf)
+        {
+            meltBar.gameObject.SetActive(false);
+        }
+
+        if (meltSlot.gameObject.activeSelf)
+        {
+            meltSlot.gameObject.SetActive(false);
+        }
+
+        if (fieldBar.gameObject.activeSelf)
+        {
+            fieldBar.gameObject.SetActive(false);
+        }
+
+        if (fieldSlot.gameObject.activeSelf)
+        {
+            fieldSlot.gameObject.SetActive(false);
+        }
+
+        List<string> list = new List<string>();
+        List<string> list2 = new List<string>();
+        DataSheetField.Param fieldData = dataManager.GetFieldData(fieldName);
+        DataSheetMine.Param mineData = dataManager.GetMineData(fieldName);
+        if (fieldData != null)
+        {
+            objectImage.sprite = fieldImage;
+            string[] array = fieldData.Enemies.Split(' ');
+            for (int i = 0; i < array.Length; i++)
+            {
+                list2.Add(array[i]);
+            }
+
+            string[] array2 = fieldData.Minerals.Split(' ');
+            for (int j = 0; j < array2.Length; j++)
+            {
+                list.Add(array2[j]);
+            }
+
+            objectNameText.text = dataManager.GetTranslation(fieldName);
+            object1Text.text = "Lv." + dataManager.GetSceneEnteringLevel(fieldName);
+            object2Text.text = fieldData.MaxMinerals.ToString();
+            object3Text.text = fieldData.MaxEnemies.ToString();
+            object4Text.text = ((fieldData.Boss.CompareTo("UNDEFINED") != 0) ? dataManager.GetTranslation("DictionaryBossMonsterLive") : dataManager.GetTranslation("DictionaryBossMonsterNone"));
+        }
+        else if (mineData != null)
+        {
+            string[] array3 = mineData.Enemies.Split(' ');
+            for (int k = 0; k < array3.Length; k++)
+            {
+                list2.Add(array3[k]);
+            }
+
+            string[] array4 = mineData.Minerals.Split(' ');
+            for (int l = 0; l < array4.Length; l++)
+            {
+                list.Add(array4[l]);
+            }
+
+            objectImage.sprite = mineImage;
+            string name = fieldName.Remove(fieldName.Length - 2, 2);
+            objectNameText.text = dataManager.GetTranslation(name);
+            object1Text.text = "Lv." + dataManager.GetSceneEnteringLevel(name);
+            object2Text.text = mineData.MaxMinerals.ToString();
+            object3Text.text = mineData.MaxEnemies.ToString();
+            object4Text.text = ((mineData.Boss.CompareTo("UNDEFINED") != 0) ? dataManager.GetTranslation("DictionaryBossMonsterLive") : dataManager.GetTranslation("DictionaryBossMonsterNone"));
+        }
+        if (list.Count > 0)
+        {
+            if (!goodsBar.gameObject.activeSelf)
+            {
+                goodsBar.gameObject.SetActive(true);
+            }
+
+            if (!goodsSlot.gameObject.activeSelf)
+            {
+                goodsSlot.gameObject.SetActive(true);
+            }
+
+            goodsText.text = dataManager.GetTranslation("DictionaryMinerals");
+            for (int m = 0; m < list.Count; m++)
+            {
+                if (m < goodsSlot.childCount)
+                {
+                    if (!goodsSlot.GetChild(m).gameObject.activeSelf)
+                    {
+                        goodsSlot.GetChild(m).gameObject.SetActive(true);
+                    }
+
+                    string alias;
+                    alias = dataManager.GetTranslation(list[m]);
+                    goodsSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list[m]).image, list[m], 0);
+                }
+                else
+                {
+                    string alias = dataManager.GetTranslation(list[m]);
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list[m]).image, list[m], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
+                }
+            }
+            for (int n = list.Count; n < goodsSlot.childCount; n++)
+            {
+                if (goodsSlot.GetChild(n).gameObject.activeSelf)
+                {
+                    goodsSlot.GetChild(n).gameObject.SetActive(false);
+                }
+            }
+
+            int num2 = list.Count / 5 * 120 + ((list.Count % 5 > 0) ? 120 : 0) + list.Count / 5 * 10;
+            if (num2 < 120)
+            {
+                num2 = 120;
+            }
+
+            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, num2);
+            num += num2 + 80;
+        }
+        else
+        {
+            if (goodsBar.gameObject.activeSelf)
+            {
+                goodsBar.gameObject.SetActive(false);
+            }
+
+            if (goodsSlot.gameObject.activeSelf)
+            {
+                goodsSlot.gameObject.SetActive(false);
+            }
+        }
+
+        if (list2.Count > 0)
+        {
+            if (!monsterBar.gameObject.activeSelf)
+            {
+                monsterBar.gameObject.SetActive(true);
+            }
+
+            if (!monsterSlot.gameObject.activeSelf)
+            {
+                monsterSlot.gameObject.SetActive(true);
+            }
+
+            monsterText.text = dataManager.GetTranslation("DictionaryMonsters");
+            for (int num3 = 0; num3 < list2.Count; num3++)
+            {
+                if (num3 < monsterSlot.childCount)
+                {
+                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(list2[num3]);
+                    Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
+                    if (!monsterSlot.GetChild(num3).gameObject.activeSelf)
+                    {
+                        monsterSlot.GetChild(num3).gameObject.SetActive(true);
+                    }
+
+                    string alias;
+                    alias = dataManager.GetTranslation(list2[num3]);
+                    monsterSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, list2[num3], 0);
+                }
+                else
+                {
+                    int enemyPrefabIdx2 = dataManager.GetEnemyPrefabIdx(list2[num3]);
+                    Enemy enemy2 = dataManager.enemyPrefabs[enemyPrefabIdx2];
+                    string alias = dataManager.GetTranslation(list2[num3]);
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, monsterSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, enemy2.enemyImage, list2[num3], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMonsterClickEventListener);
+                }
+            }
+            for (int num4 = list2.Count; num4 < monsterSlot.childCount; num4++)
+            {
+                if (monsterSlot.GetChild(num4).gameObject.activeSelf)
+                {
+                    monsterSlot.GetChild(num4).gameObject.SetActive(false);
+                }
+            }
+
+            int num5 = list2.Count / 5 * 120 + ((list2.Count % 5 > 0) ? 120 : 0) + list2.Count / 5 * 10;
+            if (num5 < 120)
+            {
+                num5 = 120;
+            }
+
+            monsterSlot.sizeDelta = new Vector2(monsterSlot.sizeDelta.x, num5);
+            num += num5 + 80;
+        }
+        else
+        {
+            if (monsterBar.gameObject.activeSelf)
+            {
+                monsterBar.gameObject.SetActive(false);
+            }
+
+            if (monsterSlot.gameObject.activeSelf)
+            {
+                monsterSlot.gameObject.SetActive(false);
+            }
+        }
+
+        if (num < 880)
+        {
+            num = 880;
+        }
+
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+    }
+
+    private void OpenMonsterDictionaryPage(string monsterName)
+    {
+        int num = 180;
+        int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterName);
+        Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
+        DataSheetEnemy.Param enemyData = dataManager.GetEnemyData(monsterName);
+        objectTransNameText.text = dataManager.GetTranslation("DictionaryName");
+        objectTrans1Text.text = dataManager.GetTranslation("Level");
+        objectTrans2Text.text = dataManager.GetTranslation("Strength");
+        objectTrans3Text.text = dataManager.GetTranslation("Defence");
+        objectTrans4Text.text = dataManager.GetTranslation("Weapon");
+        objectImage.sprite = enemy.enemyImage;
+        objectNameText.text = dataManager.GetTranslation(monsterName);
+        object1Text.text = "Lv." + enemyData.Level;
+        object2Text.text = enemyData.Power.ToString();
+        object3Text.text = enemyData.Defence.ToString();
+        object4Text.text = ((enemyData.Weapon.CompareTo("Melee") != 0) ? dataManager.GetTranslation("WeaponGunType") : dataManager.GetTranslation("WeaponSwordType"));
+        if (specBar.gameObject.activeSelf)
+        {
+            specBar.gameObject.SetActive(false);
+        }
+
+        if (specSlot.gameObject.activeSelf)
+        {
+            specSlot.gameObject.SetActive(false);
+        }
+
+        if (craftBar.gameObject.activeSelf)
+        {
+            craftBar.gameObject.SetActive(false);
+        }
+
+        if (craftSlot.gameObject.activeSelf)
+        {
+            craftSlot.gameObject.SetActive(false);
+        }
+
+        if (meltBar.gameObject.activeSelf)
+        {
+            meltBar.gameObject.SetActive(false);
+        }
+
+        if (meltSlot.gameObject.activeSelf)
+        {
+            meltSlot.gameObject.SetActive(false);
+        }
+
+        if (monsterBar.gameObject.activeSelf)
+        {
+            monsterBar.gameObject.SetActive(false);
+        }
+
+        if (monsterSlot.gameObject.activeSelf)
+        {
+            monsterSlot.gameObject.SetActive(false);
+        }
+
+        List<string> list = new List<string>();
+        int count = dataManager.sheetField.sheets[0].list.Count;
+        for (int i = 0; i < count; i++)
+        {
+            string[] array = dataManager.sheetField.sheets[0].list[i].Enemies.Split(' ');
+            for (int j = 0; j < array.Length; j++)
+            {
+                if (array[j].CompareTo(monsterName) == 0)
+                {
+                    string item = dataManager.sheetField.sheets[0].list[i].Name;
+                    if (!list.Contains(item))
+                    {
+                        list.Add(item);
+                    }
+                }
+            }
+
+            if (dataManager.sheetField.sheets[0].list[i].BossPercent > 0f && monsterName.CompareTo(dataManager.sheetField.sheets[0].list[i].Boss) == 0)
+            {
+                string item2 = dataManager.sheetField.sheets[0].list[i].Name;
+                if (!list.Contains(item2))
+                {
+                    list.Add(item2);
+                }
+            }
+        }
+
+        int count2 = dataManager.sheetMine.sheets[0].list.Count;
+        for (int k = 0; k < count2; k++)
+        {
+            string[] array = dataManager.sheetMine.sheets[0].list[k].Enemies.Split(' ');
+            for (int l = 0; l < array.Length; l++)
+            {
+                if (array[l].CompareTo(monsterName) == 0)
+                {
+                    string item3 = dataManager.sheetMine.sheets[0].list[k].Name;
+                    if (!list.Contains(item3))
+                    {
+                        list.Add(item3);
+                    }
+                }
+            }
+
+            if (dataManager.sheetMine.sheets[0].list[k].BossPercent > 0f && monsterName.CompareTo(dataManager.sheetMine.sheets[0].list[k].Boss) == 0)
+            {
+                string item4 = dataManager.sheetMine.sheets[0].list[k].Name;
+                if (!list.Contains(item4))
+                {
+                    list.Add(item4);
+                }
+            }
+        }
+
+        if (list.Count > 0)
+        {
+            if (!fieldBar.gameObject.activeSelf)
+            {
+                fieldBar.gameObject.SetActive(true);
+            }
+
+            if (!fieldSlot.gameObject.activeSelf)
+            {
+                fieldSlot.gameObject.SetActive(true);
+            }
+
+            fieldText.text = dataManager.GetTranslation("DictionaryRespawnField");
+            for (int m = 0; m < list.Count; m++)
+            {
+                if (m < fieldSlot.childCount)
+                {
+                    if (!fieldSlot.GetChild(m).gameObject.activeSelf)
+                    {
+                        fieldSlot.GetChild(m).gameObject.SetActive(true);
+                    }
+
+                    string alias;
+                    alias = dataManager.GetTranslation(list[m]);
+                    if (alias == string.Empty)
+                    {
+                        alias = Services.GetMineFloor(list[m]);
+                    }
+
+                    fieldSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, fieldImage, list[m], 0);
+                }
+                else
+                {
+                    string alias = dataManager.GetTranslation(list[m]);
+                    if (alias == string.Empty)
+                    {
+                        alias = Services.GetMineFloor(list[m]);
+                    }
+
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, fieldSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, list[m], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonFieldClickEventListener);
+                }
+            }
+            for (int n = list.Count; n < fieldSlot.childCount; n++)
+            {
+                if (fieldSlot.GetChild(n).gameObject.activeSelf)
+                {
+                    fieldSlot.GetChild(n).gameObject.SetActive(false);
+                }
+            }
+
+            int num2 = list.Count / 5 * 120 + ((list.Count % 5 > 0) ? 120 : 0) + list.Count / 5 * 10;
+            if (num2 < 120)
+            {
+                num2 = 120;
+            }
+
+            fieldSlot.sizeDelta = new Vector2(fieldSlot.sizeDelta.x, num2);
+            num += num2 + 80;
+        }
+        else
+        {
+            if (fieldBar.gameObject.activeSelf)
+            {
+                fieldBar.gameObject.SetActive(false);
+            }
+
+            if (fieldSlot.gameObject.activeSelf)
+            {
+                fieldSlot.gameObject.SetActive(false);
+            }
+        }
+
+        List<RewardItem> list2 = new List<RewardItem>();
+        if (enemyData.Reward1.CompareTo("UNDEFINED") != 0)
+        {
+            list2.Add(Services.GetRewardItem(enemyData.Reward1));
+        }
+
+        if (enemyData.Reward2.CompareTo("UNDEFINED") != 0)
+        {
+            list2.Add(Services.GetRewardItem(enemyData.Reward2));
+        }
+
+        if (enemyData.Reward3.CompareTo("UNDEFINED") != 0)
+        {
+            list2.Add(Services.GetRewardItem(enemyData.Reward3));
+        }
+
+        if (enemyData.Reward4.CompareTo("UNDEFINED") != 0)
+        {
+            list2.Add(Services.GetRewardItem(enemyData.Reward4));
+        }
+
+        if (enemyData.Reward5.CompareTo("UNDEFINED") != 0)
+        {
+            list2.Add(Services.GetRewardItem(enemyData.Reward5));
+        }
+
+        if (list2.Count > 0)
+        {
+            if (!goodsBar.gameObject.activeSelf)
+            {
+                goodsBar.gameObject.SetActive(true);
+            }
+
+            if (!goodsSlot.gameObject.activeSelf)
+            {
+                goodsSlot.gameObject.SetActive(true);
+            }
+
+            goodsText.text = dataManager.GetTranslation("DictionaryRewardMineral");
+            for (int num3 = 0; num3 < list2.Count; num3++)
+            {
+                if (num3 < goodsSlot.childCount)
+                {
+                    if (!goodsSlot.GetChild(num3).gameObject.activeSelf)
+                    {
+                        goodsSlot.GetChild(num3).gameObject.SetActive(true);
+                    }
+
+                    string alias = dataManager.GetTranslation(list2[num3].itemName);
+                    if (list2[num3].chance == 100)
+                    {
+                        goodsSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, list2[num3].reward);
+                    }
+                    else
+                    {
+                        goodsSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, -1);
+                    }
+                }
+                else
+                {
+                    string alias = dataManager.GetTranslation(list2[num3].itemName);
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
+                    if (list2[num3].chance == 100)
+                    {
+                        dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, list2[num3].reward);
+                    }
+                    else
+                    {
+                        dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, -1);
+                    }
+
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
+                }
+            }
+            for (int num4 = list2.Count; num4 < goodsSlot.childCount; num4++)
+            {
+                if (goodsSlot.GetChild(num4).gameObject.activeSelf)
+                {
+                    goodsSlot.GetChild(num4).gameObject.SetActive(false);
+                }
+            }
+
+            int num5 = list2.Count / 5 * 120 + ((list2.Count % 5 > 0) ? 120 : 0) + list2.Count / 5 * 10;
+            if (num5 < 120)
+            {
+                num5 = 120;
+            }
+
+            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, num5);
+            num += num5 + 80;
+        }
+        else
+        {
+            if (goodsBar.gameObject.activeSelf)
+            {
+                goodsBar.gameObject.SetActive(false);
+            }
+
+            if (goodsSlot.gameObject.activeSelf)
+            {
+                goodsSlot.gameObject.SetActive(false);
+            }
+        }
+
+        if (num < 880)
+        {
+            num = 880;
+        }
+
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+    }
+
+    private void OpenEquipmentDictionaryPage(ItemData data)
+    {
+        int num = 180;
+        if (!specBar.gameObject.activeSelf)
+        {
+            specBar.gameObject.SetActive(true);
+        }
+
+        if (!specSlot.gameObject.activeSelf)
+        {
+            specSlot.gameObject.SetActive(true);
+        }
+
+        if (data.category == ItemCategory.ARMOR)
+        {
+            specTitleText.text = dataManager.GetTranslation("ArmorSpec");
+            specSlot.GetChild(0).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Defence");
+            specSlot.GetChild(0).GetChild(1).GetComponent<Text>().text = data.ArmorParam.Defence.ToString();
+            specSlot.GetChild(1).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Avoid");
+            specSlot.GetChild(1).GetChild(1).GetComponent<Text>().text = data.ArmorParam.Avoid.ToString();
+            specSlot.GetChild(2).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("HpBonus");
+            specSlot.GetChild(2).GetChild(1).GetComponent<Text>().text = data.ArmorParam.AdditionalHp.ToString();
+            specSlot.GetChild(3).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("DefencePercent");
+            specSlot.GetChild(3).GetChild(1).GetComponent<Text>().text = data.ArmorParam.defencePercent + "%";
+            specSlot.GetChild(4).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(4).GetChild(1).GetComponent<Text>().text = string.Empty;
+        }
+        else if (data.category == ItemCategory.HELMET)
+        {
+            specTitleText.text = dataManager.GetTranslation("HelmetSpec");
+            specSlot.GetChild(0).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Defence");
+            specSlot.GetChild(0).GetChild(1).GetComponent<Text>().text = data.HelmetParam.Defence.ToString();
+            specSlot.GetChild(1).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Luck");
+            specSlot.GetChild(1).GetChild(1).GetComponent<Text>().text = data.HelmetParam.Critical.ToString();
+            specSlot.GetChild(2).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("HpBonus");
+            specSlot.GetChild(2).GetChild(1).GetComponent<Text>().text = data.HelmetParam.AdditionalHp.ToString();
+            specSlot.GetChild(3).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("HpPercent");
+            specSlot.GetChild(3).GetChild(1).GetComponent<Text>().text = data.HelmetParam.HpPercent + "%";
+            specSlot.GetChild(4).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(4).GetChild(1).GetComponent<Text>().text = string.Empty;
+        }
+        else if (data.category == ItemCategory.TOOL)
+        {
+            specTitleText.text = dataManager.GetTranslation("ToolSpec");
+            specSlot.GetChild(0).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Mining");
+            specSlot.GetChild(0).GetChild(1).GetComponent<Text>().text = data.ToolParam.Power.ToString();
+            specSlot.GetChild(1).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Accuracy");
+            specSlot.GetChild(1).GetChild(1).GetComponent<Text>().text = data.ToolParam.Accuracy.ToString();
+            specSlot.GetChild(2).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Luck");
+            specSlot.GetChild(2).GetChild(1).GetComponent<Text>().text = data.ToolParam.Luck.ToString();
+            specSlot.GetChild(3).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("MiningPercent");
+            specSlot.GetChild(3).GetChild(1).GetComponent<Text>().text = data.ToolParam.miningPercent + "%";
+            specSlot.GetChild(4).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(4).GetChild(1).GetComponent<Text>().text = string.Empty;
+        }
+        else if (data.category == ItemCategory.WEAPON)
+        {
+            specSlot.GetChild(0).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Power");
+            specSlot.GetChild(0).GetChild(1).GetComponent<Text>().text = data.WeaponParam.damage.ToString();
+            specSlot.GetChild(1).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Range");
+            specSlot.GetChild(1).GetChild(1).GetComponent<Text>().text = data.WeaponParam.range + " m";
+            specSlot.GetChild(2).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Rate");
+            specSlot.GetChild(2).GetChild(1).GetComponent<Text>().text = data.WeaponParam.rate + " " + dataManager.GetTranslation("Second");
+            specSlot.GetChild(3).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("DamagePercent");
+            specSlot.GetChild(3).GetChild(1).GetComponent<Text>().text = data.WeaponParam.dmgPercent + "%";
+            if (data.WeaponParam.Type.CompareTo("SWORD") == 0)
+            {
+                specTitleText.text = dataManager.GetTranslation("SwordSpec");
+                specSlot.GetChild(4).GetChild(0).GetComponent<Text>().text = string.Empty;
+                specSlot.GetChild(4).GetChild(1).GetComponent<Text>().text = string.Empty;
+            }
+            else
+            {
+                specTitleText.text = dataManager.GetTranslation("GunSpec");
+                specSlot.GetChild(4).GetChild(0).GetComponent<Text>().text = dataManager.GetTranslation("Bullet");
+                specSlot.GetChild(4).GetChild(1).GetComponent<Text>().text = dataManager.GetTranslation(data.WeaponParam.bullet);
+            }
+        }
+        else if (data.category == ItemCategory.GEM)
+        {
+            specSlot.GetChild(0).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(0).GetChild(1).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(1).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(1).GetChild(1).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(2).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(2).GetChild(1).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(3).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(3).GetChild(1).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(4).GetChild(0).GetComponent<Text>().text = string.Empty;
+            specSlot.GetChild(4).GetChild(1).GetComponent<Text>().text = string.Empty;
+            int idx = 0;
+            DataSheetGem.Param gemParam = data.GemParam;
+            if (gemParam.Power > 0)
+            {
+                SetReservedValue(idx, "Power", gemParam.Power);
+                idx++;
+            }
+
+            if (gemParam.Defence > 0)
+            {
+                SetReservedValue(idx, "Defence", gemParam.Defence);
+                idx++;
+            }
+
+            if (gemParam.Mining > 0)
+            {
+                SetReservedValue(idx, "Mining", gemParam.Mining);
+                idx++;
+            }
+
+            if (gemParam.Critical > 0)
+            {
+                SetReservedValue(idx, "Luck", gemParam.Critical);
+                idx++;
+            }
+
+            if (gemParam.Avoid > 0)
+            {
+                SetReservedValue(idx, "Avoid", gemParam.Avoid);
+                idx++;
+            }
+
+            if (gemParam.Hp > 0)
+            {
+                SetReservedValue(idx, "HpBonus", gemParam.Hp);
+                idx++;
+            }
+
+            if (gemParam.Coin > 0)
+            {
+                SetReservedValue(idx, "Coin", gemParam.Coin);
+                idx++;
+            }
+
+            if (gemParam.MiningExp > 0)
+            {
+                SetReservedValue(idx, "MiningExp", gemParam.MiningExp);
+                idx++;
+            }
+
+            if (gemParam.EnemyExp > 0)
+            {
+                SetReservedValue(idx, "EnemyExp", gemParam.EnemyExp);
+                idx++;
+            }
+
+            if (gemParam.Recovery > 0)
+            {
+                SetReservedValue(idx, "Recovery", gemParam.Recovery);
+                idx++;
+            }
+
+            if (gemParam.CoinPercent > 0)
+            {
+                SetReservedValue(idx, "CoinPercent", gemParam.CoinPercent, "%");
+                idx++;
+            }
+
+            if (gemParam.PowerPercent > 0)
+            {
+                SetReservedValue(idx, "PowerPercent", gemParam.PowerPercent, "%");
+                idx++;
+            }
+
+            if (gemParam.DefencePercent > 0)
+            {
+                SetReservedValue(idx, "DefencePercent", gemParam.DefencePercent, "%");
+                idx++;
+            }
+
+            if (gemParam.MiningPercent > 0)
+            {
+                SetReservedValue(idx, "MiningPercent", gemParam.MiningPercent, "%");
+                idx++;
+            }
+
+            if (gemParam.HpPercent > 0)
+            {
+                SetReservedValue(idx, "HpPercent", gemParam.HpPercent, "%");
+                idx++;
+            }
+
+            if (gemParam.MiningExpPercent > 0)
+            {
+                SetReservedValue(idx, "MiningExpPercent", gemParam.MiningExpPercent, "%");
+                idx++;
+            }
+
+            if (gemParam.EnemyExpPercent > 0)
+            {
+                SetReservedValue(idx, "EnemyExpPercent", gemParam.EnemyExpPercent, "%");
+                idx++;
+            }
+
+            if (gemParam.MoveSpeed > 0f)
+            {
+                int num2 = (int)((gemParam.MoveSpeed - 1f) * 100f);
+                SetReservedValue(idx, "MoveSpeed", num2, "%");
+                idx++;
+            }
+        }
+
+        num += 200;
+        num += LoadDictionaryPage(data);
+        if (num < 880)
+        {
+            num = 880;
+        }
+
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+    }
+
+    private void SetReservedValue(int idx, string type, int value, string percent = "")
+    {
+        specSlot.GetChild(idx).GetChild(0).GetComponent<Text>().text = DataManager.Instance.GetTranslation(type);
+        specSlot.GetChild(idx).GetChild(1).GetComponent<Text>().text = value + percent;
+    }
+
+    private void SetReservedValue(int idx, string type, float value, string percent = "")
+    {
+        specSlot.GetChild(idx).GetChild(0).GetComponent<Text>().text = DataManager.Instance.GetTranslation(type);
+        specSlot.GetChild(idx).GetChild(1).GetComponent<Text>().text = value.ToString("N1") + percent;
+    }
+
+    private void OpenMineralDictionaryPage(ItemData data)
+    {
+        int num = 180;
+        if (specBar.gameObject.activeSelf)
+        {
+            specBar.gameObject.SetActive(false);
+        }
+
+        if (specSlot.gameObject.activeSelf)
+        {
+            specSlot.gameObject.SetActive(false);
+        }
+
+        num += LoadDictionaryPage(data);
+        if (num < 880)
+        {
+            num = 880;
+        }
+
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+    }
+
+    private int LoadDictionaryPage(ItemData data)
+    {
+        int num = 0;
+        string sceneNameFromGate = dataManager.GetSceneNameFromGate(data.accessCity);
+        if (sceneNameFromGate.CompareTo("MyHome") == 0)
+        {
+            sceneNameFromGate = dataManager.GetTranslation("NotCraftable");
+        }
+        else
+        {
+            sceneNameFromGate = dataManager.GetTranslation(sceneNameFromGate);
+        }
+
+        objectTransNameText.text = dataManager.GetTranslation("DictionaryName");
+        objectTrans1Text.text = dataManager.GetTranslation("Price");
+        objectTrans2Text.text = dataManager.GetTranslation("CraftPrice");
+        objectTrans3Text.text = dataManager.GetTranslation("MeltPrice");
+        if (data.category == ItemCategory.GEM)
+        {
+            objectTrans4Text.text = dataManager.GetTranslation("DictionaryLocation");
+        }
+        else
+        {
+            objectTrans4Text.text = dataManager.GetTranslation("CraftLocation");
+        }
+
+        objectImage.sprite = data.image;
+        objectNameText.text = data.itemAlias;
+        object1Text.text = "$" + Services.GetCommaString(data.price);
+        object2Text.text = "$" + Services.GetCommaString(data.craftPrice);
+        object3Text.text = "$" + Services.GetCommaString(data.meltingPrice);
+        object4Text.text = sceneNameFromGate;
+        if (data.InMinerals.Count > 0)
+        {
+            if (!craftBar.gameObject.activeSelf)
+            {
+                craftBar.gameObject.SetActive(true);
+            }
+
+            if (!craftSlot.gameObject.activeSelf)
+            {
+                craftSlot.gameObject.SetActive(true);
+            }
+
+            for (int i = 0; i < 5; i++)
+            {
+                if (i < data.InMinerals.Count)
+                {
+                    if (!craftSlot.GetChild(i).gameObject.activeSelf)
+                    {
+                        craftSlot.GetChild(i).gameObject.SetActive(true);
+                    }
+
+                    ItemData itemData = dataManager.GetItemData(data.InMinerals[i].mineralName);
+                    craftSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData.itemAlias, itemData.image, itemData.name, data.InMinerals[i].amount);
+                }
+                else if (craftSlot.GetChild(i).gameObject.activeSelf)
+                {
+                    craftSlot.GetChild(i).gameObject.SetActive(false);
+                }
+            }
+
+            num += 200;
+        }
+        else
+        {
+            if (craftBar.gameObject.activeSelf)
+            {
+                craftBar.gameObject.SetActive(false);
+            }
+
+            if (craftSlot.gameObject.activeSelf)
+            {
+                craftSlot.gameObject.SetActive(false);
+            }
+        }
+
+        if (data.OutMinerals.Count > 0)
+        {
+            if (!meltBar.gameObject.activeSelf)
+            {
+                meltBar.gameObject.SetActive(true);
+            }
+
+            if (!meltSlot.gameObject.activeSelf)
+            {
+                meltSlot.gameObject.SetActive(true);
+            }
+
+            for (int j = 0; j < 5; j++)
+            {
+                if (j < data.OutMinerals.Count)
+                {
+                    if (!meltSlot.GetChild(j).gameObject.activeSelf)
+                    {
+                        meltSlot.GetChild(j).gameObject.SetActive(true);
+                    }
+
+                    ItemData itemData2 = dataManager.GetItemData(data.OutMinerals[j].itemName);
+                    if (data.OutMinerals[j].chance == 100)
+                    {
+                        meltSlot.GetChild(j).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData2.itemAlias, itemData2.image, itemData2.name, data.OutMinerals[j].reward);
+                    }
+                    else
+                    {
+                        meltSlot.GetChild(j).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData2.itemAlias, itemData2.image, itemData2.name, -1);
+                    }
+                }
+                else if (meltSlot.GetChild(j).gameObject.activeSelf)
+                {
+                    meltSlot.GetChild(j).gameObject.SetActive(false);
+                }
+            }
+
+            num += 200;
+        }
+        else
+        {
+            if (meltBar.gameObject.activeSelf)
+            {
+                meltBar.gameObject.SetActive(false);
+            }
+
+            if (meltSlot.gameObject.activeSelf)
+            {
+                meltSlot.gameObject.SetActive(false);
+            }
+        }
+
+        List<string> list = new List<string>();
+        int count = dataManager.sheetField.sheets[0].list.Count;
+        for (int k = 0; k < count; k++)
+        {
+            string[] array = dataManager.sheetField.sheets[0].list[k].Minerals.Split(' ');
+            for (int l = 0; l < array.Length; l++)
+            {
+                if (array[l].CompareTo(data.name) == 0)
+                {
+                    string item = dataManager.sheetField.sheets[0].list[k].Name;
+                    if (!list.Contains(item))
+                    {
+                        list.Add(item);
+                    }
+                }
+            }
+        }
+
+        int count2 = dataManager.sheetMine.sheets[0].list.Count;
+        for (int m = 0; m < count2; m++)
+        {
+            string[] array = dataManager.sheetMine.sheets[0].list[m].Minerals.Split(' ');
+            for (int n = 0; n < array.Length; n++)
+            {
+                if (array[n].CompareTo(data.name) == 0)
+                {
+                    string item2 = dataManager.sheetMine.sheets[0].list[m].Name;
+                    if (!list.Contains(item2))
+                    {
+                        list.Add(item2);
+                    }
+                }
+            }
+        }
+
+        if (list.Count > 0)
+        {
+            if (!fieldBar.gameObject.activeSelf)
+            {
+                fieldBar.gameObject.SetActive(true);
+            }
+
+            if (!fieldSlot.gameObject.activeSelf)
+            {
+                fieldSlot.gameObject.SetActive(true);
+            }
+
+            fieldText.text = dataManager.GetTranslation("DictionaryGatherField");
+            for (int num2 = 0; num2 < list.Count; num2++)
+            {
+                if (num2 < fieldSlot.childCount)
+                {
+                    if (!fieldSlot.GetChild(num2).gameObject.activeSelf)
+                    {
+                        fieldSlot.GetChild(num2).gameObject.SetActive(true);
+                    }
+
+                    string alias;
+                    alias = dataManager.GetTranslation(list[num2]);
+                    if (alias == string.Empty)
+                    {
+                        alias = Services.GetMineFloor(list[num2]);
+                    }
+
+                    fieldSlot.GetChild(num2).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, fieldImage, list[num2], 0);
+                }
+                else
+                {
+                    string alias = dataManager.GetTranslation(list[num2]);
+                    if (alias == string.Empty)
+                    {
+                        alias = Services.GetMineFloor(list[num2]);
+                    }
+
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, fieldSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, list[num2], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonFieldClickEventListener);
+                }
+            }
+            for (int num3 = list.Count; num3 < fieldSlot.childCount; num3++)
+            {
+                if (fieldSlot.GetChild(num3).gameObject.activeSelf)
+                {
+                    fieldSlot.GetChild(num3).gameObject.SetActive(false);
+                }
+            }
+
+            int num4 = list.Count / 5 * 120 + ((list.Count % 5 > 0) ? 120 : 0) + list.Count / 5 * 10;
+            if (num4 < 120)
+            {
+                num4 = 120;
+            }
+
+            fieldSlot.sizeDelta = new Vector2(fieldSlot.sizeDelta.x, num4);
+            num += num4 + 80;
+        }
+        else
+        {
+            if (fieldBar.gameObject.activeSelf)
+            {
+                fieldBar.gameObject.SetActive(false);
+            }
+
+            if (fieldSlot.gameObject.activeSelf)
+            {
+                fieldSlot.gameObject.SetActive(false);
+            }
+        }
+
+        List<string> list2 = new List<string>();
+        int count3 = dataManager.sheetEnemy.sheets[0].list.Count;
+        for (int num5 = 0; num5 < count3; num5++)
+        {
+            DataSheetEnemy.Param param = dataManager.sheetEnemy.sheets[0].list[num5];
+            if (IsContainRewardItem(param.Reward1, data.name) && !list2.Contains(param.Name))
+            {
+                list2.Add(param.Name);
+            }
+
+            if (IsContainRewardItem(param.Reward2, data.name) && !list2.Contains(param.Name))
+            {
+                list2.Add(param.Name);
+            }
+
+            if (IsContainRewardItem(param.Reward3, data.name) && !list2.Contains(param.Name))
+            {
+                list2.Add(param.Name);
+            }
+
+            if (IsContainRewardItem(param.Reward4, data.name) && !list2.Contains(param.Name))
+            {
+                list2.Add(param.Name);
+            }
+
+            if (IsContainRewardItem(param.Reward5, data.name) && !list2.Contains(param.Name))
+            {
+                list2.Add(param.Name);
+            }
+        }
+
+        if (list2.Count > 0)
+        {
+            if (!monsterBar.gameObject.activeSelf)
+            {
+                monsterBar.gameObject.SetActive(true);
+            }
+
+            if (!monsterSlot.gameObject.activeSelf)
+            {
+                monsterSlot.gameObject.SetActive(true);
+            }
+
+            monsterText.text = dataManager.GetTranslation("DictionaryDropMonster");
+            for (int num5 = 0; num5 < list2.Count; num5++)
+            {
+                if (num5 < monsterSlot.childCount)
+                {
+                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(list2[num5]);
+                    Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
+                    if (!monsterSlot.GetChild(num5).gameObject.activeSelf)
+                    {
+                        monsterSlot.GetChild(num5).gameObject.SetActive(true);
+                    }
+
+                    string alias;
+                    alias = dataManager.GetTranslation(list2[num5]);
+                    monsterSlot.GetChild(num5).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, list2[num5], 0);
+                }
+                else
+                {
+                    int enemyPrefabIdx2 = dataManager.GetEnemyPrefabIdx(list2[num5]);
+                    Enemy enemy2 = dataManager.enemyPrefabs[enemyPrefabIdx2];
+                    string alias = dataManager.GetTranslation(list2[num5]);
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, monsterSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, enemy2.enemyImage, list2[num5], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMonsterClickEventListener);
+                }
+            }
+            for (int num6 = list2.Count; num6 < monsterSlot.childCount; num6++)
+            {
+                if (monsterSlot.GetChild(num6).gameObject.activeSelf)
+                {
+                    monsterSlot.GetChild(num6).gameObject.SetActive(false);
+                }
+            }
+
+            int num7 = list2.Count / 5 * 120 + ((list2.Count % 5 > 0) ? 120 : 0) + list2.Count / 5 * 10;
+            if (num7 < 120)
+            {
+                num7 = 120;
+            }
+
+            monsterSlot.sizeDelta = new Vector2(monsterSlot.sizeDelta.x, num7);
+            num += num7 + 80;
+        }
+        else
+        {
+            if (monsterBar.gameObject.activeSelf)
+            {
+                monsterBar.gameObject.SetActive(false);
+            }
+
+            if (monsterSlot.gameObject.activeSelf)
+            {
+                monsterSlot.gameObject.SetActive(false);
+            }
+        }
+
+        List<string> list3 = new List<string>();
+        for (int num8 = 0; num8 < sortingMinerals.Count; num8++)
+        {
+            for (int num9 = 0; num9 < sortingMinerals[num8].InMinerals.Count; num9++)
+            {
+                if (sortingMinerals[num8].InMinerals[num9].mineralName.CompareTo(data.name) == 0 && !list3.Contains(sortingMinerals[num8].name))
+                {
+                    list3.Add(sortingMinerals[num8].name);
+                }
+            }
+        }
+
+        if (list3.Count > 0)
+        {
+            if (!goodsBar.gameObject.activeSelf)
+            {
+                goodsBar.gameObject.SetActive(true);
+            }
+
+            if (!goodsSlot.gameObject.activeSelf)
+            {
+                goodsSlot.gameObject.SetActive(true);
+            }
+
+            goodsText.text = dataManager.GetTranslation("DictionaryGoods");
+            for (int num10 = 0; num10 < list3.Count; num10++)
+            {
+                if (num10 < goodsSlot.childCount)
+                {
+                    if (!goodsSlot.GetChild(num10).gameObject.activeSelf)
+                    {
+                        goodsSlot.GetChild(num10).gameObject.SetActive(true);
+                    }
+
+                    string alias = dataManager.GetTranslation(list3[num10]);
+                    goodsSlot.GetChild(num10).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list3[num10]).image, list3[num10], 0);
+                }
+                else
+                {
+                    string alias = dataManager.GetTranslation(list3[num10]);
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list3[num10]).image, list3[num10], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
+                }
+            }
+            for (int num11 = list3.Count; num11 < goodsSlot.childCount; num11++)
+            {
+                if (goodsSlot.GetChild(num11).gameObject.activeSelf)
+                {
+                    goodsSlot.GetChild(num11).gameObject.SetActive(false);
+                }
+            }
+
+            int num12 = list3.Count / 5 * 120 + ((list3.Count % 5 > 0) ? 120 : 0) + list3.Count / 5 * 10;
+            if (num12 < 120)
+            {
+                num12 = 120;
+            }
+
+            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, num12);
+            num += num12 + 80;
+        }
+        else
+        {
+            if (goodsBar.gameObject.activeSelf)
+            {
+                goodsBar.gameObject.SetActive(false);
+            }
+
+            if (goodsSlot.gameObject.activeSelf)
+            {
+                goodsSlot.gameObject.SetActive(false);
+            }
+        }
+
+        List<string> list4 = new List<string>();
+        for (int num13 = 0; num13 < sortingMinerals.Count; num13++)
+        {
+            for (int num14 = 0; num14 < sortingMinerals[num13].OutMinerals.Count; num14++)
+            {
+                if (sortingMinerals[num13].OutMinerals[num14].itemName.CompareTo(data.name) == 0 && !list4.Contains(sortingMinerals[num13].name))
+                {
+                    list4.Add(sortingMinerals[num13].name);
+                }
+            }
+        }
+
+        if (list4.Count > 0)
+        {
+            if (!materialsBar.gameObject.activeSelf)
+            {
+                materialsBar.gameObject.SetActive(true);
+            }
+
+            if (!materialsSlot.gameObject.activeSelf)
+            {
+                materialsSlot.gameObject.SetActive(true);
+            }
+
+            materialsText.text = dataManager.GetTranslation("DictionaryMaterials");
+            for (int num15 = 0; num15 < list4.Count; num15++)
+            {
+                if (num15 < materialsSlot.childCount)
+                {
+                    if (!materialsSlot.GetChild(num15).gameObject.activeSelf)
+                    {
+                        materialsSlot.GetChild(num15).gameObject.SetActive(true);
+                    }
+
+                    string alias = dataManager.GetTranslation(list4[num15]);
+                    materialsSlot.GetChild(num15).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list4[num15]).image, list4[num15], 0);
+                }
+                else
+                {
+                    string alias = dataManager.GetTranslation(list4[num15]);
+                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, materialsSlot);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list4[num15]).image, list4[num15], 0);
+                    dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
+                }
+            }
+            for (int num16 = list4.Count; num16 < materialsSlot.childCount; num16++)
+            {
+                if (materialsSlot.GetChild(num16).gameObject.activeSelf)
+                {
+                    materialsSlot.GetChild(num16).gameObject.SetActive(false);
+                }
+            }
+
+            int num17 = list4.Count / 5 * 120 + ((list4.Count % 5 > 0) ? 120 : 0) + list4.Count / 5 * 10;
+            if (num17 < 120)
+            {
+                num17 = 120;
+            }
+
+            materialsSlot.sizeDelta = new Vector2(materialsSlot.sizeDelta.x, num17);
+            num += num17 + 80;
+        }
+        else
+        {
+            if (materialsBar.gameObject.activeSelf)
+            {
+                materialsBar.gameObject.SetActive(false);
+            }
+
+            if (materialsSlot.gameObject.activeSelf)
+            {
+                materialsSlot.gameObject.SetActive(false);
+            }
+        }
+
+        return num;
+    }
+
+    private bool IsContainRewardItem(string monsterReward, string item)
+    {
+        if (monsterReward.CompareTo("UNDEFINED") == 0)
+        {
+            return false;
+        }
+
+        if (Services.GetRewardItem(monsterReward).itemName.CompareTo(item) == 0)
+        {
+            return true;
+        }
+
+        return false;
+    }
+
+    private void OnFieldClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            OpenFieldDictionaryPage(slotName);
+            dictionaryLayout.blocksRaycasts = true;
+            dictionaryLayout.alpha = 1f;
+            slotLayout.blocksRaycasts = false;
+            slotLayout.alpha = 0f;
+        }
+    }
+
+    private void OnMonsterClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            OpenMonsterDictionaryPage(slotName);
+            dictionaryLayout.blocksRaycasts = true;
+            dictionaryLayout.alpha = 1f;
+            slotLayout.blocksRaycasts = false;
+            slotLayout.alpha = 0f;
+        }
+    }
+
+    private void OnMineralClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            ItemData itemData = dataManager.GetItemData(slotName);
+            OpenMineralDictionaryPage(itemData);
+            dictionaryLayout.blocksRaycasts = true;
+            dictionaryLayout.alpha = 1f;
+            slotLayout.blocksRaycasts = false;
+            slotLayout.alpha = 0f;
+        }
+    }
+
+    private void OnEquipmentClickEventListener()
+    {
+        SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
+        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
+        if ((bool)gameObject)
+        {
+            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            ItemData itemData = dataManager.GetItemData(slotName);
+            OpenEquipmentDictionaryPage(itemData);
+            dictionaryLayout.blocksRaycasts = true;
+            dictionaryLayout.alpha = 1f;
+            slotLayout.blocksRaycasts = false;
+            slotLayout.alpha = 0f;
+        }
+    }
+}

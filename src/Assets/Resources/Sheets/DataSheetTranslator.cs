@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DataSheetTranslator : ScriptableObject
+{
+	public List<Sheet> sheets = new List<Sheet>();
+
+	[Serializable]
+	public class Sheet
+	{
+		public string name = string.Empty;
+		public List<Param> list = new List<Param>();
+	}
+
+	[Serializable]
+	public class Param
+	{
+		public string Key;
+		public string English;
+		public string Korean;
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DataSheetWeapon : ScriptableObject
+{
+	public List<Sheet> sheets = new List<Sheet>();
+
+	[Serializable]
+	public class Sheet
+	{
+		public string name = string.Empty;
+		public List<Param> list = new List<Param>();
+	}
+
+	[Serializable]
+	public class Param
+	{
+		public string Name;
+		public string City;
+		public string Type;
+		public string Level;
+		public int Price;
+		public int CraftPrice;
+		public float range;
+		public float rate;
+		public int damage;
+		public int dmgPercent;
+		public string bullet;
+		public string In1;
+		public string In2;
+		public string In3;
+		public string In4;
+		public string In5;
+	}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class ItemDataLevelComparaer : IComparer<ItemData>   //아이템 정렬(레벨), 비교기준 클래스
+{
+	public int Compare(ItemData x, ItemData y)
+	{
+		if (x == null)
+		{
+			if (y == null)
+			{
+				return 0;
+			}
+			return -1;
+		}
+		if (y == null)
+		{
+			return 1;
+		}
+		int num = x.GemParam.Level - y.GemParam.Level;
+		if (num < 0)
+		{
+			return -1;
+		}
+		if (num > 0)
+		{
+			return 1;
+		}
+		return 0;
+	}
+}

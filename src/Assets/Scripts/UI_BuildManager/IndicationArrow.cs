@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IndicationArrow : MonoBehaviour
+{
+    void Update()
+    {
+        transform.Rotate(Vector3.right * 100f * Time.deltaTime);
+    }
+}

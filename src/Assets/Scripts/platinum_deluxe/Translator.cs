@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Translator : MonoBehaviour {
+	public string key;
+
+	void Start() {
+		GetComponent<Text>().text = DataManager.Instance.GetTranslation (key);
+	}
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class SniperMonster : MonoBehaviour
+{
+    public Rigidbody rb;
+    public GameObject bloodParticle;
+
+    private bool isAlive;
+    private float moveForce;
+
+    public void ActivateMonster(float moveSpeed)
+    {
+        moveForce = moveSpeed;
+        isAlive = true;
+    }
+
+    void Update()
+    {
+        if (isAlive)
+        {
+            transform.Translate(transform.forward * moveForce * Time.deltaTime);
+        }
+    }
+
+    public void TakeDamage()
+    {
+        GameObject blood = Instantiate(bloodParticle, transform.position, bloodParticle.transform.rotation);
+        Destroy(blood, 0.5f);
+
+        isAlive = false;
+        Destroy(gameObject);
+    }
+
+    void OnCollisionEnter(Collision collision)
+    {
+        if (collision.gameObject.CompareTag("Player"))
+        {
+            isAlive = false;
+            FindObjectOfType<GameSniper>().GameOver();
+            FindObjectOfType<SniperManager>().isPlaying = false;
+
+            FindObjectOfType<Sniper>().Death();
+
+        }
+    }
+}

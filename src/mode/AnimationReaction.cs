@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AnimationReaction : Reaction 
+{
+	public string animation;
+
+	protected override void ImmediateReaction(GameObject targetObject)
+	{
+		FindObjectOfType<Player>().animator.SetTrigger(animation);
+	}
+}
