@@ -1,0 +1,103 @@
+// Stand-ins for Unity's cameras, renderers, animation, sound and particles: they keep their fields and draw or play nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+
+    public class Texture2D : Object
+    {
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    public class Camera : Behaviour
+    {
+        public Rect rect = new Rect(0f, 0f, 1f, 1f);
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera c in Object.FindObjectsOfType<Camera>())
+                {
+                    if (c.enabled && c.CompareTag("MainCamera"))
+                    {
+                        return c;
+                    }
+                }
+                return null;
+            }
+        }
+
+        // A plain projection: the screen is 1920x1080 and shows the world straight from above, centred on the camera.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 d = position - transform.position;
+            return new Vector3(960f + d.x * 40f, 540f + d.z * 40f, d.y);
+        }
+    }
+
+    public class SpriteRenderer : Behaviour
+    {
+        public Color color = Color.white;
+        public Sprite sprite;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+    }
+
+    // Records what the scripts set, and calls the animation events that the host lists for a trigger.
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        public readonly List<string> triggers = new List<string>();
+
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+            if (EngineLoop.AnimationEvents.TryGetValue(name, out string[] events))
+            {
+                EngineLoop.AtFrameEnd(() =>
+                {
+                    foreach (string method in events)
+                    {
+                        if (this && gameObject.activeInHierarchy)
+                        {
+                            gameObject.SendMessage(method);
+                        }
+                    }
+                });
+            }
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+    }
+}
