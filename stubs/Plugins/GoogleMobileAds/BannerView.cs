@@ -1,0 +1,26 @@
+// Stand-in for the Google Mobile Ads SDK: a banner ad; it loads, shows and hides, drawing nothing.
+namespace GoogleMobileAds.Api
+{
+    public class BannerView
+    {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+        }
+
+        public void Show()
+        {
+        }
+
+        public void Hide()
+        {
+        }
+
+        public void Destroy()
+        {
+        }
+    }
+}
