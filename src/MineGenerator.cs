@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using DataSheetMine;
+using static DataSheetMine;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -1,4 +1,4 @@
-using DataSheetMine;
+using static DataSheetMine;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using DataSheetMineral;
+using static DataSheetMineral;
 using UnityEngine;
 
 public class Mineral : MonoBehaviour

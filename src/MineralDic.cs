@@ -1,4 +1,3 @@
-using DataSheetDictionary;
 using UnityEngine;
 using UnityEngine.UI;
 

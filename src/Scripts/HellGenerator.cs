@@ -241,7 +241,7 @@ public class HellGenerator : MonoBehaviour
 		}
 		if (DataManager.Instance.dragonData.hasDragon == 1)
 		{
-			HudManager.Instance.SetDragon(isOn: false);
+			HudManager.Instance.SetDragon(hasDragon: false);
 		}
 		HudManager.Instance.OnDisableToggleMenu();
 		GameManager.Instance.player.EquipArmor(null);

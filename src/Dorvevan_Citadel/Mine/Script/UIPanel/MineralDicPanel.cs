@@ -325,7 +325,7 @@ public class MineralDicPanel : MonoBehaviour
         if (monsterReward.CompareTo("UNDEFINED") == 0)
             return false;
 
-        Reward r = Services.GetRewardItem(monsterReward);
+        RewardItem r = Services.GetRewardItem(monsterReward);
         if (r.itemName.CompareTo(item) == 0)
         {
             return true;
