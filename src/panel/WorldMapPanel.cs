@@ -10,6 +10,7 @@ public class WorldMapPanel : MonoBehaviour
 	public GameObject dungeonPanel;
 	public RectTransform scrollViewTransform;
 	public DungeonSlot dungeonSlotPrefab;
+	protected int planet = 0;
 	private Dictionary<string, Vector3> locations = new Dictionary<string, Vector3>();
 	private List<DungeonParam> dungeonList = new List<DungeonParam>();
 
@@ -114,7 +115,7 @@ public class WorldMapPanel : MonoBehaviour
 		{
 			DataSheetSceneLevel.Param param =  DataManager.Instance.sheetSceneLevel.sheets[0].list[i];
 
-			if(param.Planet == 0 && param.Level >= 0 && param.Type.CompareTo("MINE") == 0)
+			if(param.Planet == planet && param.Level >= 0 && param.Type.CompareTo("MINE") == 0)
 			{
 				DungeonSlot slot = Instantiate(dungeonSlotPrefab, scrollViewTransform);
 				DungeonParam dungeonParam = new DungeonParam();
