@@ -1,13 +1,93 @@
 // The scenes that the game's scripts load, built in code as the Unity editor's scenes would hold them.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Host.SceneKit;
+
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static int Count { get; private set; }
+
+        static void Add(string name, Action builder)
+        {
+            SceneManager.Register(name, Count++, builder);
+        }
 
         public static void Register()
         {
             Count = 0;
+            Add("MainScene", MainScene);
+            Add("LoadingScene", LoadingScene);
+            Add("GameScene", GameScene);
+            Add("LanguageScene", LanguageScene);
+            Add("DataCenterScene", () => Make<DataCenterPanel>("DataCenterPanel"));
+            RegisterPlaces();
+        }
+
+        static AudioClip[] Clips(string prefix, int count)
+        {
+            var clips = new AudioClip[count];
+            for (int i = 0; i < count; i++)
+            {
+                clips[i] = new AudioClip { name = prefix + i };
+            }
+            return clips;
+        }
+
+        // The title, where DataManager, the sound, ads and store managers live.
+        static void MainScene()
+        {
+            var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
+            DataAssets.Fill(dataManager);
+
+            SoundManager sound = Make<SoundManager>("SoundManager");
+            sound.enemyClips = Clips("enemy", 4);
+            sound.playerClips = Clips("player", Enum.GetValues(typeof(PlayerClip)).Length);
+            sound.enviromentClips = Clips("enviroment", Enum.GetValues(typeof(EnviromentClip)).Length);
+            sound.weaponClips = Clips("weapon", Enum.GetValues(typeof(WeaponClip)).Length);
+            sound.bgm = Clips("bgm", Enum.GetValues(typeof(BgmClip)).Length);
+
+            Make<AdmobManager>("AdmobManager");
+            Make<IAPManager>("IAPManager");
+
+            GameObject canvas = new GameObject("Canvas");
+            Config config = Make<Config>("Config", canvas.transform);
+            config.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            config.creditsPanel.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Button(nameof(config.OnSoundToggleButtonClick), config.transform, config, nameof(config.OnSoundToggleButtonClick));
+            Button(nameof(config.OnMusicToggleButtonClick), config.transform, config, nameof(config.OnMusicToggleButtonClick));
+            Button(nameof(config.OnVibrateToggleButtonClick), config.transform, config, nameof(config.OnVibrateToggleButtonClick));
+            Button(nameof(config.OnCameraToggleButtonClick), config.transform, config, nameof(config.OnCameraToggleButtonClick));
+            Button(nameof(config.OnQualityToggleButtonClick), config.transform, config, nameof(config.OnQualityToggleButtonClick));
+            Button(nameof(config.OnCreditsButtonClick), config.transform, config, nameof(config.OnCreditsButtonClick));
+
+            TitlePanel title = Make<TitlePanel>("TitlePanel", canvas.transform, t => t.config = config);
+            Button(nameof(title.OnSoliderButtonClick), title.transform, title, nameof(title.OnSoliderButtonClick));
+            Button(nameof(title.OnMinerButtonClick), title.transform, title, nameof(title.OnMinerButtonClick));
+            Button(nameof(title.OnExplorerButtonClick), title.transform, title, nameof(title.OnExplorerButtonClick));
+            Button(nameof(title.OnSniperButtonClick), title.transform, title, nameof(title.OnSniperButtonClick));
+            title.continueButton.AddComponent<Button>().onClick.AddPersistentListener(title, nameof(title.OnContinueButtonClick));
+            Button(nameof(title.OnConfigButtonClick), title.transform, title, nameof(title.OnConfigButtonClick));
+        }
+
+        // Build index 1: LoadingScreenManager loads LoadingScreenManager.sceneToLoad.
+        static void LoadingScene()
+        {
+            LoadingScreenManager loading = Make<LoadingScreenManager>("LoadingScreenManager");
+            loading.loadSceneMode = LoadSceneMode.Single;
+        }
+
+        static void LanguageScene()
+        {
+            LanguagePanel language = Make<LanguagePanel>("LanguagePanel");
+            language.selected = Color.green;
+            language.unselected = Color.gray;
+            Button(nameof(language.OnKoreanButtonClick), language.transform, language, nameof(language.OnKoreanButtonClick));
+            Button(nameof(language.OnEnglishButtonClick), language.transform, language, nameof(language.OnEnglishButtonClick));
+            Button(nameof(language.CloseLanguagePanel), language.transform, language, nameof(language.CloseLanguagePanel));
         }
     }
 }

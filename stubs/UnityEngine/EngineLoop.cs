@@ -138,6 +138,13 @@ namespace UnityEngine
                 timedDestroys.Remove(pair);
                 destroyQueue.Add(pair.Value);
             }
+            ProcessDestroys();
+            SceneManager.Process();
+            ProcessDestroys();
+        }
+
+        static void ProcessDestroys()
+        {
             while (destroyQueue.Count > 0)
             {
                 Object[] queue = destroyQueue.ToArray();
@@ -147,7 +154,6 @@ namespace UnityEngine
                     DestroyNow(o);
                 }
             }
-            SceneManager.Process();
         }
 
         internal static void AtFrameEnd(Action action)

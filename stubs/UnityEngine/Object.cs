@@ -53,7 +53,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return other is Object o ? this == o : other == null && destroyed;
+            return ReferenceEquals(this, other) || (other == null && destroyed);
         }
 
         public override int GetHashCode()

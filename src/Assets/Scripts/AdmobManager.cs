@@ -65,7 +65,7 @@ public class AdmobManager : MonoBehaviour
 
     private void RequestRewardVideo()
     {
-        if (HudManager.Instance.IsAdsOn())
+        if (HudManager.Instance && HudManager.Instance.IsAdsOn())
         {
             bannerView.Hide();
         }

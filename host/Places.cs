@@ -1,0 +1,62 @@
+// The places that SceneController loads additively into the game scene: the Tutorial, where a new game begins, and MyHome.
+using UnityEngine;
+using static Host.SceneKit;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void RegisterPlaces()
+        {
+            var names = new DataManager();
+            Add(names.GetSceneNameFromGate(Gate.TUTORIAL), Tutorial);
+            Add(names.GetSceneNameFromGate(Gate.MY_HOME), MyHome);
+        }
+
+        static void StartingPoint(Gate gate, Vector3 position)
+        {
+            StartingPosition start = Make<StartingPosition>("StartingPosition" + gate);
+            start.startingPointName = gate;
+            start.transform.position = position;
+        }
+
+        // An NPC or object that the player walks up to: tapping it walks there, then its reactions run.
+        static Interactable Npc(string name, Vector3 position, Reaction reaction)
+        {
+            Interactable npc = Make<Interactable>(name);
+            npc.transform.position = position;
+            npc.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            npc.interactionLocation.position = position + new Vector3(0f, 0f, -1f);
+            npc.reactions.reactions = new[] { reaction };
+            return npc;
+        }
+
+        static void Tutorial()
+        {
+            StartingPoint(Gate.TUTORIAL_START, Vector3.zero);
+            Tutorial tutorial = Make<Tutorial>("Tutorial");
+            foreach (GameObject scenario in new[] { tutorial.scenario2, tutorial.scenario3, tutorial.scenario4 })
+            {
+                scenario.SetActive(false);
+            }
+            foreach (GameObject link in new[] { tutorial.link1, tutorial.link2, tutorial.link3, tutorial.link4 })
+            {
+                link.SetActive(false);
+            }
+            tutorial.mineralHolder.name = "MineralHolder";
+            tutorial.enemyHolder.name = "EnemyHolder";
+            tutorial.introPanel.SetActive(false);
+            tutorial.introText.transform.SetParent(tutorial.introPanel.transform, false);
+            Button("NextButton", tutorial.introPanel.transform, tutorial, nameof(tutorial.OnNextButtonClick));
+
+            var end = ScriptableObject.CreateInstance<DialogReaction>();
+            end.eventType = DialogEventType.TUTORIAL_END;
+            Npc("TutorialNpcEnd", new Vector3(0f, 0f, 20f), end);
+        }
+
+        static void MyHome()
+        {
+            StartingPoint(Gate.CENTRAL_ASIA, new Vector3(0f, 0f, 0f));
+        }
+    }
+}

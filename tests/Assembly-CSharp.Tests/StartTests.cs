@@ -1,0 +1,84 @@
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        static string Scenes()
+        {
+            string names = "";
+            for (int i = 0; i < SceneManager.sceneCount; i++)
+            {
+                names += SceneManager.GetSceneAt(i).name + " ";
+            }
+            return names.Trim();
+        }
+
+        [Fact]
+        public void NewGameShowsTheNewPlayerOnTheHudAndALaterRunContinuesIt()
+        {
+            string prefs;
+            using (var run = new GameRun())
+            {
+                prefs = run.PrefsPath;
+                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3");
+                Assert.Equal("GameScene Tutorial", Scenes());
+                Assert.Equal(new[] { "0", "100/100", "0/50", "9" }, new[] { run.Text("HudManager/coinText"), run.Text("HudManager/hpText"), run.Text("HudManager/expText"), run.Text("HudManager/remainPotionText") });
+                Assert.DoesNotContain("[exception]", run.Log);
+                run.Do("tap Tutorial.OnNextButtonClick", "key Escape");
+            }
+            using (var run = new GameRun(prefs))
+            {
+                Assert.True(Host.Shell.Find("TitlePanel/continueButton").activeSelf);
+                run.Do("tap TitlePanel.OnContinueButtonClick", "wait 3");
+                Assert.Equal("GameScene Tutorial", Scenes());
+                Assert.Equal(PlayerType.MINER, DataManager.Instance.playerData.characterType);
+            }
+        }
+
+        [Fact]
+        public void TheLanguageChosenChangesTheTranslatedTexts()
+        {
+            using (var run = new GameRun())
+            {
+                Assert.Equal("New Game", run.Text("TitlePanel/newGameText"));
+                run.Do("tap TitlePanel.OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "tap LanguagePanel.OnKoreanButtonClick", "key Escape", "wait 0.1");
+                Assert.Equal("새 게임", run.Text("TitlePanel/newGameText"));
+            }
+        }
+
+        [Fact]
+        public void TheSettingsToggleWithTheirTextsAndOpenTheirScenes()
+        {
+            using (var run = new GameRun())
+            {
+                run.Do("tap TitlePanel.OnConfigButtonClick", "tap Config.OnSoundToggleButtonClick", "tap Config.OnCameraToggleButtonClick", "tap Config.OnCreditsButtonClick");
+                Assert.Equal(("OFF", "3D", 0), (run.Text("Config/soundText"), run.Text("Config/cameraModeText"), UnityEngine.PlayerPrefs.GetInt("Orthographic")));
+                Assert.Equal(1f, Host.Shell.Find("Config/creditsPanel").GetComponent<UnityEngine.CanvasGroup>().alpha);
+                run.Do("tap Config.OnDataCenterButtonClick", "wait 0.1");
+                Assert.Equal("DataCenterScene", Scenes());
+            }
+        }
+
+        [Fact]
+        public void TheTutorialStepsThroughItsIntroThenEndsAtHomeWhereTheBackKeyLeadsToTheTitle()
+        {
+            using (var run = new GameRun())
+            {
+                run.Do("tap TitlePanel.OnSoliderButtonClick", "wait 3");
+                Assert.Equal("Intro0", DataManager.Instance.translator.sheets[0].list.Find(r => r.English == run.Text("Tutorial/introPanel/introText")).Key);
+                for (int i = 0; i < 7; i++)
+                {
+                    run.Do("click Tutorial/introPanel/NextButton");
+                }
+                Assert.False(Host.Shell.Find("Tutorial/introPanel").activeSelf);
+                run.Do("tap Interactable.Interact", "wait 1", "click DialogPanel/AcceptButton", "wait 3");
+                Assert.Equal("GameScene MyHome", Scenes());
+                run.Do("key Escape", "wait 1", "click DialogPanel/AcceptButton", "wait 1");
+                Assert.Equal("MainScene", Scenes());
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+    }
+}
