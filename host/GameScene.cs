@@ -41,6 +41,14 @@ namespace Host
             game.floatingMessageHolder = Child("FloatingMessageHolder", canvas.transform).transform;
             PanelPairs(game, canvas.transform);
             Fill(game);
+            BagPanel bag = game.bagPanel;
+            bag.scrollViewTransform.gameObject.AddComponent<GridLayoutGroup>();
+            bag.slotWeaponPrefab = SlotTemplate<SlotWeapon>("SlotWeapon");
+            bag.slotArmorPrefab = SlotTemplate<SlotArmor>("SlotArmor");
+            bag.slotHelmetPrefab = SlotTemplate<SlotHelmet>("SlotHelmet");
+            bag.slotToolPrefab = SlotTemplate<SlotTool>("SlotTool");
+            bag.slotMineralPrefab = SlotTemplate<SlotMineral>("SlotMineral");
+            bag.slotGemPrefab = SlotTemplate<SlotGem>("SlotGem");
             game.minerBagPanel.SetActive(false);
             game.unlimitedRevivalPanel.SetActive(false);
 
@@ -89,6 +97,15 @@ namespace Host
                 f.SetValue(game, go);
                 panel.SetValue(game, c);
             }
+        }
+
+        // A slot template: a button with its slot script, whose texts and images are children.
+        static GameObject SlotTemplate<T>(string name) where T : SlotDefault
+        {
+            T slot = Prefab<T>(name);
+            slot.gameObject.AddComponent<Image>();
+            slot.gameObject.AddComponent<Button>();
+            return slot.gameObject;
         }
 
         // A player prefab: agent, animator, collider, hands with tool, gun and sword holders; tag and layer "Player".
