@@ -71,6 +71,10 @@ namespace Host
             Button(nameof(title.OnSniperButtonClick), title.transform, title, nameof(title.OnSniperButtonClick));
             title.continueButton.AddComponent<Button>().onClick.AddPersistentListener(title, nameof(title.OnContinueButtonClick));
             Button(nameof(title.OnConfigButtonClick), title.transform, title, nameof(title.OnConfigButtonClick));
+
+            InappPanel inapp = Make<InappPanel>("InappPanel", canvas.transform);
+            inapp.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Button("InappButton", title.transform, inapp, nameof(inapp.OpenInappPanel));
         }
 
         // Build index 1: LoadingScreenManager loads LoadingScreenManager.sceneToLoad.
