@@ -23,7 +23,7 @@ namespace Host
             Add("LoadingScene", LoadingScene);
             Add("GameScene", GameScene);
             Add("LanguageScene", LanguageScene);
-            Add("DataCenterScene", () => Make<DataCenterPanel>("DataCenterPanel"));
+            Add("DataCenterScene", DataCenterScene);
             RegisterPlaces();
         }
 
@@ -82,6 +82,12 @@ namespace Host
         {
             LoadingScreenManager loading = Make<LoadingScreenManager>("LoadingScreenManager");
             loading.loadSceneMode = LoadSceneMode.Single;
+        }
+
+        static void DataCenterScene()
+        {
+            Make<DataCenterPanel>("DataCenterPanel");
+            Make<TestJson>("TestJson");
         }
 
         static void LanguageScene()

@@ -119,19 +119,19 @@ public class CloudData
 		DragonLevel = PlayerPrefs.GetInt("DragonLevel", 1);
 
 		DepositCoin = PlayerPrefs.GetString("DepositCoin", "0");
-		EverydayStatLastRewardTime = PlayerPrefs.GetString("EverydayStatLastRewardTime", string.Empty);
+		EverydayStatLastRewardTime = PlayerPrefs.GetString("EverydayStatLastRewardTime", "0");
 		PlayStoreUpdateChecker = PlayerPrefs.GetString("PlayStoreUpdateChecker", string.Empty);
 		SpaceShipBroken = PlayerPrefs.GetInt("SpaceShipBroken", 0);
 		SpaceShip = PlayerPrefs.GetInt("SpaceShip", 0);
 
 		MissionToMarsGateOpen = PlayerPrefs.GetInt("MissionToMarsGateOpen", 0);
 
-		ResetPlayerCharacter = PlayerPrefs.GetString("ResetPlayerCharacter", string.Empty);
-		ResetPlayerStat = PlayerPrefs.GetString("ResetPlayerStat", string.Empty);
-		MineralMarketNextTime = PlayerPrefs.GetString("MineralMarketNextTime", string.Empty);
+		ResetPlayerCharacter = PlayerPrefs.GetString("ResetPlayerCharacter", "0");
+		ResetPlayerStat = PlayerPrefs.GetString("ResetPlayerStat", "0");
+		MineralMarketNextTime = PlayerPrefs.GetString("MineralMarketNextTime", "0");
 
-		GameRemember = PlayerPrefs.GetString("GameRemember", string.Empty);
-		GameMath = PlayerPrefs.GetString("GameMath", string.Empty);
+		GameRemember = PlayerPrefs.GetString("GameRemember", "0");
+		GameMath = PlayerPrefs.GetString("GameMath", "0");
 
 		TaxiCompleted = PlayerPrefs.GetInt("TaxiCompleted", 0);
 
