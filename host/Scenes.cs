@@ -42,6 +42,7 @@ namespace Host
         {
             var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
             DataAssets.Fill(dataManager);
+            GunModels(dataManager);
 
             SoundManager sound = Make<SoundManager>("SoundManager");
             sound.enemyClips = Clips("enemy", 4);
