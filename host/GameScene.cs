@@ -73,6 +73,8 @@ namespace Host
 
             HeadUpMessage headUp = Make<HeadUpMessage>("HeadUpMessage", canvas.transform);
             headUp.gameObject.AddComponent<Animator>();
+
+            StatsParts(game, hud, canvas.transform);
         }
 
         // Each GameManager panel: one object (xxxPanelObject) holding its component (xxxPanel), closed until opened.
