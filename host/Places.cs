@@ -26,6 +26,7 @@ namespace Host
             Interactable npc = Make<Interactable>(name);
             npc.transform.position = position;
             npc.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            npc.gameObject.AddComponent<PlayerReactionEvent>();
             npc.interactionLocation.position = position + new Vector3(0f, 0f, -1f);
             npc.reactions.reactions = new[] { reaction };
             return npc;

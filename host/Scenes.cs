@@ -25,6 +25,7 @@ namespace Host
             Add("LanguageScene", LanguageScene);
             Add("DataCenterScene", () => Make<DataCenterPanel>("DataCenterPanel"));
             RegisterPlaces();
+            RegisterCities();
         }
 
         static AudioClip[] Clips(string prefix, int count)

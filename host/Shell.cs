@@ -109,7 +109,9 @@ namespace Host
             Object instance = Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + target[0]);
             string[] args = parts.Skip(1).ToArray();
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == args.Length)
+                .Where(m => m.Name == target[1] && m.GetParameters().Length == args.Length)
+                .OrderBy(m => m.GetParameters().Count(p => !typeof(IConvertible).IsAssignableFrom(p.ParameterType)))
+                .FirstOrDefault()
                 ?? throw new ArgumentException("no method " + parts[0] + " with " + args.Length + " arguments");
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             EngineLoop.Frame(() => method.Invoke(instance, values));
