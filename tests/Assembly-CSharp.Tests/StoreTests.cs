@@ -99,16 +99,16 @@ namespace Tests
         [Fact]
         public void TheMeltingStoreMeltsNoMoreThanTheCoinPaysForAndGivesTheSureOutput()
         {
-            using (GameRun run = Enter(20, ("Coal", 30)))
+            using (GameRun run = Enter(23, ("Coal", 30)))
             {
                 run.Do("click MELTING_STORE", "wait 3", "click MeltingPanel/scrollViewTransform/0", "click MeltingPanel/mineralViewer/acceptButton");
                 for (int i = 0; i < 6; i++)
                 {
                     run.Do("tap ViewerExchange.OnIncreaseButtonClick");
                 }
-                Assert.Equal("4", run.Text("MeltingPanel/exchangeViewer/amountText"));
+                Assert.Equal(("4", "4"), (run.Text("MeltingPanel/exchangeViewer/maxText"), run.Text("MeltingPanel/exchangeViewer/amountText")));
                 run.Do("click MeltingPanel/exchangeViewer/confirmButton", "wait 3");
-                Assert.Equal((0d, 26, 4), (DataManager.Instance.playerData.coin, Item("Coal").amount, Item("Briquette").amount));
+                Assert.Equal((3d, 26, 4), (DataManager.Instance.playerData.coin, Item("Coal").amount, Item("Briquette").amount));
                 Assert.InRange(Item("Iron").amount, 0, 4);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
