@@ -26,6 +26,7 @@ namespace Host
             Add("DataCenterScene", DataCenterScene);
             RegisterPlaces();
             RegisterStats();
+            RegisterCities();
         }
 
         static AudioClip[] Clips(string prefix, int count)
