@@ -195,11 +195,6 @@ namespace Host
             scrollView.gameObject.AddComponent<GridLayoutGroup>();
         }
 
-        static void Listen(Button button, Object target, string handler)
-        {
-            button.onClick.AddPersistentListener(target, handler);
-        }
-
         static void Exchange(ViewerExchange exchange)
         {
             Listen(exchange.confirmButton, exchange, nameof(ViewerExchange.OnConfirmButtonClick));

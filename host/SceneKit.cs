@@ -94,6 +94,11 @@ namespace Host
             return button;
         }
 
+        public static void Listen(Button button, Object target, string method)
+        {
+            button.onClick.AddPersistentListener(target, method);
+        }
+
         public static Text Text(string name, Transform parent, string text = "")
         {
             Text t = Child(name, parent).AddComponent<Text>();

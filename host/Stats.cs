@@ -14,11 +14,6 @@ namespace Host
             Add("UIResetCharacterPanel", UIResetCharacterPanel);
         }
 
-        static void Listen(Button button, Object target, string method)
-        {
-            button.onClick.AddPersistentListener(target, method);
-        }
-
         // A CanvasGroup panel, hidden until its script shows it.
         static T Overlay<T>(string name, Transform parent) where T : Component
         {
