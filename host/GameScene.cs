@@ -49,6 +49,7 @@ namespace Host
             bag.slotToolPrefab = SlotTemplate<SlotTool>("SlotTool");
             bag.slotMineralPrefab = SlotTemplate<SlotMineral>("SlotMineral");
             bag.slotGemPrefab = SlotTemplate<SlotGem>("SlotGem");
+            MinerDictionaryButton(game.minerBagPanel.transform);
             game.minerBagPanel.SetActive(false);
             game.unlimitedRevivalPanel.SetActive(false);
 

@@ -25,6 +25,8 @@ namespace Host
             Add("LanguageScene", LanguageScene);
             Add("DataCenterScene", DataCenterScene);
             RegisterPlaces();
+            Add("UIDictionaryPanel", UIDictionaryPanel);
+            Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
         }
 
         static AudioClip[] Clips(string prefix, int count)
@@ -42,6 +44,7 @@ namespace Host
         {
             var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
             DataAssets.Fill(dataManager);
+            dataManager.enemyPrefabs = EnemyPrefabs(dataManager.sheetEnemy);
 
             SoundManager sound = Make<SoundManager>("SoundManager");
             sound.enemyClips = Clips("enemy", 4);

@@ -132,7 +132,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         dataManager = DataManager.Instance;
         GameManager.isSceneOpen = true;
-        sortingMinerals = new List<ItemData>();
+        sortingMinerals = new List<ItemData>(Array.FindAll(dataManager.items, item => item.category == ItemCategory.MINERAL));
         menuLayout.blocksRaycasts = true;
         menuLayout.alpha = 1f;
         slotLayout.blocksRaycasts = false;
@@ -1020,6 +1020,9 @@ public class DictionaryPanel : MonoBehaviour
             fieldSlot.gameObject.SetActive(false);
         }
 
+        materialsBar.SetActive(false);
+        materialsSlot.gameObject.SetActive(false);
+
         List<string> list = new List<string>();
         List<string> list2 = new List<string>();
         DataSheetField.Param fieldData = dataManager.GetFieldData(fieldName);
@@ -1263,6 +1266,9 @@ public class DictionaryPanel : MonoBehaviour
         {
             monsterSlot.gameObject.SetActive(false);
         }
+
+        materialsBar.SetActive(false);
+        materialsSlot.gameObject.SetActive(false);
 
         List<string> list = new List<string>();
         int count = dataManager.sheetField.sheets[0].list.Count;
