@@ -50,6 +50,7 @@ namespace Host
             bag.slotMineralPrefab = SlotTemplate<SlotMineral>("SlotMineral");
             bag.slotGemPrefab = SlotTemplate<SlotGem>("SlotGem");
             StorePanels(game, canvas.transform);
+            MinerDictionaryButton(game.minerBagPanel.transform);
             game.minerBagPanel.SetActive(false);
             game.unlimitedRevivalPanel.SetActive(false);
 

@@ -27,6 +27,8 @@ namespace Host
             RegisterPlaces();
             RegisterStats();
             RegisterCities();
+            Add("UIDictionaryPanel", UIDictionaryPanel);
+            Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
         }
 
         static AudioClip[] Clips(string prefix, int count)
@@ -45,6 +47,7 @@ namespace Host
             var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
             DataAssets.Fill(dataManager);
             GunModels(dataManager);
+            dataManager.enemyPrefabs = EnemyPrefabs(dataManager.sheetEnemy);
 
             SoundManager sound = Make<SoundManager>("SoundManager");
             sound.enemyClips = Clips("enemy", 4);
