@@ -24,7 +24,9 @@ namespace Host
             Add("GameScene", GameScene);
             Add("LanguageScene", LanguageScene);
             Add("DataCenterScene", DataCenterScene);
+            Add("GameSniper", GameSniper);
             RegisterPlaces();
+            RegisterMiniGames();
         }
 
         static AudioClip[] Clips(string prefix, int count)

@@ -22,7 +22,7 @@ public class Block : MonoBehaviour {
 	}
 
 	public void BlockClicked() {
-		if(gm.CheckPattern(idx)) {
+		if(gm ? gm.CheckPattern(idx) : FindObjectOfType<GameWater>().CheckPattern(idx)) {
 			anim.SetTrigger("Light Green On");
 		} else {
 			LightRedOn();
