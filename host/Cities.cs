@@ -203,14 +203,6 @@ namespace Host
         }
 
         // The progress texts and bars belong to their progress object, which the viewers show and hide.
-        static void Under(GameObject parent, params Component[] children)
-        {
-            foreach (Component child in children)
-            {
-                child.transform.SetParent(parent.transform, false);
-            }
-        }
-
         static void Hide(params Component[] viewers)
         {
             foreach (Component viewer in viewers)

@@ -94,6 +94,15 @@ namespace Host
             return button;
         }
 
+        // Moves the objects under the parent, as the scene's hierarchy holds them.
+        public static void Under(GameObject parent, params Component[] children)
+        {
+            foreach (Component child in children)
+            {
+                child.transform.SetParent(parent.transform, false);
+            }
+        }
+
         public static void Listen(Button button, Object target, string method)
         {
             button.onClick.AddPersistentListener(target, method);

@@ -24,11 +24,13 @@ namespace Host
             Add("GameScene", GameScene);
             Add("LanguageScene", LanguageScene);
             Add("DataCenterScene", DataCenterScene);
+            Add("GameSniper", GameSniper);
             RegisterPlaces();
             RegisterStats();
             RegisterCities();
             Add("UIDictionaryPanel", UIDictionaryPanel);
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
+            RegisterMiniGames();
         }
 
         static AudioClip[] Clips(string prefix, int count)
