@@ -58,6 +58,7 @@ namespace Host
             hud.bombButton = Button("BombButton", hud.transform, hud, nameof(hud.UseBombButtonClick)).gameObject;
             hud.bombButton.SetActive(false);
             Fill(hud);
+            MineParts(game, hud);
 
             DialogPanel dialog = Make<DialogPanel>("DialogPanel", canvas.transform);
             dialog.anim = dialog.gameObject.AddComponent<Animator>();

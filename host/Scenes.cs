@@ -25,6 +25,7 @@ namespace Host
             Add("LanguageScene", LanguageScene);
             Add("DataCenterScene", () => Make<DataCenterPanel>("DataCenterPanel"));
             RegisterPlaces();
+            RegisterMines();
         }
 
         static AudioClip[] Clips(string prefix, int count)
@@ -42,6 +43,7 @@ namespace Host
         {
             var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
             DataAssets.Fill(dataManager);
+            MinePrefabs(dataManager);
 
             SoundManager sound = Make<SoundManager>("SoundManager");
             sound.enemyClips = Clips("enemy", 4);

@@ -109,7 +109,7 @@ namespace Host
             Object instance = Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + target[0]);
             string[] args = parts.Skip(1).ToArray();
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == args.Length)
+                .FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == args.Length && m.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum))
                 ?? throw new ArgumentException("no method " + parts[0] + " with " + args.Length + " arguments");
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             EngineLoop.Frame(() => method.Invoke(instance, values));

@@ -43,6 +43,12 @@ namespace UnityEngine
         // Starts a fresh engine: no objects, no scenes, time zero, PlayerPrefs in the given file.
         public static void Reset(string prefsPath)
         {
+            // As on quitting, what is enabled is disabled first, so that scripts' static lists let go of the old objects.
+            foreach (Component c in components.Where(c => c.enableCalled && !c.destroyed).ToArray())
+            {
+                c.enableCalled = false;
+                Call(c, "OnDisable");
+            }
             foreach (GameObject go in gameObjects)
             {
                 go.destroyed = true;
