@@ -55,6 +55,7 @@ namespace Tests
                 Assert.Equal("CentralAsiaMine", SceneManager.GetActiveScene().name);
                 Assert.Equal((0, 8, 3), (DataManager.Instance.playerData.currentFloor, Count("MineralHolder"), Count("EnemyHolder")));
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -99,6 +100,7 @@ namespace Tests
                 Assert.Equal("7", run.Text("HudManager/remainMineralText"));
                 Assert.Contains(GameManager.Instance.floatingMessageHolder.GetComponentsInChildren<DamageText>(), t => t.damageText.text.StartsWith("-"));
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -137,6 +139,7 @@ namespace Tests
                 Assert.Equal(DataManager.Instance.GetItemData("IronBullet").amount.ToString(), run.Text("HudManager/remainAmmoText"));
                 Assert.NotEqual("", run.Text("HpBar/hpText"));
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -150,6 +153,7 @@ namespace Tests
                 run.Do("wait 3");
                 Assert.True(DataManager.Instance.playerData.hp < 100);
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -162,7 +166,9 @@ namespace Tests
                 int hp = DataManager.Instance.playerData.hp;
                 run.Do("wait 15");
                 Assert.True(DataManager.Instance.playerData.hp < hp);
+                Assert.Equal(0, Count("EnemyHolder"));
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -185,6 +191,7 @@ namespace Tests
                 run.Do("click HudManager/stageRetryHud", "wait 4");
                 Assert.Equal((1, 10), (DataManager.Instance.playerData.currentFloor, Count("MineralHolder")));
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -199,9 +206,13 @@ namespace Tests
                 holder.GetChild(holder.childCount - 1).GetComponent<Enemy>().TakeDamage(100000);
                 run.Do("wait 1");
                 Assert.True(GameManager.Instance.bossChestObject.activeSelf);
-                run.Do("click bossChestPanel/chestButton1", "click bossChestPanel/extraChanceButton", "wait 1");
-                Assert.True(GameManager.Instance.bossChestPanel.chestButton2.interactable);
+                BossChestPanel chest = GameManager.Instance.bossChestPanel;
+                run.Do("click BossChestPanel/chestButton1");
+                Assert.False(chest.chestButton2.interactable);
+                run.Do("click BossChestPanel/extraChanceButton", "wait 1");
+                Assert.True(chest.chestButton2.interactable);
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
 
@@ -217,6 +228,7 @@ namespace Tests
                 run.Do("click DialogPanel/AcceptButton", "wait 4");
                 Assert.Equal(("CentralAsia", Gate.CENTRAL_ASIA_MINE), (SceneManager.GetActiveScene().name, DataManager.Instance.playerData.startScenePosition));
                 Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
             }
         }
     }
