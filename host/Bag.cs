@@ -71,22 +71,5 @@ namespace Host
             viewer.gameObject.SetActive(false);
             return viewer.gameObject;
         }
-
-        // A gun's model carries the Gun that HandsController holds: a muzzle with one fire point, and its bullet.
-        static void GunModels(DataManager data)
-        {
-            foreach (DataSheetWeapon.Param row in data.sheetWeapon.sheets[0].list)
-            {
-                if (row.bullet != "UNDEFINED")
-                {
-                    GameObject model = Array.Find(data.items, i => i.name == row.Name).model;
-                    Gun gun = model.AddComponent<Gun>();
-                    gun.muzzle = Child("muzzle", model.transform).transform;
-                    Child("FirePoint", gun.muzzle);
-                    gun.bullet = Prefab<Bullet>("Bullet");
-                    EngineLoop.MakeAsset(model);
-                }
-            }
-        }
     }
 }

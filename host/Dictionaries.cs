@@ -10,18 +10,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // DataManager.enemyPrefabs: one prefab per enemy row, named after it, with its dictionary image.
-        static Enemy[] EnemyPrefabs(DataSheetEnemy sheet)
-        {
-            var enemies = new Enemy[sheet.sheets[0].list.Count];
-            for (int i = 0; i < enemies.Length; i++)
-            {
-                enemies[i] = Prefab<Enemy>(sheet.sheets[0].list[i].Name);
-                enemies[i].enemyImage.name = enemies[i].name;
-            }
-            return enemies;
-        }
-
         // A template with its script, an Image and a Button; Fill gives its alias Text and Image as children.
         static T Entry<T>(string name) where T : Component
         {

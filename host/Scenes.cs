@@ -31,6 +31,7 @@ namespace Host
             Add("UIDictionaryPanel", UIDictionaryPanel);
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
             RegisterMiniGames();
+            RegisterMines();
         }
 
         static AudioClip[] Clips(string prefix, int count)
@@ -48,8 +49,7 @@ namespace Host
         {
             var dataManager = new GameObject("DataManager").AddComponent<DataManager>();
             DataAssets.Fill(dataManager);
-            GunModels(dataManager);
-            dataManager.enemyPrefabs = EnemyPrefabs(dataManager.sheetEnemy);
+            MinePrefabs(dataManager);
 
             SoundManager sound = Make<SoundManager>("SoundManager");
             sound.enemyClips = Clips("enemy", 4);
