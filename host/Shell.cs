@@ -127,6 +127,11 @@ namespace Host
         void Click(string path)
         {
             GameObject go = Find(path) ?? throw new ArgumentException("nothing at " + path);
+            // A player can tap only what is shown: active, and under no CanvasGroup that blocks no taps.
+            if (!go.activeInHierarchy || !Shown(go.transform))
+            {
+                throw new ArgumentException(path + " is not shown");
+            }
             EngineLoop.Frame(() =>
             {
                 EventSystem.current.SetSelectedGameObject(go);
@@ -146,6 +151,19 @@ namespace Host
                 data.pointerPressRaycast = data.pointerCurrentRaycast;
                 trigger.OnPointerClick(data);
             });
+        }
+
+        static bool Shown(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && !group.blocksRaycasts)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         // The first segment is a root object's name or a component type's name; then child names or indexes.

@@ -181,10 +181,10 @@ namespace Tests
                 Assert.True(HudManager.Instance.stageClearHud.activeSelf && HudManager.Instance.stageNextHud.activeSelf);
                 Assert.Equal(1, PlayerPrefs.GetInt("unlockedCentralAsiaMine"));
                 Assert.Equal("The floor is cleared!", run.Text("HeadUpMessage/messageText"));
+                DataManager.Instance.GetItemData("MarsBomb").amount = 1;
                 run.Do("click HudManager/stageNextHud", "wait 4");
                 Assert.Equal((1, 10), (DataManager.Instance.playerData.currentFloor, Count("MineralHolder")));
 
-                DataManager.Instance.GetItemData("MarsBomb").amount = 1;
                 run.Do("click HudManager/BombButton", "wait 4");
                 Assert.Equal((0, 0), (Count("MineralHolder"), DataManager.Instance.GetItemData("MarsBomb").amount));
                 Assert.True(HudManager.Instance.stageRetryHud.activeSelf);
