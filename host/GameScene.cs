@@ -66,6 +66,7 @@ namespace Host
             dialog.anim = dialog.gameObject.AddComponent<Animator>();
             Button("AcceptButton", dialog.transform, dialog, nameof(dialog.OnAcceptButtonClick));
             Button("CancelButton", dialog.transform, dialog, nameof(dialog.OnCancelButtonClick));
+            NpcParts(game, dialog);
 
             TextManager text = Make<TextManager>("TextManager", canvas.transform);
             text.gameObject.AddComponent<CanvasGroup>().alpha = 0f;

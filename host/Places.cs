@@ -53,11 +53,13 @@ namespace Host
             var end = ScriptableObject.CreateInstance<DialogReaction>();
             end.eventType = DialogEventType.TUTORIAL_END;
             Npc("TutorialNpcEnd", new Vector3(0f, 0f, 20f), end);
+            Npcs("Tutorial");
         }
 
         static void MyHome()
         {
             StartingPoint(Gate.CENTRAL_ASIA, new Vector3(0f, 0f, 0f));
+            Npcs("MyHome");
         }
     }
 }

@@ -31,6 +31,8 @@ namespace Host
             Add("UIDictionaryPanel", UIDictionaryPanel);
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
             RegisterMiniGames();
+            Add("UIFactoryManagerPanel", UIFactoryManagerPanel);
+            Add("UIMissionPanel", UIMissionPanel);
         }
 
         static AudioClip[] Clips(string prefix, int count)

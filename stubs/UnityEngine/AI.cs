@@ -99,7 +99,7 @@ namespace UnityEngine.AI
                 return;
             }
             float step = Math.Min(speed * Time.deltaTime, remainingDistance - stoppingDistance);
-            transform.position += velocity.normalized * step;
+            transform.position = step < remainingDistance - stoppingDistance ? transform.position + velocity.normalized * step : target - velocity.normalized * stoppingDistance;
             if (updateRotation)
             {
                 transform.rotation = Quaternion.LookRotation(new Vector3(velocity.x, 0f, velocity.z));
