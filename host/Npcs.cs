@@ -1,6 +1,7 @@
 // The NPCs that the dialog events, talks and panels imply, besides the stores, quest givers and gates of the cities:
-// a villager in every city, the dialog NPCs of CentralAsia, Korea, the Kingdom and MarsSectorI, the
-// tutorial's helpers and the bed at home; the factory and mission panels of the game scene and their scenes.
+// a villager in every city, the dialog NPCs of CentralAsia, Korea, the Kingdom and MarsSectorI (the Kingdom's research,
+// dragon lab, donation center and Mars gate NPCs are the buildings' and travel's), the tutorial's helpers and the bed at
+// home; the factory and mission panels of the game scene and their scenes.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,13 +55,8 @@ namespace Host
                 case "Kingdom":
                     npcs.Add(("EnglandSwindler", new[] { Says(DialogEventType.ENGLAND_SWINDLER) }));
                     npcs.Add(("Donator", new[] { Says(DialogEventType.DONATE) }));
-                    npcs.Add(("DonationCenter", new[] { Says(DialogEventType.DONATION_CENTER) }));
-                    npcs.Add(("DragonLab", new[] { Says(DialogEventType.DRAGON_LAB) }));
-                    npcs.Add(("MissionToMars", new[] { Says(DialogEventType.MISSION_TO_MARS) }));
                     break;
                 case "MarsSectorI":
-                    npcs.Add(("PureWaterTech", new[] { Says(DialogEventType.PURE_WATER_TECH_NPC) }));
-                    npcs.Add(("BacterialExtractTech", new[] { Says(DialogEventType.BACTERIAL_EXTRACT_TECH_NPC) }));
                     npcs.Add(("BacterialScientist", new[] { Says(DialogEventType.BACTERIAL_SCIENTIST) }));
                     break;
             }

@@ -100,6 +100,8 @@ namespace Tests
                 PlayerPrefs.SetString("GameMath", DateTime.Now.Ticks.ToString());
                 Assert.StartsWith(T("DialogMathGameNextTime") + "\n9" + T("Minute"), Talk(run, "GameMath"));
                 run.Do("click DialogPanel/AcceptButton");
+                Assert.Equal(T("DialogCurlingGame"), Talk(run, "GameCurling"));
+                run.Do("click DialogPanel/CancelButton");
                 Item("CitCoin").amount = 1;
                 Talk(run, "GameRemember");
                 run.Do("click DialogPanel/AcceptButton", "wait 1");
@@ -110,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheKingdomDialogsTakeTheirCoinOrRefuseAndTheMissionToMarsLeaves()
+        public void TheKingdomsSwindlerRefusesTooLittleCoinAndTheDonatorTakesHisAndTheBacterialScientistNeedsTheTech()
         {
             using (GameRun run = Enter("Kingdom"))
             {
@@ -121,13 +123,13 @@ namespace Tests
                 Assert.Equal(T("DialogMessageDonator"), Talk(run, "Donator"));
                 run.Do("click DialogPanel/AcceptButton", "wait 1");
                 Assert.Equal(2000d, Player.coin);
-                Assert.Equal(T("DialogMessageDonationCenter"), Talk(run, "DonationCenter"));
-                Assert.Equal(T("DragonLabWelcome"), Talk(run, "DragonLab"));
-                run.Do("click DialogPanel/CancelButton");
-                Assert.Equal(T("MissionToMarsProject"), Talk(run, "MissionToMars"));
-                run.Do("click DialogPanel/AcceptButton", "wait 1");
-                Assert.True(Loaded("GameSpaceship"));
-                Assert.Equal((Gate.KINGDOM, Gate.MARS), (Player.startSceneName, Player.startScenePosition));
+                run.Do("tap SceneController.LoadScene MarsSectorI", "wait 3");
+                Assert.Equal(T("BacterialExtractTechRequired"), Talk(run, "BacterialScientist"));
+                Item("BacterialExtractTech").amount = 1;
+                Assert.Equal(T("BacterialExtractStart"), Talk(run, "BacterialScientist"));
+                run.Do("click DialogPanel/AcceptButton", "wait 3");
+                Assert.True(GameManager.Instance.craftPanelObject.activeSelf);
+                Assert.Equal(Gate.MARS_SECTOR_I, DataManager.Instance.craftCity);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }

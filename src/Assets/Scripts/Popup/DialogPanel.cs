@@ -330,7 +330,7 @@ public class DialogPanel : MonoBehaviour
 		case DialogEventType.GAME_CURLING:
 			double curlingGameTimer = GetNextGameAvaiableTime(DialogEventType.GAME_CURLING);
 			if (curlingGameTimer >= 0) {
-				messageText.text = DataManager.Instance.GetTranslation ("DialogMathGame");
+				messageText.text = DataManager.Instance.GetTranslation ("DialogCurlingGame");
 				OnAcceptEvent = OnCurlingGameStart;
 			}
 			else {
