@@ -32,6 +32,8 @@ namespace Host
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
             RegisterMiniGames();
             RegisterMines();
+            Add("UIFactoryManagerPanel", UIFactoryManagerPanel);
+            Add("UIMissionPanel", UIMissionPanel);
         }
 
         static AudioClip[] Clips(string prefix, int count)
