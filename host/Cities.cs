@@ -95,6 +95,7 @@ namespace Host
                     places.Add((building.Building, React<BuildingReaction>(r => { r.builder = building.Building; r.locked = locked; }), Gate.UNDEFINED));
                 }
                 Dialog(Make<BuildingPanel>("BuildingPanel", canvas.transform), p => p.acceptButton, nameof(BuildingPanel.OnCompleteButtonClick));
+                KingdomServices(canvas.transform, places);
             }
             if (places.Any(p => p.Reaction is QuestReaction))
             {

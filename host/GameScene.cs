@@ -61,6 +61,7 @@ namespace Host
             hud.bombButton.SetActive(false);
             Fill(hud);
             Bag(game, hud);
+            BuildingParts(game, hud);
 
             DialogPanel dialog = Make<DialogPanel>("DialogPanel", canvas.transform);
             dialog.anim = dialog.gameObject.AddComponent<Animator>();

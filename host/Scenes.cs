@@ -31,6 +31,12 @@ namespace Host
             Add("UIDictionaryPanel", UIDictionaryPanel);
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
             RegisterMiniGames();
+            Add("UIBankPanel", UIBankPanel);
+            Add("UISpaceCraftPanel", UISpaceCraftPanel);
+            Add("UITaxiEngineer", UITaxiEngineer);
+            Add("UIDragonPanel", UIDragonPanel);
+            Add("UIMineDronePanel", UIMineDronePanel);
+            Add("UnityIAPFree", UnityIAPFree);
         }
 
         static AudioClip[] Clips(string prefix, int count)
@@ -83,6 +89,7 @@ namespace Host
             InappPanel inapp = Make<InappPanel>("InappPanel", canvas.transform);
             inapp.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
             Button("InappButton", title.transform, inapp, nameof(inapp.OpenInappPanel));
+            TitleServices(canvas.transform, title);
         }
 
         // Build index 1: LoadingScreenManager loads LoadingScreenManager.sceneToLoad.

@@ -60,6 +60,10 @@ namespace Host
                     case "click":
                         Click(rest);
                         break;
+                    case "type":
+                        int cut = rest.IndexOf(' ');
+                        (Find(rest.Substring(0, cut)) ?? throw new ArgumentException("nothing at " + rest)).GetComponent<InputField>().text = rest.Substring(cut + 1);
+                        break;
                     case "key":
                         EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
                         EngineLoop.Frame(null);
