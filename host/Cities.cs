@@ -114,6 +114,7 @@ namespace Host
                     StartingPoint(places[i].Start, npc.interactionLocation.position);
                 }
             }
+            CityTravel(name);
         }
 
         // A dialog panel of a city: hidden by its CanvasGroup until shown, its accept button set to the handler.

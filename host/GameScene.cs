@@ -78,6 +78,7 @@ namespace Host
             headUp.gameObject.AddComponent<Animator>();
 
             StatsParts(game, hud, canvas.transform);
+            TravelParts(game, hud);
         }
 
         // Each GameManager panel: one object (xxxPanelObject) holding its component (xxxPanel), closed until opened.

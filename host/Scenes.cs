@@ -31,6 +31,7 @@ namespace Host
             Add("UIDictionaryPanel", UIDictionaryPanel);
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
             RegisterMiniGames();
+            RegisterTravel();
         }
 
         static AudioClip[] Clips(string prefix, int count)

@@ -43,6 +43,12 @@ namespace UnityEngine
         // Starts a fresh engine: no objects, no scenes, time zero, PlayerPrefs in the given file.
         public static void Reset(string prefsPath)
         {
+            // The previous engine's objects are disabled, as when a player quits, so that no script's list keeps them.
+            foreach (Component c in components.Where(c => c.enableCalled).ToList())
+            {
+                c.enableCalled = false;
+                Call(c, "OnDisable");
+            }
             foreach (GameObject go in gameObjects)
             {
                 go.destroyed = true;
