@@ -1,5 +1,5 @@
-// Travel: the world and Mars maps with their pins and mine lists, the train station's stations, the HUD's map, home and
-// taxi buttons; each city's map board, its field gates' arrows and the Kingdom's gate to Mars; and the places that travel
+// Travel: the world and Mars maps with their pins and mine lists, the train station's stations, the HUD's map and home
+// buttons; each city's map board, its field gates' arrows and the Kingdom's gate to Mars; and the places that travel
 // leads to and that no other builder makes yet: the fields of the scene-level sheet, Mars among them, in their plainest
 // form (a start where the player arrives and the way back).
 using System;
@@ -71,7 +71,6 @@ namespace Host
             WorldMap(game.marsMapPanel, 1);
             TrainStation(game.trainStationPanel);
             Listen(hud.worldmapButton.AddComponent<Button>(), hud, nameof(hud.OnWorldMapButtonClick));
-            Listen(hud.personalTaxiButton.AddComponent<Button>(), hud, nameof(hud.OnCallPersonalTaxiButtonClick));
             Button("MyHomeButton", hud.menuGroup.transform, hud, nameof(hud.OnMyHomeButtonClick));
         }
 

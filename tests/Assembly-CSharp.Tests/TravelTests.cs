@@ -160,7 +160,9 @@ namespace Tests
                 Assert.False(Shell.Find("HudManager/personalTaxiButton").activeSelf);
 
                 PlayerPrefs.SetInt("TaxiCompleted", 1);
-                run.Do("key Escape", "wait 1", "click DialogPanel/AcceptButton", "wait 1", "tap TitlePanel.OnContinueButtonClick", "wait 3", "click HudManager/personalTaxiButton");
+                run.Do("key Escape", "wait 1", "click DialogPanel/AcceptButton", "wait 1", "tap TitlePanel.OnContinueButtonClick", "wait 3");
+                Assert.True(Shell.Find("HudManager/personalTaxiButton").activeSelf);
+                run.Do("tap HudManager.OnCallPersonalTaxiButtonClick");
                 Assert.True(Shell.Find(Station).activeSelf);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
