@@ -116,6 +116,7 @@ namespace Host
                 }
             }
             Npcs(name);
+            CityTravel(name);
         }
 
         // A dialog panel of a city: hidden by its CanvasGroup until shown, its accept button set to the handler.

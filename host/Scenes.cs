@@ -40,6 +40,7 @@ namespace Host
             Add("UIDragonPanel", UIDragonPanel);
             Add("UIMineDronePanel", UIMineDronePanel);
             Add("UnityIAPFree", UnityIAPFree);
+            RegisterTravel();
         }
 
         static AudioClip[] Clips(string prefix, int count)
