@@ -1,5 +1,6 @@
 // The mines of the Mine sheet, a small place with a mine entrance, the mine panel and HUD buttons of the game scene, and
 // the prefabs of the monsters, their bullets, the traps, the minerals and the guns.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -97,7 +98,7 @@ namespace Host
         }
 
         // DataManager's prefabs: a monster for each row of the Enemy sheet, the monsters' bullets, the traps; and the
-        // minerals' and guns' models made into Mineral and Gun prefabs.
+        // minerals' (of the mines and fields) and guns' models made into Mineral and Gun prefabs.
         static void MinePrefabs(DataManager data)
         {
             data.enemyPrefabs = data.sheetEnemy.sheets[0].list.ConvertAll(row => EnemyPrefab(row.Name)).ToArray();
@@ -110,9 +111,9 @@ namespace Host
             trap.trapVelocity = 50f;
             data.mineTrapPrefabs = new[] { trap };
 
-            foreach (DataSheetMine.Param floor in data.sheetMine.sheets[0].list)
+            foreach (string minerals in data.sheetMine.sheets[0].list.Select(f => f.Minerals).Concat(data.sheetField.sheets[0].list.Select(f => f.Minerals)))
             {
-                foreach (string name in floor.Minerals.Split(' '))
+                foreach (string name in minerals.Split(' '))
                 {
                     GameObject model = System.Array.Find(data.items, item => item.name == name).model;
                     if (!model.GetComponent<Mineral>())

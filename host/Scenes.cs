@@ -32,6 +32,7 @@ namespace Host
             Add("UIMinerDictionaryPanel", UIMinerDictionaryPanel);
             RegisterMiniGames();
             RegisterMines();
+            RegisterFields();
         }
 
         static AudioClip[] Clips(string prefix, int count)

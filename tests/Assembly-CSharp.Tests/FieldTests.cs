@@ -1,0 +1,65 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class FieldTests
+    {
+        // A new miner, past the tutorial, in the given city.
+        static GameRun InCity(string city)
+        {
+            var run = new GameRun();
+            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3", "tap SceneController.LoadScene " + city, "wait 3");
+            return run;
+        }
+
+        static int Count(string holder)
+        {
+            return GameObject.Find(holder).transform.childCount;
+        }
+
+        static void Kill(GameRun run, int enemies)
+        {
+            for (int i = 0; i < enemies; i++)
+            {
+                run.Do("tap Enemy.TakeDamage 100000", "wait 0.3");
+            }
+            run.Do("wait 1");
+        }
+
+        [Fact]
+        public void AFieldsMonstersGoneBringItsBossWhoseFallPaysAndShowsTheClearHudThenTheBossIsRecalledForItsPriceAndEscaped()
+        {
+            using (GameRun run = InCity("CentralAsia"))
+            {
+                PlayerData player = DataManager.Instance.playerData;
+                player.bossChance = 90;
+                run.Do("click Mongolia", "wait 8");
+                Assert.Equal(("Mongolia", 5, 8), (SceneManager.GetActiveScene().name, Count("EnemyHolder"), Count("MineralHolder")));
+                Assert.Equal(("5", "8", "100%"), (run.Text("HudManager/remainEnemyText"), run.Text("HudManager/remainMineralText"), run.Text("HudManager/bossChanceText")));
+                Assert.EndsWith("m", run.Text("HudManager/enemyDistanceText"));
+
+                Kill(run, 5);
+                Assert.Equal("The boss has appeared!", run.Text("HeadUpMessage/messageText"));
+                Assert.Equal("WolfKing(Clone)", GameObject.Find("EnemyHolder").transform.GetChild(0).name);
+                double coin = player.coin;
+                Kill(run, 1);
+                Assert.InRange(player.coin - coin, 200, 499);
+                Assert.True(HudManager.Instance.stageClearHud.activeSelf && HudManager.Instance.stageBossRecall.activeSelf);
+
+                run.Do("click HudManager/stageBossRecall", "wait 1");
+                Assert.Equal("Call the boss again?\n<color=#ff0000ff>$600,000</color>", run.Text("DialogPanel/messageText"));
+                run.Do("click DialogPanel/AcceptButton", "wait 1");
+                Assert.Equal(0, Count("EnemyHolder"));
+                player.coin = 1000000;
+                run.Do("click HudManager/stageBossRecall", "wait 1", "click DialogPanel/AcceptButton", "wait 1");
+                Assert.Equal((1, 400000d), (Count("EnemyHolder"), player.coin));
+                run.Do("click HudManager/stageBossExitHud", "wait 1", "click DialogPanel/AcceptButton", "wait 1");
+                Assert.Equal(0, Count("EnemyHolder"));
+                Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
+            }
+        }
+    }
+}
