@@ -47,7 +47,7 @@ namespace Host
             Npc("HellGate", new Vector3(3f, 0f, 0f), React<InventoryReaction>(r => r.mode = PanelMode.MINER_HELL_PANEL));
 
             HellGenerator hell = Make<HellGenerator>("HellGenerator", null, h => h.enemyHolder = Child("EnemyHolder", null).transform);
-            Child("SpawnPoint", hell.enemyRespawnPoint).transform.position = new Vector3(0f, 0f, 10f);
+            Child("SpawnPoint", hell.enemyRespawnPoint).transform.position = new Vector3(0f, 0f, 6f);
             Under(hell.hellGatePanel, hell.welcomePanel.transform, hell.summonPanel.transform, hell.rewardPanel.transform, hell.rewardText);
             Under(hell.summonPanel, hell.enemyImage, hell.enemyNameText, hell.capturedText, hell.remainText);
             Under(hell.rewardPanel, hell.completedImage.transform);

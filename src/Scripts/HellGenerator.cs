@@ -124,8 +124,11 @@ public class HellGenerator : MonoBehaviour
 		summonPanel.SetActive(value: true);
 		int stage = PlayerPrefs.GetInt("MinerHellStage", 0);
 		completedImage.SetActive(value: false);
-		enemyImage.sprite = sortingMonsters[stage].monsterImage;
-		enemyNameText.text = "Lv." + sortingMonsters[stage].level + " " + sortingMonsters[stage].monsterAlias;
+		if (stage < sortingMonsters.Count)
+		{
+			enemyImage.sprite = sortingMonsters[stage].monsterImage;
+			enemyNameText.text = "Lv." + sortingMonsters[stage].level + " " + sortingMonsters[stage].monsterAlias;
+		}
 		rewardText.text = GetRewardInform(stage);
 		capturedText.text = stage.ToString();
 		remainText.text = (sortingMonsters.Count - stage).ToString();

@@ -61,5 +61,47 @@ namespace Tests
                 Assert.DoesNotContain("error:", run.Log);
             }
         }
+
+        [Fact]
+        public void TheMinerHellFightsItsMonstersInTurnWithTheChallengeGearPaysEachStageRetriesAfterDeathAndGivesTheGearBackOnExit()
+        {
+            using (GameRun run = InCity("Kingdom"))
+            {
+                const string Gate = "HellGenerator/hellGatePanel/";
+                PlayerData data = DataManager.Instance.playerData;
+                Player player = GameManager.Instance.player;
+                data.level = 5;
+                DataManager.Instance.GetItemData("IronSword").amount = 1;
+                DataManager.Instance.GetItemData("LeatherArmor").amount = 1;
+                player.EquipWeapon(DataManager.Instance.GetItemData("IronSword"));
+                player.EquipArmor(DataManager.Instance.GetItemData("LeatherArmor"));
+                run.Do("click MinerHell", "wait 8", "click HellGate", "wait 5", "click " + Gate + "welcomePanel/OnAcceptButtonClick");
+                Assert.Equal(("Lv.1 Bat", "0", "16"), (run.Text(Gate + "summonPanel/enemyNameText"), run.Text(Gate + "summonPanel/capturedText"), run.Text(Gate + "summonPanel/remainText")));
+                run.Do("click " + Gate + "summonPanel/OnSummonButtonClick", "wait 1");
+                Assert.Equal(("WoodStick", "UNDEFINED", true), (data.weapon, data.armor, GameManager.Instance.isChallengeMode));
+
+                for (int i = 0; i < 5 && data.hp > 0; i++)
+                {
+                    player.TakeDamage(100000, Vector3.zero);
+                }
+                run.Do("wait 4");
+                Assert.Equal((0, data.tMaxHp, 0), (Count("EnemyHolder"), data.hp, PlayerPrefs.GetInt("MinerHellStage")));
+                for (int stage = 0; stage < 2; stage++)
+                {
+                    run.Do("click HellGate", "wait 5", "click " + Gate + "welcomePanel/OnAcceptButtonClick", "click " + Gate + "summonPanel/OnSummonButtonClick", "wait 1", "tap Enemy.TakeDamage 100000", "wait 3");
+                    Assert.True(Object.FindObjectOfType<HellGenerator>().rewardPanel.activeSelf);
+                    run.Do("click " + Gate + "rewardPanel/OnAcceptRewardButtonClick");
+                }
+                Assert.Equal((2, 200000d), (PlayerPrefs.GetInt("MinerHellStage"), data.coin));
+
+                run.Do("click HellGate", "wait 5", "click " + Gate + "welcomePanel/OnAcceptButtonClick", "click " + Gate + "OnCloseButtonClick");
+                Assert.Equal(("IronSword", "LeatherArmor", false), (data.weapon, data.armor, GameManager.Instance.isChallengeMode));
+                PlayerPrefs.SetInt("MinerHellStage", 16);
+                run.Do("click HellGate", "wait 5", "click " + Gate + "welcomePanel/OnAcceptButtonClick");
+                Assert.Equal("0", run.Text(Gate + "summonPanel/remainText"));
+                Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
+            }
+        }
     }
 }
