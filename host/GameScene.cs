@@ -63,6 +63,7 @@ namespace Host
             Bag(game, hud);
             MineParts(game, hud);
             BuildingParts(game, hud);
+            FieldParts(hud);
 
             DialogPanel dialog = Make<DialogPanel>("DialogPanel", canvas.transform);
             dialog.anim = dialog.gameObject.AddComponent<Animator>();

@@ -40,7 +40,7 @@ namespace Host
             Add("UIDragonPanel", UIDragonPanel);
             Add("UIMineDronePanel", UIMineDronePanel);
             Add("UnityIAPFree", UnityIAPFree);
-            RegisterTravel();
+            RegisterFields();
         }
 
         static AudioClip[] Clips(string prefix, int count)

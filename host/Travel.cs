@@ -1,7 +1,5 @@
 // Travel: the world and Mars maps with their pins and mine lists, the train station's stations, the HUD's map and home
-// buttons; each city's map board, its field gates' arrows and the Kingdom's gate to Mars; and the places that travel
-// leads to and that no other builder makes yet: the fields of the scene-level sheet, Mars among them, in their plainest
-// form (a start where the player arrives and the way back).
+// buttons; each city's map board, its field gates' arrows and the Kingdom's gate to Mars.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -13,35 +11,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // Registered after the other places, so that a fuller field registered before under the same name is the one loaded.
-        static void RegisterTravel()
-        {
-            foreach (DataSheetSceneLevel.Param row in DataAssets.Load<DataSheetSceneLevel>().sheets[0].list.Where(r => r.Type == "FIELD"))
-            {
-                string name = row.Name;
-                string location = row.Location;
-                Add(name, () => Field(name, location));
-            }
-        }
-
-        // A field: the gate back to its city with the start where the city's gate leads. Mars: the start where the spaceship
-        // and the Kingdom's gate land, and a board with the map of Mars.
-        static void Field(string name, string location)
-        {
-            DataManager data = DataManager.Instance;
-            Gate field = data.GetAccessCity(name);
-            if (field == Gate.MARS)
-            {
-                StartingPoint(Gate.KINGDOM, Vector3.zero);
-                Npc("WorldMap", new Vector3(3f, 0f, 0f), React<WorldMapReaction>(r => { }));
-                return;
-            }
-            Gate city = data.GetAccessCity(location);
-            Interactable gate = Npc(location, new Vector3(0f, 0f, 6f), React<SceneReaction>(r => { r.sceneName = city; r.startingPosition = field; }));
-            StartingPoint(city, gate.interactionLocation.position);
-            Arrow(gate);
-        }
-
         // A city's travel parts: the map board, an arrow over each field gate, and the Kingdom's gate to Mars (its dialog
         // offers the mission to Mars), which Kingdom shows once the spaceship is built.
         static void CityTravel(string name)

@@ -140,7 +140,7 @@ namespace Tests
                 run.Do("wait 5");
                 Assert.Equal(("Mongolia", Gate.CENTRAL_ASIA), (Place(), DataManager.Instance.playerData.startScenePosition));
                 At("CENTRAL_ASIA");
-                run.Do("click CentralAsia", "wait 5");
+                run.Do("click FieldExit", "wait 5");
                 Assert.Equal("CentralAsia", Place());
                 At("MONGOLIA");
                 Assert.DoesNotContain("[exception]", run.Log);
