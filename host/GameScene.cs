@@ -62,6 +62,7 @@ namespace Host
             Fill(hud);
             Bag(game, hud);
             MineParts(game, hud);
+            PetParts(game, hud);
 
             DialogPanel dialog = Make<DialogPanel>("DialogPanel", canvas.transform);
             dialog.anim = dialog.gameObject.AddComponent<Animator>();

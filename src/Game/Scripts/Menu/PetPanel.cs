@@ -162,6 +162,8 @@ public class PetPanel : MonoBehaviour
     // 패널 불러오기 취소 버튼 클릭.
     public void OnBackButtonClick()
     {
+        GameManager.isPaused = false;
+        GameManager.isUIOpen = false;
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK);
         upgradeViewer.SetActive(false);
         detailViewer.SetActive(false);
