@@ -68,11 +68,9 @@ namespace Host
             Button("ExitButton", donation.transform, donation, nameof(donation.OnExitButtonClick));
         }
 
-        // The game scene's drone and dragon that follow the player, the HUD's drone workshop and personal taxi buttons.
+        // The HUD's drone workshop and personal taxi buttons.
         static void BuildingParts(GameManager game, HudManager hud)
         {
-            game.minerDronePrefab = Prefab<MinerDrone>("MinerDrone").gameObject;
-            game.dragonPrefab = Prefab<Dragon>("Dragon").gameObject;
             Listen(hud.personalTaxiButton.AddComponent<Button>(), hud, nameof(hud.OnCallPersonalTaxiButtonClick));
             Button("MinerDroneButton", hud.menuGroup.transform, hud, nameof(hud.OnMinerDroneButtonClick));
         }

@@ -64,6 +64,7 @@ namespace Host
             MineParts(game, hud);
             BuildingParts(game, hud);
             FieldParts(hud);
+            PetParts(game, hud);
 
             DialogPanel dialog = Make<DialogPanel>("DialogPanel", canvas.transform);
             dialog.anim = dialog.gameObject.AddComponent<Animator>();
