@@ -69,7 +69,7 @@ namespace Host
         }
 
         // The HUD's drone workshop and personal taxi buttons.
-        static void BuildingParts(GameManager game, HudManager hud)
+        static void BuildingParts(HudManager hud)
         {
             Listen(hud.personalTaxiButton.AddComponent<Button>(), hud, nameof(hud.OnCallPersonalTaxiButtonClick));
             Button("MinerDroneButton", hud.menuGroup.transform, hud, nameof(hud.OnMinerDroneButtonClick));

@@ -62,7 +62,7 @@ namespace Host
             Fill(hud);
             Bag(game, hud);
             MineParts(game, hud);
-            BuildingParts(game, hud);
+            BuildingParts(hud);
             FieldParts(hud);
             PetParts(game, hud);
 
