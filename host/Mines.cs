@@ -81,6 +81,7 @@ namespace Host
             hud.stageNextHud.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.OnNextFloorHudClick));
             hud.stageClearHud.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.StageClearButtonClick));
             hud.stageRetryHud.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.StageRetryButtonClick));
+            hud.swipeButton.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.OnSwipeButtonClick));
 
             BossChestPanel chest = game.bossChestPanel;
             chest.chestButton1.onClick.AddPersistentListener(chest, nameof(chest.OnChest1ButtonClick));

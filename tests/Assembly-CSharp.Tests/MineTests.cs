@@ -23,6 +23,21 @@ namespace Tests
             return run;
         }
 
+        [Fact]
+        public void TheCameraFollowsThePlayerInItsModeAndTurnsAQuarterAroundHimOnASwipe()
+        {
+            using (GameRun run = EnterMine(floor: 0))
+            {
+                Transform camera = Camera.main.transform;
+                Vector3 player = GameManager.Instance.player.transform.position;
+                Vector3 offset = camera.position - player;
+                Assert.Equal(DataManager.Instance.configData.isOrthographic, Camera.main.orthographic);
+                run.Do("click HudManager/swipeButton", "wait 1");
+                Vector3 turned = camera.position - GameManager.Instance.player.transform.position;
+                Assert.Equal(Quaternion.Euler(0f, 90f, 0f) * offset, turned);
+            }
+        }
+
         static int Count(string holder)
         {
             return GameObject.Find(holder).transform.childCount;
