@@ -147,18 +147,5 @@ namespace Tests
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
-
-        [Fact]
-        public void TheSpaceshipCrashesIntoAnObstacleThenAvoidsItAndOpensTheGateToMars()
-        {
-            using (GameRun run = NewGame(0))
-            {
-                run.Do("tap DialogPanel.ShowDialog MISSION_TO_MARS", "click DialogPanel/AcceptButton", "wait 3");
-                Assert.True(Shell.Find("Spaceship/gameoverPanel").activeSelf);
-                run.Do("click Spaceship/gameoverPanel/OnAcceptButtonClick", "key LeftArrow", "wait 8");
-                Assert.Equal((1, (int)Gate.MARS), (PlayerPrefs.GetInt("MissionToMarsGateOpen"), PlayerPrefs.GetInt("StartSceneName")));
-                Assert.Equal("GameScene", SceneManager.GetSceneAt(0).name);
-            }
-        }
     }
 }

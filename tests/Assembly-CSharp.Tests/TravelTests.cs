@@ -69,7 +69,9 @@ namespace Tests
                 PlayerPrefs.SetInt("SpaceShip", 1);
                 run.Do("click HudManager/worldmapButton", "click " + WorldMap + "/scrollRect/Kingdom", "wait 3", "click MarsGate", "wait 5");
                 Assert.Equal("Join the mission to Mars?", run.Text("DialogPanel/messageText"));
-                run.Do("click DialogPanel/AcceptButton", "wait 3", "click Spaceship/gameoverPanel/OnAcceptButtonClick", "key LeftArrow", "wait 11");
+                run.Do("click DialogPanel/AcceptButton", "wait 3");
+                Assert.True(Shell.Find("Spaceship/gameoverPanel").activeSelf);
+                run.Do("click Spaceship/gameoverPanel/OnAcceptButtonClick", "key LeftArrow", "wait 11");
                 Assert.Equal(("GameScene", "Mars"), (SceneManager.GetSceneAt(0).name, Place()));
                 At("KINGDOM");
                 Assert.Equal(1, PlayerPrefs.GetInt("MissionToMarsGateOpen"));
