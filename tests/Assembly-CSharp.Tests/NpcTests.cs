@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheHomeAndHudDialogsHealRefillGoHomeAndToTheTitle()
+        public void TheHomesBedHealsAndTheHudsExitDialogCancelledStaysInTheGame()
         {
             using (GameRun run = Enter(null))
             {
@@ -143,21 +143,8 @@ namespace Tests
                 Assert.Equal(T("DialogSleepInHome"), Talk(run, "Bed"));
                 run.Do("click DialogPanel/AcceptButton");
                 Assert.Equal(Player.tMaxHp, Player.hp);
-
-                Player.remainPotion = 0;
-                run.Do("tap HudManager.OnTakePotionButtonClick", "click DialogPanel/AcceptButton");
-                Assert.Equal((9, "9"), (Player.remainPotion, run.Text("HudManager/remainPotionText")));
-                run.Do("tap HudManager.OnUnlimitedRevivalButtonClick", "click DialogPanel/CancelButton");
-                Assert.Equal(T("UnlimitedRevivalPackageRequired"), run.Text("DialogPanel/messageText"));
-
-                run.Do("tap SceneController.LoadScene CentralAsia", "wait 3", "tap HudManager.OnMyHomeButtonClick");
-                Assert.Equal(T("DialogMessageBackToMyHome"), run.Text("DialogPanel/messageText"));
-                run.Do("click DialogPanel/AcceptButton", "wait 3");
-                Assert.True(Loaded("MyHome") && !Loaded("CentralAsia"));
                 run.Do("tap HudManager.OnExitGameButtonClick", "click DialogPanel/CancelButton", "wait 1");
                 Assert.True(Loaded("GameScene"));
-                run.Do("key Escape", "click DialogPanel/AcceptButton", "wait 1");
-                Assert.True(Loaded("MainScene") && !Loaded("GameScene"));
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }

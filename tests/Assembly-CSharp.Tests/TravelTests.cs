@@ -150,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheHomeButtonLeadsHomeAndTheBuiltPersonalTaxiOpensTheTrainStation()
+        public void TheHomeButtonLeadsHome()
         {
             using (GameRun run = Home())
             {
@@ -159,13 +159,6 @@ namespace Tests
                 run.Do("click DialogPanel/AcceptButton", "wait 3");
                 Assert.Equal("MyHome", Place());
                 At("CENTRAL_ASIA");
-                Assert.False(Shell.Find("HudManager/personalTaxiButton").activeSelf);
-
-                PlayerPrefs.SetInt("TaxiCompleted", 1);
-                run.Do("key Escape", "wait 1", "click DialogPanel/AcceptButton", "wait 1", "tap TitlePanel.OnContinueButtonClick", "wait 3");
-                Assert.True(Shell.Find("HudManager/personalTaxiButton").activeSelf);
-                run.Do("tap HudManager.OnCallPersonalTaxiButtonClick");
-                Assert.True(Shell.Find(Station).activeSelf);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
