@@ -24,7 +24,6 @@ namespace UnityEngine
         static List<InvokeCall> invokes = new List<InvokeCall>();
         static List<Object> destroyQueue = new List<Object>();
         static List<KeyValuePair<float, Object>> timedDestroys = new List<KeyValuePair<float, Object>>();
-        static List<Action> frameEnd = new List<Action>();
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
         static int suspended;
@@ -60,7 +59,6 @@ namespace UnityEngine
             invokes = new List<InvokeCall>();
             destroyQueue = new List<Object>();
             timedDestroys = new List<KeyValuePair<float, Object>>();
-            frameEnd = new List<Action>();
             keys = new HashSet<KeyCode>();
             nextKeys = new HashSet<KeyCode>();
             AnimationEvents.Clear();
@@ -128,11 +126,6 @@ namespace UnityEngine
             RunCoroutines(false);
             Broadcast("LateUpdate");
             RunCoroutines(true);
-            foreach (Action a in frameEnd.ToArray())
-            {
-                Guard(a);
-            }
-            frameEnd.Clear();
             EndOfFrame();
         }
 
@@ -160,11 +153,6 @@ namespace UnityEngine
                     DestroyNow(o);
                 }
             }
-        }
-
-        internal static void AtFrameEnd(Action action)
-        {
-            frameEnd.Add(action);
         }
 
         static void Broadcast(string message)

@@ -71,27 +71,34 @@ namespace UnityEngine
     {
     }
 
-    // Records what the scripts set, and calls the animation events that the host lists for a trigger.
+    // Records what the scripts set. A trigger for which the host lists animation events enters a looping state that calls
+    // them once a second, as a looping clip's events do, until the next trigger.
     public class Animator : Behaviour
     {
+        const float ClipLength = 1f;
+
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public readonly List<string> triggers = new List<string>();
+        [System.NonSerialized] string[] events;
+        [System.NonSerialized] float nextEvent;
 
         public void SetTrigger(string name)
         {
             triggers.Add(name);
-            if (EngineLoop.AnimationEvents.TryGetValue(name, out string[] events))
+            EngineLoop.AnimationEvents.TryGetValue(name, out events);
+            nextEvent = EngineLoop.now;
+        }
+
+        void LateUpdate()
+        {
+            if (events == null || EngineLoop.now < nextEvent - 1e-4f)
             {
-                EngineLoop.AtFrameEnd(() =>
-                {
-                    foreach (string method in events)
-                    {
-                        if (this && gameObject.activeInHierarchy)
-                        {
-                            gameObject.SendMessage(method);
-                        }
-                    }
-                });
+                return;
+            }
+            nextEvent += ClipLength;
+            foreach (string method in events)
+            {
+                gameObject.SendMessage(method);
             }
         }
 
