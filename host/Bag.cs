@@ -46,16 +46,16 @@ namespace Host
             }
 
             hud.swordSlot.transform.SetParent(hud.swordButton.transform, false);
-            hud.swordButton.gameObject.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.OnSwordSlotButtonClick));
+            Listen(hud.swordButton.gameObject, hud, nameof(hud.OnSwordSlotButtonClick));
             hud.gunSlot.transform.SetParent(hud.gunButton.transform, false);
-            hud.gunButton.gameObject.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.OnGunSlotButtonClick));
+            Listen(hud.gunButton.gameObject, hud, nameof(hud.OnGunSlotButtonClick));
         }
 
         // A tab of the bag: its image in its menu, a button calling the bag.
         static void Tab(Image image, GameObject menu, Object target, string method)
         {
             image.transform.SetParent(menu.transform, false);
-            image.gameObject.AddComponent<Button>().onClick.AddPersistentListener(target, method);
+            Listen(image.gameObject, target, method);
         }
 
         // An item viewer, closed: a cancel button, and its equip button calling the equip handler.
@@ -66,7 +66,7 @@ namespace Host
             if (equip != null)
             {
                 var button = (GameObject)typeof(T).GetField("equipButton").GetValue(viewer);
-                button.AddComponent<Button>().onClick.AddPersistentListener(viewer, equip);
+                Listen(button, viewer, equip);
             }
             viewer.gameObject.SetActive(false);
             return viewer.gameObject;

@@ -29,7 +29,7 @@ namespace Host
                 for (int i = 0; i < p.slots.Length; i++)
                 {
                     p.slots[i] = Make<MineralMarketSlot>("Slot" + i, p.transform);
-                    Listen(p.slots[i].gameObject.AddComponent<Button>(), p, nameof(MineralMarketPanel.OnStockItemSlotClick));
+                    Listen(p.slots[i].gameObject, p, nameof(MineralMarketPanel.OnStockItemSlotClick));
                 }
             });
             Exchange(market.exchanger);
@@ -71,7 +71,7 @@ namespace Host
         // The HUD's drone workshop and personal taxi buttons.
         static void BuildingParts(HudManager hud)
         {
-            Listen(hud.personalTaxiButton.AddComponent<Button>(), hud, nameof(hud.OnCallPersonalTaxiButtonClick));
+            Listen(hud.personalTaxiButton, hud, nameof(hud.OnCallPersonalTaxiButtonClick));
             Button("MinerDroneButton", hud.menuGroup.transform, hud, nameof(hud.OnMinerDroneButtonClick));
         }
 
@@ -108,8 +108,8 @@ namespace Host
         static void UIBankPanel()
         {
             BankPanel bank = Make<BankPanel>("BankPanel");
-            Listen(bank.depositButton.gameObject.AddComponent<Button>(), bank, nameof(bank.OnDepositButtonClick));
-            Listen(bank.withdrawButton.gameObject.AddComponent<Button>(), bank, nameof(bank.OnWithdrawButtonClick));
+            Listen(bank.depositButton.gameObject, bank, nameof(bank.OnDepositButtonClick));
+            Listen(bank.withdrawButton.gameObject, bank, nameof(bank.OnWithdrawButtonClick));
             Under(bank.casherPanel, bank.acceptButton, bank.casherModeText, bank.exchangeSlider, bank.casherBalanceText);
             bank.exchangeSlider.onValueChanged.AddPersistentListener(bank, nameof(bank.OnSliderMove));
             Listen(bank.acceptButton, bank, nameof(bank.OnAcceptButtonClick));
@@ -147,8 +147,8 @@ namespace Host
         static void UIMineDronePanel()
         {
             MineDronePanel drone = Make<MineDronePanel>("MineDronePanel");
-            Listen(drone.purchaseButton.AddComponent<Button>(), drone, nameof(drone.OnPurchaseDroneButtonClick));
-            Listen(drone.upgradeButton.AddComponent<Button>(), drone, nameof(drone.OnDroneUpgradeButtonClick));
+            Listen(drone.purchaseButton, drone, nameof(drone.OnPurchaseDroneButtonClick));
+            Listen(drone.upgradeButton, drone, nameof(drone.OnDroneUpgradeButtonClick));
             foreach (FieldInfo f in typeof(MineDronePanel).GetFields())
             {
                 if (f.FieldType == typeof(Text) && f.Name != nameof(drone.coinAmountText) && f.Name != nameof(drone.progressingText) && f.Name != nameof(drone.resultText))

@@ -130,7 +130,7 @@ namespace Host
         static void StorePanels(GameManager game, Transform canvas)
         {
             BagPanel bag = game.bagPanel;
-            GameObject lockable = SlotTemplate<SlotMineral>("SlotMineralLockable");
+            GameObject lockable = Slot<SlotMineral>("SlotMineralLockable").gameObject;
             Child("Locked", lockable.transform);
 
             BuyPanel buy = game.buyPanel;

@@ -10,15 +10,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // A template with its script, an Image and a Button; Fill gives its alias Text and Image as children.
-        static T Entry<T>(string name) where T : Component
-        {
-            T entry = Prefab<T>(name);
-            entry.gameObject.AddComponent<Image>();
-            entry.gameObject.AddComponent<Button>();
-            return entry;
-        }
-
         static void UIDictionaryPanel()
         {
             DictionaryPanel panel = Make<DictionaryPanel>("DictionaryPanel", null, p =>
@@ -26,8 +17,8 @@ namespace Host
                 p.sortByPriceButton = Button("sortByPriceButton", p.transform, p, nameof(p.OnSortByPriceButtonClick)).gameObject;
                 p.sortByNameButton = Button("sortByNameButton", p.transform, p, nameof(p.OnSortByNameButtonClick)).gameObject;
                 p.sortByLevelButton = Button("sortByLevelButton", p.transform, p, nameof(p.OnSortByLevelButtonClick)).gameObject;
-                p.slotPrefab = Entry<DictionarySlot>("DictionarySlot");
-                p.buttonPrefab = Entry<DictionaryButton>("DictionaryButton");
+                p.slotPrefab = Slot<DictionarySlot>("DictionarySlot");
+                p.buttonPrefab = Slot<DictionaryButton>("DictionaryButton");
             });
             Button(nameof(panel.OnCloseButtonClick), panel.transform, panel, nameof(panel.OnCloseButtonClick));
             foreach (var (title, bar) in new[] { (panel.specTitleText, panel.specBar), (panel.fieldText, panel.fieldBar), (panel.monsterText, panel.monsterBar), (panel.goodsText, panel.goodsBar), (panel.materialsText, panel.materialsBar) })
@@ -83,7 +74,7 @@ namespace Host
             {
                 MineralDicPanel minerals = Make<MineralDicPanel>("MineralDicPanel", m.transform, p =>
                 {
-                    p.mineralImagePrefab = Entry<MineralDic>("MineralDic").gameObject;
+                    p.mineralImagePrefab = Slot<MineralDic>("MineralDic").gameObject;
                     p.allButton = Button("allButton", p.transform, p, nameof(p.OnViewAllMineralButtonClick)).GetComponent<Image>();
                     p.ownButton = Button("ownButton", p.transform, p, nameof(p.OnViewOwnMineralButtonClick)).GetComponent<Image>();
                 });
@@ -93,7 +84,7 @@ namespace Host
                 Button(nameof(minerals.OnDetailViewCloseButtonClick), minerals.detailViewPanel.transform, minerals, nameof(minerals.OnDetailViewCloseButtonClick));
                 Button(nameof(minerals.OnCloseButtonClick), minerals.transform, minerals, nameof(minerals.OnCloseButtonClick));
 
-                MonsterDicPanel monsters = Make<MonsterDicPanel>("MonsterDicPanel", m.transform, p => p.monsterImagePrefab = Entry<MineralDic>("MonsterDic").gameObject);
+                MonsterDicPanel monsters = Make<MonsterDicPanel>("MonsterDicPanel", m.transform, p => p.monsterImagePrefab = Slot<MineralDic>("MonsterDic").gameObject);
                 IntoDetail(monsters.transform, monsters.detailViewPanel.transform);
                 Icons(monsters.outputMinerals, monsters, null);
                 Button(nameof(monsters.OnDetailViewCloseButtonClick), monsters.detailViewPanel.transform, monsters, nameof(monsters.OnDetailViewCloseButtonClick));

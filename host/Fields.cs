@@ -67,8 +67,8 @@ namespace Host
         // The HUD's boss buttons: the escape while a boss is out, the recall once it is gone.
         static void FieldParts(HudManager hud)
         {
-            Listen(hud.stageBossExitHud.AddComponent<Button>(), hud, nameof(hud.OnEscapeBossButtonClick));
-            Listen(hud.stageBossRecall.AddComponent<Button>(), hud, nameof(hud.OnBossRecallHudButtonClick));
+            Listen(hud.stageBossExitHud, hud, nameof(hud.OnEscapeBossButtonClick));
+            Listen(hud.stageBossRecall, hud, nameof(hud.OnBossRecallHudButtonClick));
         }
     }
 }

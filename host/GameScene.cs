@@ -43,12 +43,12 @@ namespace Host
             Fill(game);
             BagPanel bag = game.bagPanel;
             bag.scrollViewTransform.gameObject.AddComponent<GridLayoutGroup>();
-            bag.slotWeaponPrefab = SlotTemplate<SlotWeapon>("SlotWeapon");
-            bag.slotArmorPrefab = SlotTemplate<SlotArmor>("SlotArmor");
-            bag.slotHelmetPrefab = SlotTemplate<SlotHelmet>("SlotHelmet");
-            bag.slotToolPrefab = SlotTemplate<SlotTool>("SlotTool");
-            bag.slotMineralPrefab = SlotTemplate<SlotMineral>("SlotMineral");
-            bag.slotGemPrefab = SlotTemplate<SlotGem>("SlotGem");
+            bag.slotWeaponPrefab = Slot<SlotWeapon>("SlotWeapon").gameObject;
+            bag.slotArmorPrefab = Slot<SlotArmor>("SlotArmor").gameObject;
+            bag.slotHelmetPrefab = Slot<SlotHelmet>("SlotHelmet").gameObject;
+            bag.slotToolPrefab = Slot<SlotTool>("SlotTool").gameObject;
+            bag.slotMineralPrefab = Slot<SlotMineral>("SlotMineral").gameObject;
+            bag.slotGemPrefab = Slot<SlotGem>("SlotGem").gameObject;
             StorePanels(game, canvas.transform);
             MinerDictionaryButton(game.minerBagPanel.transform);
             game.minerBagPanel.SetActive(false);
@@ -108,15 +108,6 @@ namespace Host
                 f.SetValue(game, go);
                 panel.SetValue(game, c);
             }
-        }
-
-        // A slot template: a button with its slot script, whose texts and images are children.
-        static GameObject SlotTemplate<T>(string name) where T : SlotDefault
-        {
-            T slot = Prefab<T>(name);
-            slot.gameObject.AddComponent<Image>();
-            slot.gameObject.AddComponent<Button>();
-            return slot.gameObject;
         }
 
         // A player prefab: agent, animator, collider, hands with tool, gun and sword holders; tag and layer "Player".

@@ -69,25 +69,22 @@ namespace Host
         {
             MinePanel panel = game.minePanel;
             panel.scrollViewTransform.gameObject.AddComponent<GridLayoutGroup>();
-            SlotMine slot = Prefab<SlotMine>("SlotMine");
-            slot.gameObject.AddComponent<Image>();
-            slot.gameObject.AddComponent<Button>();
-            panel.slotMinePrefab = slot.gameObject;
+            panel.slotMinePrefab = Slot<SlotMine>("SlotMine").gameObject;
             panel.mineViewer.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
             panel.mineViewer.enterButton.onClick.AddPersistentListener(panel, nameof(panel.OnMineEnterButtonClick));
             Button(nameof(panel.OnCancelButtonClick), panel.mineViewer.transform, panel, nameof(panel.OnCancelButtonClick));
             Button(nameof(panel.OnBackButtonClick), panel.transform, panel, nameof(panel.OnBackButtonClick));
 
-            hud.stageNextHud.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.OnNextFloorHudClick));
-            hud.stageClearHud.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.StageClearButtonClick));
-            hud.stageRetryHud.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.StageRetryButtonClick));
-            hud.swipeButton.AddComponent<Button>().onClick.AddPersistentListener(hud, nameof(hud.OnSwipeButtonClick));
+            Listen(hud.stageNextHud, hud, nameof(hud.OnNextFloorHudClick));
+            Listen(hud.stageClearHud, hud, nameof(hud.StageClearButtonClick));
+            Listen(hud.stageRetryHud, hud, nameof(hud.StageRetryButtonClick));
+            Listen(hud.swipeButton, hud, nameof(hud.OnSwipeButtonClick));
 
             BossChestPanel chest = game.bossChestPanel;
             chest.chestButton1.onClick.AddPersistentListener(chest, nameof(chest.OnChest1ButtonClick));
             chest.chestButton2.onClick.AddPersistentListener(chest, nameof(chest.OnChest2ButtonClick));
             chest.chestButton3.onClick.AddPersistentListener(chest, nameof(chest.OnChest3ButtonClick));
-            chest.extraChanceButton.AddComponent<Button>().onClick.AddPersistentListener(chest, nameof(chest.OnExtraChanceButtonClick));
+            Listen(chest.extraChanceButton, chest, nameof(chest.OnExtraChanceButtonClick));
             Button(nameof(chest.OnCloseBossChest), chest.transform, chest, nameof(chest.OnCloseBossChest));
 
             foreach (GameObject player in game.players)
@@ -164,18 +161,14 @@ namespace Host
 
         static EnemyBullet EnemyBulletPrefab(string name)
         {
-            EnemyBullet bullet = Prefab<EnemyBullet>(name);
-            bullet.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            bullet.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            EnemyBullet bullet = Missile(Prefab<EnemyBullet>(name));
             bullet.bulletVelocity = 10f;
             return bullet;
         }
 
         static Bullet BulletPrefab(string name)
         {
-            Bullet bullet = Prefab<Bullet>(name);
-            bullet.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            bullet.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            Bullet bullet = Missile(Prefab<Bullet>(name));
             bullet.bulletVelocity = 20f;
             return bullet;
         }

@@ -77,8 +77,8 @@ namespace Host
         static void NpcParts(GameManager game, DialogPanel dialog)
         {
             FactoryPanel factory = game.factoryPanel;
-            Listen(factory.productButton.gameObject.AddComponent<Button>(), factory, nameof(FactoryPanel.SetProductMode));
-            Listen(factory.storageButton.gameObject.AddComponent<Button>(), factory, nameof(FactoryPanel.SetStorageMode));
+            Listen(factory.productButton.gameObject, factory, nameof(FactoryPanel.SetProductMode));
+            Listen(factory.storageButton.gameObject, factory, nameof(FactoryPanel.SetStorageMode));
             Under(factory.productPanel, factory.rateText, factory.stockText, factory.upgradePriceText, factory.upgradeButton);
             Under(factory.storagePanel, factory.storageText, factory.storageBar, factory.collectButton);
             Listen(factory.upgradeButton, factory, nameof(FactoryPanel.OnUpgradeButtonClick));
@@ -117,9 +117,9 @@ namespace Host
                 m.selectedColor = Color.green;
                 m.defaultColor = Color.white;
             });
-            Listen(mission.allButton.gameObject.AddComponent<Button>(), mission, nameof(MissionPanel.OnAllViewButtonClick));
-            Listen(mission.completeButton.gameObject.AddComponent<Button>(), mission, nameof(MissionPanel.OnCompleteViewButtonClick));
-            Listen(mission.incompleteButton.gameObject.AddComponent<Button>(), mission, nameof(MissionPanel.OnIncompleteViewButtonClick));
+            Listen(mission.allButton.gameObject, mission, nameof(MissionPanel.OnAllViewButtonClick));
+            Listen(mission.completeButton.gameObject, mission, nameof(MissionPanel.OnCompleteViewButtonClick));
+            Listen(mission.incompleteButton.gameObject, mission, nameof(MissionPanel.OnIncompleteViewButtonClick));
             Button("BackButton", mission.transform, mission, nameof(MissionPanel.OnBackButtonClick));
         }
     }

@@ -18,8 +18,8 @@ namespace Host
             Dragon dragon = game.dragonPrefab.AddComponent<Dragon>();
             dragon.bulletPrefabs = Missile(Prefab<DragonBullet>("DragonBullet"));
             dragon.bulletPrefabs.bulletVelocity = 10f;
-            Listen(hud.minerDroneHud.AddComponent<Button>(), hud, nameof(hud.OnDroneActivateHudClick));
-            Listen(hud.dragonHud.AddComponent<Button>(), hud, nameof(hud.OnDragonActivateHudClick));
+            Listen(hud.minerDroneHud, hud, nameof(hud.OnDroneActivateHudClick));
+            Listen(hud.dragonHud, hud, nameof(hud.OnDragonActivateHudClick));
             hud.dragonText.text = "ON";
 
             PetBullet bullet = Missile(Prefab<PetBullet>("PetBullet"));
@@ -33,17 +33,15 @@ namespace Host
 
             PetPanel panel = game.petPanel;
             panel.scrollViewTransform.gameObject.AddComponent<GridLayoutGroup>();
-            SlotPet slot = Prefab<SlotPet>("SlotPet");
-            slot.gameObject.AddComponent<Image>();
-            slot.gameObject.AddComponent<Button>();
+            SlotPet slot = Slot<SlotPet>("SlotPet");
             Under(slot.unlockedObject, slot.level, slot.alias, slot.image, slot.party);
             Under(slot.lockedObject, slot.remainBar, slot.remainText);
             panel.slotPetPrefab = slot.gameObject;
             Button("PetButton", hud.menuGroup.transform, game, nameof(game.OpenPetPanel));
             Button(nameof(panel.OnBackButtonClick), panel.transform, panel, nameof(panel.OnBackButtonClick));
             Button(nameof(panel.OnRewardButtonClick), panel.transform, panel, nameof(panel.OnRewardButtonClick));
-            Listen(panel.button1Text.gameObject.AddComponent<Button>(), panel, nameof(panel.OnAcceptButtonClick));
-            Listen(panel.button2Text.gameObject.AddComponent<Button>(), panel, nameof(panel.OnCancelButtonClick));
+            Listen(panel.button1Text.gameObject, panel, nameof(panel.OnAcceptButtonClick));
+            Listen(panel.button2Text.gameObject, panel, nameof(panel.OnCancelButtonClick));
             Under(panel.petViewer, panel.petImage, panel.aliasText, panel.partyText, panel.levelText, panel.detailViewer.transform, panel.upgradeViewer.transform, panel.button1Text, panel.button2Text);
             Under(panel.detailViewer, panel.attr1Obj.transform, panel.attr2Obj.transform, panel.attr3Obj.transform, panel.attr4Obj.transform);
             Under(panel.attr1Obj, panel.attr1AliasText, panel.attr1ValueText);
@@ -58,11 +56,5 @@ namespace Host
         }
 
         // A homing missile: a trigger box carried by a kinematic body.
-        static T Missile<T>(T missile) where T : Component
-        {
-            missile.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            missile.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            return missile;
-        }
     }
 }

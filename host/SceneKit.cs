@@ -85,6 +85,23 @@ namespace Host
             }
         }
 
+        // A tappable template (a slot): its script, an Image and a Button.
+        public static T Slot<T>(string name) where T : Component
+        {
+            T slot = Prefab<T>(name);
+            slot.gameObject.AddComponent<Image>();
+            slot.gameObject.AddComponent<Button>();
+            return slot;
+        }
+
+        // A flying template (a bullet or missile): a trigger box and a kinematic body, so that it meets what it flies into.
+        public static T Missile<T>(T missile) where T : Component
+        {
+            missile.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            missile.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            return missile;
+        }
+
         // A button whose click calls the target's public method, as a persistent listener set in the Inspector.
         public static Button Button(string name, Transform parent, Object target, string method)
         {
@@ -106,6 +123,12 @@ namespace Host
         public static void Listen(Button button, Object target, string method)
         {
             button.onClick.AddPersistentListener(target, method);
+        }
+
+        // Makes the object a button whose click calls the target's method.
+        public static void Listen(GameObject go, Object target, string method)
+        {
+            Listen(go.AddComponent<Button>(), target, method);
         }
 
         public static Text Text(string name, Transform parent, string text = "")

@@ -86,7 +86,7 @@ namespace Host
             Button(nameof(title.OnMinerButtonClick), title.transform, title, nameof(title.OnMinerButtonClick));
             Button(nameof(title.OnExplorerButtonClick), title.transform, title, nameof(title.OnExplorerButtonClick));
             Button(nameof(title.OnSniperButtonClick), title.transform, title, nameof(title.OnSniperButtonClick));
-            title.continueButton.AddComponent<Button>().onClick.AddPersistentListener(title, nameof(title.OnContinueButtonClick));
+            Listen(title.continueButton, title, nameof(title.OnContinueButtonClick));
             Button(nameof(title.OnConfigButtonClick), title.transform, title, nameof(title.OnConfigButtonClick));
 
             InappPanel inapp = Make<InappPanel>("InappPanel", canvas.transform);

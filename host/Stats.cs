@@ -27,7 +27,7 @@ namespace Host
         static void StatsParts(GameManager game, HudManager hud, Transform canvas)
         {
             LevelUpPanel levelUp = Overlay<LevelUpPanel>("LevelUpPanel", canvas);
-            Listen(hud.levelUpFlag.AddComponent<Button>(), levelUp, nameof(levelUp.ShowLevelUpPanel));
+            Listen(hud.levelUpFlag, levelUp, nameof(levelUp.ShowLevelUpPanel));
             Listen(levelUp.hpButton, levelUp, nameof(levelUp.OnHpUpButtonClick));
             Listen(levelUp.strengthButton, levelUp, nameof(levelUp.OnStrengthUpButtonClick));
             Listen(levelUp.defenceButton, levelUp, nameof(levelUp.OnDefenceUpButtonClick));

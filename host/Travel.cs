@@ -39,7 +39,7 @@ namespace Host
             WorldMap(game.worldMapPanel, 0);
             WorldMap(game.marsMapPanel, 1);
             TrainStation(game.trainStationPanel);
-            Listen(hud.worldmapButton.AddComponent<Button>(), hud, nameof(hud.OnWorldMapButtonClick));
+            Listen(hud.worldmapButton, hud, nameof(hud.OnWorldMapButtonClick));
             Button("MyHomeButton", hud.menuGroup.transform, hud, nameof(hud.OnMyHomeButtonClick));
         }
 
@@ -76,7 +76,7 @@ namespace Host
         {
             Under(station.stationPanel, station.countries, station.freeTicketBar.transform, station.buyButton);
             Under(station.freeTicketBar, station.freeTickTimeText);
-            Listen(station.buyButton.gameObject.AddComponent<Button>(), station, nameof(station.OnToggleBuyMode));
+            Listen(station.buyButton.gameObject, station, nameof(station.OnToggleBuyMode));
             Buttons(station, station.stationPanel.transform, nameof(station.ExitTrainStation));
             Under(station.buyPanel, station.stationNameText, station.stationPriceText);
             Buttons(station, station.buyPanel.transform, nameof(station.OnBuyAcceptButtonClick), nameof(station.OnBuyCancelButtonClick));
