@@ -15,7 +15,7 @@ namespace Host
                 string name = row.Name;
                 Add(name, () => Field(name));
             }
-            Add(new DataManager().GetSceneNameFromGate(Gate.MINER_HELL), MinerHell);
+            Add(SceneName(Gate.MINER_HELL), MinerHell);
         }
 
         // A field: the start from its city and the exit back, the holders, a random chest kept below the ground until

@@ -23,10 +23,9 @@ namespace Host
 
         static void RegisterMines()
         {
-            var names = new DataManager();
             foreach (Gate[] pair in MineCities)
             {
-                Add(names.GetSceneNameFromGate(pair[0]), () => Mine(pair[0], pair[1]));
+                Add(SceneName(pair[0]), () => Mine(pair[0], pair[1]));
             }
         }
 

@@ -6,11 +6,16 @@ namespace Host
 {
     public static partial class Scenes
     {
+        // The scene that DataManager names for a gate, asked before any DataManager runs.
+        static string SceneName(Gate gate)
+        {
+            return new DataManager().GetSceneNameFromGate(gate);
+        }
+
         static void RegisterPlaces()
         {
-            var names = new DataManager();
-            Add(names.GetSceneNameFromGate(Gate.TUTORIAL), Tutorial);
-            Add(names.GetSceneNameFromGate(Gate.MY_HOME), MyHome);
+            Add(SceneName(Gate.TUTORIAL), Tutorial);
+            Add(SceneName(Gate.MY_HOME), MyHome);
         }
 
         static void StartingPoint(Gate gate, Vector3 position)
