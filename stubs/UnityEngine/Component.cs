@@ -104,10 +104,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -138,39 +134,9 @@ namespace UnityEngine
             EngineLoop.StopCoroutines(this, c => c.MethodName == methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this, c => true);
-        }
-
         public void Invoke(string methodName, float time)
         {
-            EngineLoop.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.IsInvoking(this, null);
+            EngineLoop.AddInvoke(this, methodName, time);
         }
 
         public static void print(object message)

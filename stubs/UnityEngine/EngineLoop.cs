@@ -36,7 +36,6 @@ namespace UnityEngine
             public MonoBehaviour Target;
             public string Method;
             public float Due;
-            public float Repeat;
         }
 
         // Starts a fresh engine: no objects, no scenes, time zero, PlayerPrefs in the given file.
@@ -592,19 +591,9 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string method, float delay)
         {
-            invokes.Add(new InvokeCall { Target = target, Method = method, Due = now + delay, Repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Any(i => i.Target == target && (method == null || i.Method == method));
+            invokes.Add(new InvokeCall { Target = target, Method = method, Due = now + delay });
         }
 
         static void RunInvokes()
@@ -615,14 +604,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (call.Repeat > 0f)
-                {
-                    call.Due += call.Repeat;
-                }
-                else
-                {
-                    invokes.Remove(call);
-                }
+                invokes.Remove(call);
                 if (!call.Target.destroyed)
                 {
                     Call(call.Target, call.Method);

@@ -178,21 +178,6 @@ namespace UnityEngine
             return EngineLoop.FindGameObject(name);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return EngineLoop.ActiveGameObjects().FirstOrDefault(g => g.tag == tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineLoop.ActiveGameObjects().Where(g => g.tag == tag).ToArray();
-        }
-
         public void SendMessage(string methodName)
         {
             foreach (Component c in components.ToArray())

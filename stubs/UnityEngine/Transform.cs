@@ -116,25 +116,6 @@ namespace UnityEngine
             return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform != null)
-            {
-                parentTransform.children.Remove(this);
-                parentTransform.children.Insert(Math.Min(index, parentTransform.children.Count), this);
-            }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -165,18 +146,6 @@ namespace UnityEngine
             {
                 localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
             }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 forward
@@ -217,25 +186,11 @@ namespace UnityEngine
             localRotation = localRotation * Quaternion.Euler(eulers);
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 direction = worldPosition - position;
-            if (direction.sqrMagnitude > 1e-10f)
-            {
-                rotation = Quaternion.LookRotation(direction);
-            }
-        }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition;
     }
 
     public class UnityException : Exception
