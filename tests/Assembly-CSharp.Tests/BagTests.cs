@@ -26,7 +26,7 @@ namespace Tests
         static GameRun AtHome(params string[] owned)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
             foreach (string name in owned)
             {
                 DataManager.Instance.GetItemData(name).amount = 2;

@@ -5,6 +5,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -14,7 +15,7 @@ namespace Tests
         static GameRun Kingdom(double coin, string built, params (string Name, int Amount)[] items)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
             if (built != null)
             {
                 PlayerPrefs.SetInt(built, 1);
@@ -28,19 +29,9 @@ namespace Tests
             return run;
         }
 
-        static ItemData Item(string name)
-        {
-            return DataManager.Instance.GetItemData(name);
-        }
-
         static double Coin
         {
             get { return DataManager.Instance.playerData.coin; }
-        }
-
-        static bool Loaded(string scene)
-        {
-            return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == scene);
         }
 
         [Fact]

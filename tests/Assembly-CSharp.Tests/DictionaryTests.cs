@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -25,11 +26,6 @@ namespace Tests
         static ItemData Item(string alias)
         {
             return DataManager.Instance.items.First(i => i.itemAlias == alias);
-        }
-
-        static bool Loaded(string scene)
-        {
-            return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == scene);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -10,22 +11,9 @@ namespace Tests
         static GameRun InCity(string city)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3", "tap SceneController.LoadScene " + city, "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
+            run.Do("tap SceneController.LoadScene " + city, "wait 3");
             return run;
-        }
-
-        static int Count(string holder)
-        {
-            return GameObject.Find(holder).transform.childCount;
-        }
-
-        static void Kill(GameRun run, int enemies)
-        {
-            for (int i = 0; i < enemies; i++)
-            {
-                run.Do("tap Enemy.TakeDamage 100000", "wait 0.3");
-            }
-            run.Do("wait 1");
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Host;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Tests
 {
@@ -11,6 +13,40 @@ namespace Tests
     {
         readonly StringBuilder log = new StringBuilder();
         readonly Shell shell;
+
+        // A new miner past the tutorial, at home.
+        public static readonly string[] NewMinerAtHome = { "tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3" };
+
+        public static ItemData Item(string name)
+        {
+            return DataManager.Instance.GetItemData(name);
+        }
+
+        // The loaded scenes' names, in load order.
+        public static string Scenes()
+        {
+            return string.Join(" ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+        }
+
+        public static bool Loaded(string scene)
+        {
+            return Scenes().Split(' ').Contains(scene);
+        }
+
+        public static int Count(string holder)
+        {
+            return GameObject.Find(holder).transform.childCount;
+        }
+
+        // Kills the enemies, as many as given, with hits through Enemy.TakeDamage.
+        public static void Kill(GameRun run, int enemies)
+        {
+            for (int i = 0; i < enemies; i++)
+            {
+                run.Do("tap Enemy.TakeDamage 100000", "wait 0.3");
+            }
+            run.Do("wait 1");
+        }
 
         public GameRun(string prefsPath = null)
         {

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -12,7 +13,7 @@ namespace Tests
         static GameRun EnterMine(int unlocked = 0, int floor = -1)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
             PlayerPrefs.SetInt("unlockedCentralAsiaMine", unlocked);
             DataManager.Instance.playerData.coin = floor > 0 ? 1000 : 0;
             run.Do("tap SceneController.LoadScene CentralAsia", "wait 3");
@@ -36,21 +37,6 @@ namespace Tests
                 Vector3 turned = camera.position - GameManager.Instance.player.transform.position;
                 Assert.Equal(Quaternion.Euler(0f, 90f, 0f) * offset, turned);
             }
-        }
-
-        static int Count(string holder)
-        {
-            return GameObject.Find(holder).transform.childCount;
-        }
-
-        // Kills the enemies, as many as given, with hits through Enemy.TakeDamage.
-        static void Kill(GameRun run, int enemies)
-        {
-            for (int i = 0; i < enemies; i++)
-            {
-                run.Do("tap Enemy.TakeDamage 100000", "wait 0.2");
-            }
-            run.Do("wait 1");
         }
 
         [Fact]

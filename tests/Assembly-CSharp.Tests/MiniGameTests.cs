@@ -4,16 +4,12 @@ using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
     public class MiniGameTests
     {
-        static string Scenes()
-        {
-            return string.Join(" ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
-        }
-
         // A new game in the tutorial, with one CitCoin when the entry costs one.
         static GameRun NewGame(int citCoins = 1)
         {

@@ -6,6 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -15,7 +16,7 @@ namespace Tests
         static GameRun Enter(string place)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
             if (place != null)
             {
                 run.Do("tap SceneController.LoadScene " + place, "wait 3");
@@ -26,11 +27,6 @@ namespace Tests
         static PlayerData Player
         {
             get { return DataManager.Instance.playerData; }
-        }
-
-        static ItemData Item(string name)
-        {
-            return DataManager.Instance.GetItemData(name);
         }
 
         static string T(string key)
@@ -50,11 +46,6 @@ namespace Tests
         {
             run.Do("wait 1");
             return Shell.Find("Canvas/MessageHolder").GetComponentsInChildren<Text>().Any(t => t.text == T(key));
-        }
-
-        static bool Loaded(string scene)
-        {
-            return Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == scene);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace Tests
             using (var first = new GameRun())
             {
                 prefs = first.PrefsPath;
-                first.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+                first.Do(GameRun.NewMinerAtHome);
             }
             var run = new GameRun(prefs);
             foreach (var (key, value) in saved)
@@ -112,7 +112,7 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+                run.Do(GameRun.NewMinerAtHome);
                 run.Do("click HudManager/menuGroup/PetButton", "wait 1", "click PetPanel/OnRewardButtonClick", "click PetPanel/rewardViewer/OnRewardAcceptButtonClick", "wait 0.5");
                 Assert.Contains("Your pets have no present yet.", Messages());
                 PlayerPrefs.SetInt("WolfLevel", 9);

@@ -1,20 +1,11 @@
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
     public class StartTests
     {
-        static string Scenes()
-        {
-            string names = "";
-            for (int i = 0; i < SceneManager.sceneCount; i++)
-            {
-                names += SceneManager.GetSceneAt(i).name + " ";
-            }
-            return names.Trim();
-        }
-
         [Fact]
         public void NewGameShowsTheNewPlayerOnTheHudAndALaterRunContinuesIt()
         {

@@ -2,6 +2,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {

@@ -3,6 +3,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameRun;
 
 namespace Tests
 {
@@ -12,18 +13,14 @@ namespace Tests
         static GameRun Enter(double coin, params (string Name, int Amount)[] items)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3", "tap SceneController.LoadScene CentralAsia", "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
+            run.Do("tap SceneController.LoadScene CentralAsia", "wait 3");
             DataManager.Instance.playerData.coin = coin;
             foreach (var item in items)
             {
                 Item(item.Name).amount = item.Amount;
             }
             return run;
-        }
-
-        static ItemData Item(string name)
-        {
-            return DataManager.Instance.GetItemData(name);
         }
 
         static string[] Slots(string panel)

@@ -16,7 +16,7 @@ namespace Tests
         {
             var run = new GameRun();
             run.Do(beforeNewGame);
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3");
+            run.Do(GameRun.NewMinerAtHome);
             return run;
         }
 
