@@ -36,7 +36,7 @@ namespace Host
                 v.gemViewer = Viewer<ViewerGem>(v.transform, nameof(ViewerGem.OnEquipButtonClick));
                 v.mineralViewer = Viewer<ViewerMineral>(v.transform, null);
             });
-            viewers.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(viewers.gameObject);
             ViewerWeapon weapon = viewers.weaponViewer.GetComponent<ViewerWeapon>();
             weapon.ammoType.transform.SetParent(weapon.bulletSlot.transform, false);
             ViewerGem gem = viewers.gemViewer.GetComponent<ViewerGem>();

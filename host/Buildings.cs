@@ -79,7 +79,7 @@ namespace Host
         static void TitleServices(Transform canvas, TitlePanel title)
         {
             CouponPanel coupon = Make<CouponPanel>("CouponPanel", canvas);
-            coupon.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(coupon.gameObject);
             Button("CouponButton", title.transform, coupon, nameof(coupon.OpenCouponPanel));
             Button("AcceptButton", coupon.transform, coupon, nameof(coupon.OnAcceptButtonClick));
             Button("CancelButton", coupon.transform, coupon, nameof(coupon.OnCancelButtonClick));

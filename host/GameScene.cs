@@ -73,7 +73,7 @@ namespace Host
             NpcParts(game, dialog);
 
             TextManager text = Make<TextManager>("TextManager", canvas.transform);
-            text.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(text.gameObject);
             Button("TextBox", text.transform, text, nameof(text.OnTextBoxClick));
 
             HpBar hpBar = Make<HpBar>("HpBar", canvas.transform);

@@ -69,7 +69,7 @@ namespace Host
             MinePanel panel = game.minePanel;
             panel.scrollViewTransform.gameObject.AddComponent<GridLayoutGroup>();
             panel.slotMinePrefab = Slot<SlotMine>("SlotMine").gameObject;
-            panel.mineViewer.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(panel.mineViewer.gameObject);
             panel.mineViewer.enterButton.onClick.AddPersistentListener(panel, nameof(panel.OnMineEnterButtonClick));
             Button(nameof(panel.OnCancelButtonClick), panel.mineViewer.transform, panel, nameof(panel.OnCancelButtonClick));
             Button(nameof(panel.OnBackButtonClick), panel.transform, panel, nameof(panel.OnBackButtonClick));

@@ -68,8 +68,8 @@ namespace Host
             GameScene();
             GameWater game = Make<GameWater>("GameWater");
             game.gameObject.AddComponent<CanvasGroup>();
-            game.gamePanel.AddComponent<CanvasGroup>().alpha = 0f;
-            game.rewardPanel.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(game.gamePanel);
+            Closed(game.rewardPanel);
             Under(game.gamePanel, game.blockHolder, game.digitCodeText, game.remainTimeText, game.prizeText, game.correctAnim, game.wrongAnim);
             Under(game.rewardPanel, game.rewardText);
             Blocks(game.blockHolder, 9);

@@ -131,6 +131,15 @@ namespace Host
             Listen(go.AddComponent<Button>(), target, method);
         }
 
+        // A CanvasGroup as a panel's own close code leaves it: hidden and taking no taps.
+        public static CanvasGroup Closed(GameObject go)
+        {
+            CanvasGroup group = go.AddComponent<CanvasGroup>();
+            group.alpha = 0f;
+            group.blocksRaycasts = false;
+            return group;
+        }
+
         public static Text Text(string name, Transform parent, string text = "")
         {
             Text t = Child(name, parent).AddComponent<Text>();

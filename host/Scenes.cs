@@ -72,8 +72,8 @@ namespace Host
 
             GameObject canvas = new GameObject("Canvas");
             Config config = Make<Config>("Config", canvas.transform);
-            config.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
-            config.creditsPanel.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(config.gameObject);
+            Closed(config.creditsPanel.gameObject);
             Button(nameof(config.OnSoundToggleButtonClick), config.transform, config, nameof(config.OnSoundToggleButtonClick));
             Button(nameof(config.OnMusicToggleButtonClick), config.transform, config, nameof(config.OnMusicToggleButtonClick));
             Button(nameof(config.OnVibrateToggleButtonClick), config.transform, config, nameof(config.OnVibrateToggleButtonClick));
@@ -90,7 +90,7 @@ namespace Host
             Button(nameof(title.OnConfigButtonClick), title.transform, title, nameof(title.OnConfigButtonClick));
 
             InappPanel inapp = Make<InappPanel>("InappPanel", canvas.transform);
-            inapp.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+            Closed(inapp.gameObject);
             Button("InappButton", title.transform, inapp, nameof(inapp.OpenInappPanel));
             TitleServices(canvas.transform, title);
         }

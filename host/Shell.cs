@@ -136,6 +136,11 @@ namespace Host
             {
                 throw new ArgumentException(path + " is not shown");
             }
+            GameObject cover = Cover(go.transform);
+            if (cover != null)
+            {
+                throw new ArgumentException(path + " is covered by " + cover.name);
+            }
             EngineLoop.Frame(() =>
             {
                 EventSystem.current.SetSelectedGameObject(go);
@@ -170,16 +175,42 @@ namespace Host
             return true;
         }
 
+        // A shown image stretched over its parent (anchors 0 to 1) takes the taps meant for the siblings drawn before it.
+        static GameObject Cover(Transform t)
+        {
+            for (; t.parent != null; t = t.parent)
+            {
+                for (int i = t.GetSiblingIndex() + 1; i < t.parent.childCount; i++)
+                {
+                    GameObject sibling = t.parent.GetChild(i).gameObject;
+                    var rect = (RectTransform)sibling.transform;
+                    if (sibling.activeInHierarchy && sibling.GetComponent<Image>() != null && Shown(sibling.transform)
+                        && rect.anchorMin == Vector2.zero && rect.anchorMax == new Vector2(1f, 1f))
+                    {
+                        return sibling;
+                    }
+                }
+            }
+            return null;
+        }
+
         // The first segment is a root object's name or a component type's name; then child names or indexes.
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
-            GameObject go = EngineLoop.Roots().FirstOrDefault(r => r.name == parts[0] && r.activeInHierarchy);
-            if (go == null)
+            var starts = EngineLoop.Roots().Where(r => r.name == parts[0] && r.activeInHierarchy).ToList();
+            Type type = Game.GetType(parts[0]) ?? typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
+            GameObject typed = type == null ? null : (Object.FindObjectOfType(type) as Component)?.gameObject;
+            if (typed != null)
             {
-                Type type = Game.GetType(parts[0]) ?? typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
-                go = type == null ? null : (Object.FindObjectOfType(type) as Component)?.gameObject;
+                starts.Add(typed);
             }
+            // Any root of that name that holds the rest of the path.
+            return starts.Select(root => Below(root, parts)).FirstOrDefault(go => go != null);
+        }
+
+        static GameObject Below(GameObject go, string[] parts)
+        {
             foreach (string part in parts.Skip(1))
             {
                 if (go == null)
@@ -224,6 +255,11 @@ namespace Host
             if (image != null && image.enabled && image.sprite != null)
             {
                 line += " [" + image.sprite.name + "]";
+            }
+            Animator animator = go.GetComponent<Animator>();
+            if (animator != null && animator.triggers.Count > 0)
+            {
+                line += " (" + animator.triggers[animator.triggers.Count - 1] + ")";
             }
             Slider slider = go.GetComponent<Slider>();
             if (slider != null)

@@ -18,9 +18,7 @@ namespace Host
         static T Overlay<T>(string name, Transform parent) where T : Component
         {
             T panel = Make<T>(name, parent);
-            CanvasGroup group = panel.gameObject.AddComponent<CanvasGroup>();
-            group.alpha = 0f;
-            group.blocksRaycasts = false;
+            Closed(panel.gameObject);
             return panel;
         }
 

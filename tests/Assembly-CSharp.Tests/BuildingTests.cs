@@ -192,7 +192,7 @@ namespace Tests
             using (var run = new GameRun())
             {
                 PlayerPrefs.SetInt("Level", 7);
-                Assert.Contains("[open url] market://details?id=com.example.app", run.Do("click Config/ShareRating/RatingButton"));
+                Assert.Contains("[open url] market://details?id=com.example.app", run.Do("click TitlePanel/OnConfigButtonClick", "click Config/ShareRating/RatingButton"));
                 Assert.Contains("score 7 reported to leaderboard YOUR_LEADERBOARD_ID", run.Do("click Config/ShareRating/OnRankingButtonClick"));
             }
         }

@@ -15,7 +15,7 @@ namespace Tests
         readonly Shell shell;
 
         // A new miner past the tutorial, at home.
-        public static readonly string[] NewMinerAtHome = { "tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnTutorialSkipButtonClick", "wait 3" };
+        public static readonly string[] NewMinerAtHome = { "click TitlePanel/OnMinerButtonClick", "wait 3", "click HudManager/TutorialSkipButton", "wait 3" };
 
         public static ItemData Item(string name)
         {
