@@ -1018,6 +1018,7 @@ public class HudManager : MonoBehaviour
     public void OnTutorialSkipButtonClick()    
     {
         TurnOffTutorialSkipButton();
+        GameManager.isUIOpen = false;
 
         DataManager.Instance.GetItemData("WoodPickax").amount = 1;
 		DataManager.Instance.GetItemData("WoodStick").amount = 1;        

@@ -92,15 +92,17 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    // No network is reached here: every request ends at once with an error.
     public class WWW : CustomYieldInstruction
     {
+        // Stands for the phone's connection: a request completes at once, without error and with no content.
         public WWW(string url)
         {
-            error = "no network: " + url;
         }
 
-        public string error { get; private set; }
+        public string error
+        {
+            get { return null; }
+        }
 
         public override bool keepWaiting
         {

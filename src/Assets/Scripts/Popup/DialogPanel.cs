@@ -796,6 +796,7 @@ public class DialogPanel : MonoBehaviour
 
 	public void OnEventTutorialEquipToolOpenBag()
 	{
+		GameManager.Instance.minerBagPanel.SetActive (true);
 		GameManager.Instance.OpenBagToolPanel ();
 	}
 
@@ -808,6 +809,7 @@ public class DialogPanel : MonoBehaviour
 
 	public void OnEventTutorialEquipSwordOpenBag()
 	{
+		GameManager.Instance.minerBagPanel.SetActive (true);
 		GameManager.Instance.OpenBagSwordPanel ();
 	}
 
@@ -822,6 +824,7 @@ public class DialogPanel : MonoBehaviour
 
 	public void OnEventTutorialLevelUp()
 	{
+		GameManager.Instance.minerBagPanel.SetActive (true);
 		HudManager.Instance.OnStatButtonClick ();
 	}
 

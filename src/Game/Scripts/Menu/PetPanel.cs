@@ -473,12 +473,12 @@ public class PetPanel : MonoBehaviour
         maxLvPetsText.text = cn.ToString();
 
         System.TimeSpan elapsedTime = new System.TimeSpan(GetElapsedTime());
-        elapsedHours = elapsedTime.Hours;
+        elapsedHours = (int)elapsedTime.TotalHours;
         stringBuilder.Length = 0;
         stringBuilder.Append(elapsedHours.ToString("N0"));
         stringBuilder.Append(DataManager.Instance.GetTranslation("Hour"));
         stringBuilder.Append(" (");
-        stringBuilder.Append(elapsedTime.Hours);
+        stringBuilder.Append((int)elapsedTime.TotalHours);
         stringBuilder.Append(":");
         stringBuilder.Append(elapsedTime.Minutes);
         stringBuilder.Append(":");
