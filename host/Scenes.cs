@@ -80,6 +80,11 @@ namespace Host
             Button(nameof(config.OnCameraToggleButtonClick), config.transform, config, nameof(config.OnCameraToggleButtonClick));
             Button(nameof(config.OnQualityToggleButtonClick), config.transform, config, nameof(config.OnQualityToggleButtonClick));
             Button(nameof(config.OnCreditsButtonClick), config.transform, config, nameof(config.OnCreditsButtonClick));
+            Button(nameof(config.OnLanguageButtonClick), config.transform, config, nameof(config.OnLanguageButtonClick));
+            Button(nameof(config.OnDataCenterButtonClick), config.transform, config, nameof(config.OnDataCenterButtonClick));
+            Button(nameof(config.OnCloseButtonClick), config.transform, config, nameof(config.OnCloseButtonClick));
+            CreditsPanel credits = config.creditsPanel;
+            Button(nameof(credits.CloseCreditsPanel), credits.transform, credits, nameof(credits.CloseCreditsPanel));
 
             TitlePanel title = Make<TitlePanel>("TitlePanel", canvas.transform, t => t.config = config);
             Button(nameof(title.OnSoliderButtonClick), title.transform, title, nameof(title.OnSoliderButtonClick));
@@ -92,6 +97,22 @@ namespace Host
             InappPanel inapp = Make<InappPanel>("InappPanel", canvas.transform);
             Closed(inapp.gameObject);
             Button("InappButton", title.transform, inapp, nameof(inapp.OpenInappPanel));
+            foreach (var (button, handler) in new[]
+            {
+                (inapp.bannerButton, nameof(inapp.OnPurchaseBannerButtonClick)), (inapp.taxiRevivalButton, nameof(inapp.OnPurchaseTaxiRevivalButtonClick)),
+                (inapp.passiveCoinExpButton, nameof(inapp.OnPurchasePassiveCoinExpButtonClick)), (inapp.unlimitedRevivalButton, nameof(inapp.OnPurchaseUnlimitedRevivalButtonClick)),
+                (inapp.maxMinerDroneButton, nameof(inapp.OnPurchaseMaxMinerDroneButtonClick)), (inapp.billion5Button, nameof(inapp.OnPurchase5BillionButtonClick)),
+                (inapp.billionButton, nameof(inapp.OnPurchaseBillionButtonClick)), (inapp.halfBillionButton, nameof(inapp.OnPurchaseHalfBillionButtonClick)),
+                (inapp.millionButton, nameof(inapp.OnPurchaseMillionButtonClick)), (inapp.donateButton, nameof(inapp.OnPurchaseDonateButtonClick)),
+                (inapp.donateBeerChipsButton, nameof(inapp.OnPurchaseDonateBeerChipsButtonClick)), (inapp.donateHappyMealButton, nameof(inapp.OnPurchaseDonateHappyMealButtonClick)),
+                (inapp.everydayStatButton, nameof(inapp.OnPurchaseEverydayStatButtonClick)), (inapp.maxDragonButton, nameof(inapp.OnPurchaseMaxDragonButtonClick)),
+            })
+            {
+                Listen(button, inapp, handler);
+            }
+            Under(inapp.inappResultPanel, inapp.messageText);
+            Button(nameof(inapp.OnConfirmButtonClick), inapp.inappResultPanel.transform, inapp, nameof(inapp.OnConfirmButtonClick));
+            Button(nameof(inapp.OnCloseButtonClick), inapp.transform, inapp, nameof(inapp.OnCloseButtonClick));
             TitleServices(canvas.transform, title);
         }
 
@@ -104,8 +125,18 @@ namespace Host
 
         static void DataCenterScene()
         {
-            Make<DataCenterPanel>("DataCenterPanel");
-            Make<TestJson>("TestJson");
+            DataCenterPanel panel = Make<DataCenterPanel>("DataCenterPanel");
+            Listen(panel.loginButtonObj, panel, nameof(panel.OnLoginButtonClick));
+            Listen(panel.uploadButtonObj, panel, nameof(panel.OnUploadToServerButtonClick));
+            Listen(panel.downloadButtonObj, panel, nameof(panel.OnDownloadToLocalButtonClick));
+            Under(panel.alertPanel, panel.alertText);
+            Button(nameof(panel.OnDialogAcceptButtonClick), panel.alertPanel.transform, panel, nameof(panel.OnDialogAcceptButtonClick));
+            Button(nameof(panel.OnDialogCancelButtonClick), panel.alertPanel.transform, panel, nameof(panel.OnDialogCancelButtonClick));
+            Button(nameof(panel.OnExitCloudPanelButtonClick), panel.transform, panel, nameof(panel.OnExitCloudPanelButtonClick));
+
+            TestJson test = Make<TestJson>("TestJson");
+            Button(nameof(test.OnTestButtonClick), test.transform, test, nameof(test.OnTestButtonClick));
+            Button(nameof(test.OnMakeButtonClick), test.transform, test, nameof(test.OnMakeButtonClick));
         }
 
         static void LanguageScene()

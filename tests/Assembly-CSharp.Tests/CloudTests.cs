@@ -7,7 +7,7 @@ namespace Tests
 {
     public class CloudTests
     {
-        const string DataCenter = "tap TitlePanel.OnConfigButtonClick";
+        static readonly string[] DataCenter = { "click TitlePanel/OnConfigButtonClick", "click Config/OnDataCenterButtonClick", "wait 0.1" };
 
         [Fact]
         public void AnUploadedGameDownloadsOnAnotherDeviceAndContinuesThere()
@@ -15,18 +15,20 @@ namespace Tests
             string folder = Directory.CreateTempSubdirectory().FullName;
             using (var run = new GameRun(Path.Combine(folder, "first.json")))
             {
-                run.Do("tap TitlePanel.OnSniperButtonClick", "wait 3");
+                run.Do("click TitlePanel/OnSniperButtonClick", "wait 3");
             }
             using (var run = new GameRun(Path.Combine(folder, "first.json")))
             {
-                run.Do(DataCenter, "tap Config.OnDataCenterButtonClick", "wait 0.1", "tap DataCenterPanel.OnUploadToServerButtonClick", "tap DataCenterPanel.OnDialogAcceptButtonClick");
+                run.Do(DataCenter);
+                run.Do("click DataCenterPanel/uploadButtonObj", "click DataCenterPanel/alertPanel/OnDialogAcceptButtonClick");
                 Assert.Equal(("1", "Sniper"), (run.Text("DataCenterPanel/serverLevelText"), run.Text("DataCenterPanel/serverJobText")));
             }
             using (var run = new GameRun(Path.Combine(folder, "second.json")))
             {
-                run.Do(DataCenter, "tap Config.OnDataCenterButtonClick", "wait 0.1", "tap DataCenterPanel.OnDownloadToLocalButtonClick", "tap DataCenterPanel.OnDialogAcceptButtonClick");
+                run.Do(DataCenter);
+                run.Do("click DataCenterPanel/downloadButtonObj", "click DataCenterPanel/alertPanel/OnDialogAcceptButtonClick");
                 Assert.Equal("Sniper", run.Text("DataCenterPanel/localJobText"));
-                run.Do("key Escape", "wait 0.1", "tap TitlePanel.OnContinueButtonClick", "wait 3", "tap DialogPanel.ShowDialog GAME_MATH");
+                run.Do("click DataCenterPanel/OnExitCloudPanelButtonClick", "wait 0.1", "click TitlePanel/continueButton", "wait 3", "tap DialogPanel.ShowDialog GAME_MATH");
                 Assert.Equal(PlayerType.SNIPER, DataManager.Instance.playerData.characterType);
                 Assert.Equal("GameScene", SceneManager.GetSceneAt(0).name);
                 Assert.DoesNotContain("[exception]", run.Log);
@@ -38,11 +40,11 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do(DataCenter, "tap Config.OnDataCenterButtonClick", "wait 0.1");
+                run.Do(DataCenter);
                 PlayerPrefs.SetString("Money", "1234");
-                run.Do("tap TestJson.OnTestButtonClick");
+                run.Do("click TestJson/OnTestButtonClick");
                 PlayerPrefs.SetString("Money", "0");
-                run.Do("tap TestJson.OnMakeButtonClick");
+                run.Do("click TestJson/OnMakeButtonClick");
                 Assert.Equal("1234", PlayerPrefs.GetString("Money"));
                 Assert.Contains("\"Money\":1234", run.Text("TestJson/messageText"));
             }
