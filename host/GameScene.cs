@@ -6,6 +6,7 @@ using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Host.SceneKit;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -60,6 +61,7 @@ namespace Host
             hud.bombButton = Button("BombButton", hud.transform, hud, nameof(hud.UseBombButtonClick)).gameObject;
             hud.bombButton.SetActive(false);
             Fill(hud);
+            Hud(hud);
             Bag(game, hud);
             MineParts(game, hud);
             BuildingParts(hud);
@@ -84,6 +86,34 @@ namespace Host
 
             StatsParts(game, hud, canvas.transform);
             TravelParts(game, hud);
+        }
+
+        // The HUD's own buttons: the potion and auto play; the toggle menu (menuGroup, hidden while the miner hell's challenge
+        // runs) with its toggle button, the auto-healing switch and the two groups that the toggle opens, closed as HudManager
+        // starts (the tutorial opens them).
+        static void Hud(HudManager hud)
+        {
+            Button(nameof(hud.OnTakePotionButtonClick), hud.transform, hud, nameof(hud.OnTakePotionButtonClick));
+            Under(hud.autoPlayButton, hud.autoPlayText);
+            Listen(hud.autoPlayButton, hud, nameof(hud.OnToggleAutoPlay));
+            Under(hud.menuGroup, hud.toggleMenuButton, hud.autoHealingImage, hud.normalHudGroup.transform, hud.bottomHudGroup.transform);
+            Listen(hud.toggleMenuButton.gameObject, hud, nameof(hud.OnToggleMenuButtonClick));
+            Listen(hud.autoHealingImage.gameObject, hud, nameof(hud.ToggleAds));
+            HandlerButtons(hud.normalHudGroup.transform, hud, nameof(hud.OnMinerOpenButtonClick), nameof(hud.OnMissionPanelOpenClick), nameof(hud.OnDragonButtonClick));
+            Under(hud.bottomHudGroup, hud.dictionaryHud.transform);
+            Listen(hud.dictionaryHud, hud, nameof(hud.OnDictionaryButtonClick));
+            HandlerButtons(hud.bottomHudGroup.transform, hud, nameof(hud.OnExitGameButtonClick));
+            hud.normalHudGroup.SetActive(false);
+            hud.bottomHudGroup.SetActive(false);
+        }
+
+        // A button for each handler of the target, named after it.
+        static void HandlerButtons(Transform parent, Object target, params string[] handlers)
+        {
+            foreach (string handler in handlers)
+            {
+                Button(handler, parent, target, handler);
+            }
         }
 
         // Each GameManager panel: one object (xxxPanelObject) holding its component (xxxPanel), closed until opened.

@@ -7,7 +7,9 @@ namespace Tests
 {
     public class BagTests
     {
-        const string OpenBag = "tap HudManager.OnMinerOpenButtonClick";
+        // The HUD's button that opens the miner's menu, and the menu's buttons.
+        public const string OpenMenu = "click HudManager/menuGroup/normalHudGroup/OnMinerOpenButtonClick";
+        public const string Menu = "click GameManager/minerBagPanel/";
 
         // The shown slots, each as its texts.
         static string[] Slots()
@@ -39,13 +41,13 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3");
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
                 ItemData[] minerals = DataManager.Instance.items.Where(i => i.category == ItemCategory.MINERAL && i.price > 0).Take(4).ToArray();
                 foreach (ItemData mineral in minerals)
                 {
                     mineral.amount = 5;
                 }
-                run.Do(OpenBag, "tap HudManager.OnMineralButtonClick", "tap BagPanel.OnMineralSortByNameButtonClick");
+                run.Do(OpenMenu, Menu + "OnMineralButtonClick", "click BagPanel/mineralMenu/mineralSortNameButton");
                 Assert.Equal(minerals.Select(m => m.itemAlias + " 5").OrderBy(a => a, System.StringComparer.CurrentCulture), Slots());
                 run.Do("click BagPanel/mineralMenu/mineralSortPriceButton");
                 Assert.Equal(minerals.OrderBy(m => m.price).Select(m => m.itemAlias + " 5"), Slots());
@@ -58,7 +60,7 @@ namespace Tests
         {
             using (GameRun run = AtHome("Katana", "IronSword", "Rifle", "Pistol"))
             {
-                run.Do(OpenBag, "tap HudManager.OnBagButtonClick");
+                run.Do(OpenMenu, Menu + "OnBagButtonClick");
                 Assert.Equal(new[] { "Wood Stick Sword Equipped 1", "Iron Sword Sword 2", "Katana Sword 2" }, Slots());
                 run.Do("click BagPanel/equipmentMenu/gunButton");
                 Assert.Equal(new[] { "Pistol Gun 2", "Rifle Gun 2" }, Slots());
@@ -73,9 +75,9 @@ namespace Tests
         {
             using (GameRun run = AtHome("SteelArmor", "Coal"))
             {
-                run.Do(OpenBag, "tap HudManager.OnBagButtonClick", "click BagPanel/equipmentMenu/armorButton", "click BagPanel/scrollViewTransform/0");
+                run.Do(OpenMenu, Menu + "OnBagButtonClick", "click BagPanel/equipmentMenu/armorButton", "click BagPanel/scrollViewTransform/0");
                 Assert.Equal(new[] { "Steel Armor", "", "20", "0", "+60", "10%" }, Texts("SlotViewer/ViewerArmor"));
-                run.Do("click SlotViewer/ViewerArmor/CancelButton", "tap HudManager.OnMineralButtonClick", "click BagPanel/scrollViewTransform/0");
+                run.Do("click SlotViewer/ViewerArmor/CancelButton", Menu + "OnMineralButtonClick", "click BagPanel/scrollViewTransform/0");
                 Assert.Equal(new[] { "Coal", "2", "5", "Briquette(1), Iron Ore(?)" }, Texts("SlotViewer/ViewerMineral"));
                 run.Do("click SlotViewer/ViewerMineral/CancelButton");
                 Assert.Equal(new[] { "SlotViewer" }, Host.Shell.Find("SlotViewer").GetComponentsInChildren<Transform>().Select(t => t.name));
@@ -90,7 +92,7 @@ namespace Tests
                 PlayerData player = DataManager.Instance.playerData;
                 HandsController hands = GameManager.Instance.player.hands;
                 Assert.Equal((11, 7), (player.tMining, player.tDamage));
-                run.Do(OpenBag, "tap HudManager.OnBagButtonClick", "click BagPanel/equipmentMenu/toolButton", "click BagPanel/scrollViewTransform/1", "click SlotViewer/ViewerTool/equipButton");
+                run.Do(OpenMenu, Menu + "OnBagButtonClick", "click BagPanel/equipmentMenu/toolButton", "click BagPanel/scrollViewTransform/1", "click SlotViewer/ViewerTool/equipButton");
                 Assert.Equal(new[] { "Wood Pickax 1", "Drill Equipped 2" }, Slots());
                 run.Do("click SlotViewer/ViewerTool/CancelButton", "click BagPanel/equipmentMenu/gunButton", "click BagPanel/scrollViewTransform/0", "click SlotViewer/ViewerWeapon/equipButton");
                 Assert.Equal((57, 23, "Drill(Clone)", "Rifle(Clone)"), (player.tMining, player.tDamage, hands.equippedTool.name, hands.equippedGun.name));
@@ -107,7 +109,7 @@ namespace Tests
             {
                 run.Do("click HudManager/gunButton");
                 Assert.Equal("Guns Pistol Gun 2", run.Text("BagPanel/title") + " " + string.Join(" ", Slots()));
-                run.Do("click BagPanel/scrollViewTransform/0", "click SlotViewer/ViewerWeapon/equipButton", "key Escape", "key Escape", "key Escape");
+                run.Do("click BagPanel/scrollViewTransform/0", "click SlotViewer/ViewerWeapon/equipButton", "key Escape", "key Escape", Menu + "OnMinerCloseButtonClick");
                 Assert.Equal("Pistol", Host.Shell.Find("HudManager/gunButton/gunSlot").GetComponent<Image>().sprite.name);
                 run.Do("click HudManager/swordButton");
                 Assert.Equal(("WoodStick", "WoodStick(Clone)"), (DataManager.Instance.playerData.weapon, GameManager.Instance.player.hands.equippedSword.name));
@@ -122,7 +124,7 @@ namespace Tests
         {
             using (GameRun run = AtHome())
             {
-                run.Do(OpenBag, "tap HudManager.OnBagButtonClick", "click BagPanel/scrollViewTransform/0", "key Escape");
+                run.Do(OpenMenu, Menu + "OnBagButtonClick", "click BagPanel/scrollViewTransform/0", "key Escape");
                 Assert.Equal((false, true), (Object.FindObjectOfType<SlotViewer>().isViewerOpened, GameManager.Instance.bagPanelObject.activeSelf));
                 run.Do("key Escape");
                 Assert.Equal((false, true), (GameManager.Instance.bagPanelObject.activeSelf, GameManager.Instance.minerBagPanel.activeSelf));

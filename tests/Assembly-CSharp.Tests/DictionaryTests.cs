@@ -33,7 +33,7 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnDictionaryButtonClick", "wait 1");
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3", "click HudManager/menuGroup/bottomHudGroup/dictionaryHud", "wait 1");
                 // A monster's drop leads to Coal, whose melt leads to Iron, dropped by Goblin: each page lists its own links.
                 run.Do("click DictionaryPanel/menuLayout/MenuMonsterButton", "click DictionaryPanel/slotTransform/0", "click DictionaryPanel/goodsSlot/0");
                 Assert.Equal(("Coal", "$5"), (run.Text("DictionaryPanel/objectNameText"), run.Text("DictionaryPanel/object1Text")));
@@ -79,14 +79,14 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnDictionaryButtonClick", "wait 1");
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3", "click HudManager/menuGroup/bottomHudGroup/dictionaryHud", "wait 1");
                 run.Do("click DictionaryPanel/menuLayout/MenuMonsterButton", "click DictionaryPanel/sortByNameButton");
                 var enemies = DataManager.Instance.sheetEnemy.sheets[0].list;
                 Assert.Equal(enemies.Select(e => DataManager.Instance.GetTranslation(e.Name)).OrderBy(a => a, StringComparer.CurrentCulture), Entries("DictionaryPanel/slotTransform"));
                 run.Do("click DictionaryPanel/sortByLevelButton");
                 Assert.Equal(enemies.Select(e => e.Level).OrderBy(l => l), Entries("DictionaryPanel/slotTransform").Select(a => enemies.First(e => DataManager.Instance.GetTranslation(e.Name) == a).Level));
 
-                run.Do("key Escape", "key Escape", "wait 1", "tap HudManager.OnMinerOpenButtonClick", "click GameManager/minerBagPanel/MinerDictionaryButton", "wait 1");
+                run.Do("key Escape", "key Escape", "wait 1", BagTests.OpenMenu, "click GameManager/minerBagPanel/MinerDictionaryButton", "wait 1");
                 run.Do("click MinerDictionaryPanel/OnMonsterDictionaryButtonClick", "wait 0.1");
                 Assert.Equal(enemies.Count, Entries("MonsterDicPanel/scrollViewTransform").Length);
                 run.Do("click MonsterDicPanel/scrollViewTransform/0");
@@ -102,7 +102,7 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnMinerOpenButtonClick", "click GameManager/minerBagPanel/MinerDictionaryButton", "wait 1");
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3", BagTests.OpenMenu, "click GameManager/minerBagPanel/MinerDictionaryButton", "wait 1");
                 Assert.Equal(ByName(i => i.category == ItemCategory.MINERAL), Entries("MineralDicPanel/scrollViewTransform"));
                 run.Do("click MineralDicPanel/scrollViewTransform/" + Array.IndexOf(Entries("MineralDicPanel/scrollViewTransform"), "Coal"));
                 Assert.Equal(("$5", "Bat\n", "Mongolia, Central Asia Mine 1F, Central Asia Mine 2F\n"), (run.Text("MineralDicPanel/detailViewPanel/priceText"), run.Text("MineralDicPanel/detailViewPanel/monsterDropText"), run.Text("MineralDicPanel/detailViewPanel/mineralLocationText")));
@@ -121,7 +121,7 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3", "tap HudManager.OnMinerOpenButtonClick", "click GameManager/minerBagPanel/MinerDictionaryButton", "wait 1");
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3", BagTests.OpenMenu, "click GameManager/minerBagPanel/MinerDictionaryButton", "wait 1");
                 Assert.True(Loaded("UIMinerDictionaryPanel"));
                 run.Do("click MinerDictionaryPanel/OnMonsterDictionaryButtonClick");
                 Assert.Equal((false, true), (Host.Shell.Find("MinerDictionaryPanel/MineralDicPanel").activeSelf, Host.Shell.Find("MinerDictionaryPanel/MonsterDicPanel").activeSelf));

@@ -21,7 +21,7 @@ namespace Tests
             {
                 PlayerPrefs.SetInt(key, value);
             }
-            run.Do("tap TitlePanel.OnContinueButtonClick", "wait 3", "tap SceneController.LoadScene CentralAsia", "wait 3");
+            run.Do("click TitlePanel/continueButton", "wait 3", "tap SceneController.LoadScene CentralAsia", "wait 3");
             run.Do("click CentralAsiaMine", "wait 5", "click MinePanel/scrollViewTransform/0", "click MinePanel/mineViewer/enterButton", "wait 4");
             return run;
         }
@@ -116,12 +116,12 @@ namespace Tests
                 run.Do("click HudManager/menuGroup/PetButton", "wait 1", "click PetPanel/OnRewardButtonClick", "click PetPanel/rewardViewer/OnRewardAcceptButtonClick", "wait 0.5");
                 Assert.Contains("Your pets have no present yet.", Messages());
                 PlayerPrefs.SetInt("WolfLevel", 9);
-                PlayerPrefs.SetString("PetExpRewardTime", System.DateTime.Now.AddHours(-3).Ticks.ToString());
+                PlayerPrefs.SetString("PetExpRewardTime", System.DateTime.Now.AddHours(-26).Ticks.ToString());
                 run.Do("click PetPanel/rewardViewer/OnRewardCancelButtonClick", "click PetPanel/OnRewardButtonClick");
-                Assert.Equal(("1", "15"), (run.Text("PetPanel/rewardViewer/maxLvPetsText"), run.Text("PetPanel/rewardViewer/totalExpRewardsText")));
-                Assert.StartsWith("3h (3:0:", run.Text("PetPanel/rewardViewer/timeBonusText"));
+                Assert.Equal(("1", "130"), (run.Text("PetPanel/rewardViewer/maxLvPetsText"), run.Text("PetPanel/rewardViewer/totalExpRewardsText")));
+                Assert.StartsWith("26h (26:0:", run.Text("PetPanel/rewardViewer/timeBonusText"));
                 run.Do("click PetPanel/rewardViewer/OnRewardAcceptButtonClick", "click PetPanel/OnBackButtonClick", "wait 0.5");
-                Assert.Equal("15/50", run.Text("HudManager/expText"));
+                Assert.Equal("30/100", run.Text("HudManager/expText"));
                 Assert.False(GameManager.isPaused);
                 Assert.DoesNotContain("[exception]", run.Log);
                 Assert.DoesNotContain("error:", run.Log);

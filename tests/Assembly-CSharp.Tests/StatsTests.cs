@@ -16,7 +16,7 @@ namespace Tests
         static GameRun NewMiner()
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3");
+            run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
             return run;
         }
 
@@ -51,7 +51,7 @@ namespace Tests
             using (GameRun run = NewMiner())
             {
                 const string slider = "StatPanel/quickSliderObject/sliderStatPanel/";
-                run.Do("tap GameManager.GainExp 60", "tap HudManager.OnMinerOpenButtonClick", "tap HudManager.OnStatButtonClick");
+                run.Do("tap GameManager.GainExp 60", BagTests.OpenMenu, BagTests.Menu + "OnStatButtonClick");
                 run.Do("click StatPanel/strengthButton", "click " + slider + "IncreaseButton", "click " + slider + "IncreaseButton");
                 Assert.Equal("6", run.Text(slider + "currentStatText"));
                 run.Do("click " + slider + "confirmButton");
@@ -67,7 +67,7 @@ namespace Tests
         {
             using (GameRun run = NewMiner())
             {
-                run.Do("tap GameManager.GainExp 60", "tap LevelUpPanel.OnStrengthUpButtonClick", "tap LevelUpPanel.OnHpUpButtonClick");
+                run.Do("tap GameManager.GainExp 60", "click HudManager/levelUpFlag", "click LevelUpPanel/strengthButton", "click LevelUpPanel/hpButton");
                 run.Do("tap DialogPanel.ShowDialog RESET_STAT_DEVELOPER", "click DialogPanel/AcceptButton", "wait 1", "click ResetStatPanel/introPanel/AcceptButton");
                 for (int i = 0; i < 5; i++)
                 {
@@ -77,11 +77,11 @@ namespace Tests
                 Assert.True(Active("HudManager/levelUpFlag"));
                 run.Do("click ResetStatPanel/resultPanel/CompleteButton");
                 Assert.StartsWith("You can reset your stats again in\n2d 23h", run.Text("ResetStatPanel/homeworkPanel/nextAvaliableText"));
-                run.Do("click ResetStatPanel/homeworkPanel/BackButton", "wait 1", "tap DialogPanel.OnOpenResetPanel", "wait 1");
+                run.Do("click ResetStatPanel/homeworkPanel/BackButton", "wait 1", "tap DialogPanel.ShowDialog RESET_STAT_DEVELOPER", "click DialogPanel/AcceptButton", "wait 1");
                 Assert.True(Active("ResetStatPanel/homeworkPanel"));
                 Assert.False(Active("ResetStatPanel/introPanel"));
 
-                run.Do("click ResetStatPanel/homeworkPanel/BackButton", "wait 1", "tap HudManager.OnUnlimitedRevivalButtonClick");
+                run.Do("click ResetStatPanel/homeworkPanel/BackButton", "wait 1", BagTests.OpenMenu, BagTests.Menu + "OnUnlimitedRevivalButtonClick");
                 Assert.Equal("This needs the unlimited revival package.", run.Text("DialogPanel/messageText"));
                 Assert.False(GameManager.Instance.unlimitedRevivalPanel.activeSelf);
                 Assert.DoesNotContain("[exception]", run.Log);
@@ -101,7 +101,7 @@ namespace Tests
                 Assert.False(Shell.Find("ResetCharacterPanel/selectorPanel/minerButton").GetComponent<UnityEngine.UI.Button>().interactable);
                 run.Do("click ResetCharacterPanel/selectorPanel/sniperButton", "click ResetCharacterPanel/dialogPanel/YesButton", "click ResetCharacterPanel/resultPanel/CompleteButton", "wait 1");
                 Assert.Equal(("MainScene", (int)PlayerType.SNIPER), (SceneManager.GetActiveScene().name, PlayerPrefs.GetInt("CharacterType")));
-                run.Do("tap TitlePanel.OnContinueButtonClick", "wait 3", "tap PanelController.LoadScene UIResetCharacterPanel", "wait 1");
+                run.Do("click TitlePanel/continueButton", "wait 3", "tap PanelController.LoadScene UIResetCharacterPanel", "wait 1");
                 Assert.Equal(PlayerType.SNIPER, Player.characterType);
                 Assert.True(Active("ResetCharacterPanel/homeworkPanel"));
                 Assert.DoesNotContain("[exception]", run.Log);
@@ -114,7 +114,7 @@ namespace Tests
             using (GameRun run = NewMiner())
             {
                 Player.hp = 20;
-                run.Do("tap HudManager.OnTakePotionButtonClick", "wait 0.2");
+                run.Do("click HudManager/OnTakePotionButtonClick", "wait 0.2");
                 Assert.Equal(("70/100", "8"), (run.Text("HudManager/hpText"), run.Text("HudManager/remainPotionText")));
                 Player.hp = 20;
                 GameManager.Instance.DropHealthPotion(null, GameManager.Instance.player.transform.position);
@@ -122,8 +122,24 @@ namespace Tests
                 Assert.Equal("70/100", run.Text("HudManager/hpText"));
                 Assert.Null(Object.FindObjectOfType<HealthPotion>());
                 Player.remainPotion = 0;
-                run.Do("tap HudManager.OnTakePotionButtonClick", "click DialogPanel/AcceptButton", "wait 0.2");
+                run.Do("click HudManager/OnTakePotionButtonClick", "click DialogPanel/AcceptButton", "wait 0.2");
                 Assert.Equal(("9", 9), (run.Text("HudManager/remainPotionText"), PlayerPrefs.GetInt("PlayerPotion")));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
+        public void TheHudsMenuButtonFoldsItsGroupsAndItsAutoHealingSwitchHealsOverTimeUntilTheMenuIsDisabled()
+        {
+            using (GameRun run = NewMiner())
+            {
+                Player.hp = 50;
+                run.Do("click HudManager/menuGroup/toggleMenuButton", "click HudManager/menuGroup/autoHealingImage", "wait 3");
+                Assert.True(Player.hp > 50 && !Active("HudManager/menuGroup/normalHudGroup"));
+                run.Do("tap HudManager.OnDisableToggleMenu");
+                int hp = Player.hp;
+                run.Do("wait 3");
+                Assert.Equal((hp, 0, false), (Player.hp, PlayerPrefs.GetInt("AdmobBanner"), Active("HudManager/menuGroup")));
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
