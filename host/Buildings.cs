@@ -33,7 +33,11 @@ namespace Host
                 }
             });
             Exchange(market.exchanger);
+            // The wait panel is drawn over the stock slots and takes their taps while the market waits.
             Under(market.mineralNextTimePanel, market.nextAvaliableText);
+            market.mineralNextTimePanel.AddComponent<Image>();
+            var wait = (RectTransform)market.mineralNextTimePanel.transform;
+            (wait.anchorMin, wait.anchorMax) = (Vector2.zero, new Vector2(1f, 1f));
             Under(market.dialogPanel, market.citCoinAmountText, market.acceptButton);
             Listen(market.acceptButton, market, nameof(market.OnRefreshAcceptButtonClick));
             Button("CancelButton", market.dialogPanel.transform, market, nameof(market.OnRefreshCancelButtonClick));
@@ -60,11 +64,9 @@ namespace Host
             Under(donation.rewardPanel, donation.scrollViewTransform);
             Button("BackButton", donation.rewardPanel.transform, donation, nameof(donation.OnCancelButtonClick));
             Under(donation.dialogPanel, donation.donateText, donation.amountText, donation.maxText, donation.exchangeSlider, donation.confirmButton, donation.cancelButton);
-            donation.exchangeSlider.onValueChanged.AddPersistentListener(donation, nameof(donation.OnSliderMove));
             Listen(donation.confirmButton, donation, nameof(donation.OnConfirmButtonClick));
             Listen(donation.cancelButton, donation, nameof(donation.OnCancelButtonClick));
-            Button("IncreaseButton", donation.dialogPanel.transform, donation, nameof(donation.OnIncreaseButtonClick));
-            Button("DecreaseButton", donation.dialogPanel.transform, donation, nameof(donation.OnDecreaseButtonClick));
+            Amount(donation, donation.exchangeSlider, donation.dialogPanel.transform, null);
             Button("ExitButton", donation.transform, donation, nameof(donation.OnExitButtonClick));
         }
 
@@ -111,11 +113,8 @@ namespace Host
             Listen(bank.depositButton.gameObject, bank, nameof(bank.OnDepositButtonClick));
             Listen(bank.withdrawButton.gameObject, bank, nameof(bank.OnWithdrawButtonClick));
             Under(bank.casherPanel, bank.acceptButton, bank.casherModeText, bank.exchangeSlider, bank.casherBalanceText);
-            bank.exchangeSlider.onValueChanged.AddPersistentListener(bank, nameof(bank.OnSliderMove));
             Listen(bank.acceptButton, bank, nameof(bank.OnAcceptButtonClick));
-            Button("IncreaseButton", bank.casherPanel.transform, bank, nameof(bank.OnIncreaseButtonClick));
-            Button("DecreaseButton", bank.casherPanel.transform, bank, nameof(bank.OnDecreaseButtonClick));
-            Button("CancelButton", bank.casherPanel.transform, bank, nameof(bank.OnCancelButtonClick));
+            Amount(bank, bank.exchangeSlider, bank.casherPanel.transform, bank.casherPanel.transform);
             Button("ExitButton", bank.transform, bank, nameof(bank.OnExitButtonClick));
         }
 
@@ -149,6 +148,7 @@ namespace Host
             MineDronePanel drone = Make<MineDronePanel>("MineDronePanel");
             Listen(drone.purchaseButton, drone, nameof(drone.OnPurchaseDroneButtonClick));
             Listen(drone.upgradeButton, drone, nameof(drone.OnDroneUpgradeButtonClick));
+            drone.upgradeButton.SetActive(false);
             foreach (FieldInfo f in typeof(MineDronePanel).GetFields())
             {
                 if (f.FieldType == typeof(Text) && f.Name != nameof(drone.coinAmountText) && f.Name != nameof(drone.progressingText) && f.Name != nameof(drone.resultText))

@@ -124,9 +124,11 @@ namespace Host
         {
             panel.gameObject.AddComponent<CanvasGroup>();
             accept(panel).onClick.AddPersistentListener(panel, handler);
+            Button("BackButton", panel.transform, panel, "OnBackButtonClick");
         }
 
-        // The game scene's store panels: slot templates, the viewers' CanvasGroups, and the viewers' own buttons.
+        // The game scene's store panels: slot templates, the viewers' CanvasGroups (closed), the viewers' own buttons, the
+        // panels' tabs, lock, sell-all and melt-all buttons with their warnings, and their back buttons.
         static void StorePanels(GameManager game, Transform canvas)
         {
             BagPanel bag = game.bagPanel;
@@ -138,26 +140,42 @@ namespace Host
             buy.slotWeaponPrefab = bag.slotWeaponPrefab;
             buy.slotArmorPrefab = bag.slotArmorPrefab;
             buy.slotToolPrefab = bag.slotToolPrefab;
-            buy.buyViewer.AddComponent<CanvasGroup>();
+            Closed(buy.buyViewer);
+            Button("CloseButton", buy.buyViewer.transform, buy, nameof(BuyPanel.OnBuyViewerCloseButtonClick));
             Listen(buy.buyingViewer.buyButton, buy.buyingViewer, nameof(ViewerBuy.OnBuyConfirmButtonClick));
             Under(buy.buyingViewer.progress, buy.buyingViewer.progressingText, buy.buyingViewer.progressBar);
+            Button("BackButton", buy.transform, buy, nameof(BuyPanel.OnBackButtonClick));
 
             SellPanel sell = game.sellPanel;
             Grid(sell.scrollViewTransform);
             sell.slotMineralPrefab = lockable;
-            sell.sellViewer.AddComponent<CanvasGroup>();
+            Closed(sell.sellViewer);
+            Button("CloseButton", sell.sellViewer.transform, sell, nameof(SellPanel.OnSellViewerCloseButtonClick));
             Listen(sell.mineralViewer.acceptButton, sell, nameof(SellPanel.OnSellButtonClick));
             Exchange(sell.exchangeViewer);
+            CancelButtons(sell.mineralViewer);
             sell.mineralViewer.gameObject.SetActive(false);
+            Listen(sell.lockButton.gameObject, sell, nameof(SellPanel.OnToggleLockedMode));
+            Listen(sell.sellAllButton.gameObject, sell, nameof(SellPanel.OnSellAllButtonClick));
+            Buttons(sell, sell.sellWarningViewer.transform, nameof(SellPanel.OnAcceptSellAllMinerals), nameof(SellPanel.OnCancelSellAllMinerals));
+            Button("BackButton", sell.transform, sell, nameof(SellPanel.OnBackButtonClick));
 
             MeltingPanel melt = game.meltingPanel;
             Grid(melt.scrollViewTransform);
             melt.slotMineralPrefab = lockable;
-            melt.meltViewer.AddComponent<CanvasGroup>();
+            Closed(melt.meltViewer);
+            Button("CloseButton", melt.meltViewer.transform, melt, nameof(MeltingPanel.OnMeltViewerCloseButtonClick));
             Listen(melt.mineralViewer.acceptButton, melt, nameof(MeltingPanel.OnMeltButtonClick));
             Exchange(melt.exchangeViewer);
+            CancelButtons(melt.mineralViewer);
             melt.mineralViewer.gameObject.SetActive(false);
+            Listen(melt.allViewButton.gameObject, melt, nameof(MeltingPanel.SetAllItemViewMode));
+            Listen(melt.meltableViewButton.gameObject, melt, nameof(MeltingPanel.SetMeltableItemViewMode));
+            Listen(melt.lockButton.gameObject, melt, nameof(MeltingPanel.OnToggleLockedMode));
+            Button(nameof(MeltingPanel.OnMeltAllItemButtonClick), melt.transform, melt, nameof(MeltingPanel.OnMeltAllItemButtonClick));
+            Buttons(melt, melt.meltAllPanel.transform, nameof(MeltingPanel.OnMeltAllConfirmButtonClick), nameof(MeltingPanel.OnMeltAllCancelButtonClikc));
             melt.meltAllPanel.SetActive(false);
+            Button("BackButton", melt.transform, melt, nameof(MeltingPanel.OnBackButtonClick));
 
             CrafterPanel craft = game.craftPanel;
             Grid(craft.scrollViewTransform);
@@ -166,12 +184,18 @@ namespace Host
             craft.slotHelmetPrefab = bag.slotHelmetPrefab;
             craft.slotToolPrefab = bag.slotToolPrefab;
             craft.slotMineralPrefab = bag.slotMineralPrefab;
-            craft.equipmentViewer.AddComponent<CanvasGroup>();
+            Closed(craft.equipmentViewer);
+            Button("CloseButton", craft.equipmentViewer.transform, craft, nameof(CrafterPanel.OnEquipmentCloseButtonClick));
             Listen(craft.craftingViewer.craftButton, craft.craftingViewer, nameof(ViewerCraft.OnCraftConfirmButtonClick));
+            Button(nameof(CrafterPanel.OnViewButtonClick), craft.craftingViewer.craftMenuBar.transform, craft, nameof(CrafterPanel.OnViewButtonClick));
             Under(craft.craftingViewer.progress, craft.craftingViewer.progressingText, craft.craftingViewer.progressBar);
             craft.craftingViewer.exchangeViewer.transform.SetParent(craft.transform, false);
             Exchange(craft.craftingViewer.exchangeViewer);
+            CancelButtons(craft.weaponViewer, craft.armorViewer, craft.helmetViewer, craft.toolViewer, craft.mineralViewer);
             Hide(craft.weaponViewer, craft.armorViewer, craft.helmetViewer, craft.toolViewer, craft.mineralViewer);
+            Listen(craft.allViewButton.gameObject, craft, nameof(CrafterPanel.SetAllItemViewMode));
+            Listen(craft.craftableViewButton.gameObject, craft, nameof(CrafterPanel.SetCraftableItemViewMode));
+            Button("BackButton", craft.transform, craft, nameof(CrafterPanel.OnBackButtonClick));
 
             RecyclePanel recycle = game.recyclePanel;
             Grid(recycle.scrollViewTransform);
@@ -179,16 +203,25 @@ namespace Host
             recycle.slotArmorPrefab = bag.slotArmorPrefab;
             recycle.slotToolPrefab = bag.slotToolPrefab;
             recycle.slotHelmetPrefab = bag.slotHelmetPrefab;
-            recycle.equipmentViewer.AddComponent<CanvasGroup>();
+            Closed(recycle.equipmentViewer);
+            Button("CloseButton", recycle.equipmentViewer.transform, recycle, nameof(RecyclePanel.OnEquipmentCloseButtonClick));
             ViewerRecycle recycler = recycle.recycleViewer;
             Object.Destroy(recycler.recycleExchanger.gameObject);
             Object.Destroy(recycler.recyclePanel);
             recycler.recycleExchanger = recycle.reycleExchanger;
             recycler.recyclePanel = recycle.reycleExchanger.gameObject;
             Listen(recycler.sellButton, recycler, nameof(ViewerRecycle.OnRecycleConfirmButtonClick));
+            Button(nameof(RecyclePanel.OnViewButtonClick), recycler.transform, recycle, nameof(RecyclePanel.OnViewButtonClick));
             Listen(recycle.reycleExchanger.confirmButton, recycle.reycleExchanger, nameof(RecycleExchanger.OnConfirmButtonClick));
             Under(recycle.reycleExchanger.progress, recycle.reycleExchanger.progressingText, recycle.reycleExchanger.progressBar);
+            Amount(recycle.reycleExchanger, recycle.reycleExchanger.exchangeSlider, recycle.reycleExchanger.information.transform, recycle.reycleExchanger.transform);
+            CancelButtons(recycle.weaponViewer, recycle.armorViewer, recycle.helmetViewer, recycle.toolViewer);
             Hide(recycle.weaponViewer, recycle.armorViewer, recycle.helmetViewer, recycle.toolViewer, recycler, recycle.reycleExchanger);
+            Listen(recycle.weaponViewButton.gameObject, recycle, nameof(RecyclePanel.OnWeaponViewModeButtonClick));
+            Listen(recycle.armorViewButton.gameObject, recycle, nameof(RecyclePanel.OnArmorViewModeButtonClick));
+            Listen(recycle.toolViewButton.gameObject, recycle, nameof(RecyclePanel.OnToolViewModeButtonClick));
+            Listen(recycle.helmetViewButton.gameObject, recycle, nameof(RecyclePanel.OnHelmetViewModeButtonClick));
+            Button("BackButton", recycle.transform, recycle, nameof(RecyclePanel.OnBackButtonClick));
 
             Make<CoinViewer>("CoinViewer", canvas);
         }
@@ -202,7 +235,30 @@ namespace Host
         {
             Listen(exchange.confirmButton, exchange, nameof(ViewerExchange.OnConfirmButtonClick));
             Under(exchange.progress, exchange.progressingText, exchange.progressBar);
+            Amount(exchange, exchange.exchangeSlider, exchange.information.transform, exchange.transform);
             exchange.gameObject.SetActive(false);
+        }
+
+        // An amount chooser: its slider's change, the increase and decrease buttons, and its cancel button (none if no
+        // parent is given, where the panel has a cancel button of its own).
+        static void Amount(MonoBehaviour exchanger, Slider slider, Transform steps, Transform cancel)
+        {
+            slider.onValueChanged.AddPersistentListener(exchanger, "OnSliderMove");
+            Button("IncreaseButton", steps, exchanger, "OnIncreaseButtonClick");
+            Button("DecreaseButton", steps, exchanger, "OnDecreaseButtonClick");
+            if (cancel != null)
+            {
+                Button("CancelButton", cancel, exchanger, "OnCancelButtonClick");
+            }
+        }
+
+        // The item viewers of a store, each with a cancel button back to the store's own viewer.
+        static void CancelButtons(params Component[] viewers)
+        {
+            foreach (Component viewer in viewers)
+            {
+                Button("CancelButton", viewer.transform, viewer, "OnCancelButtonClick");
+            }
         }
 
         // The progress texts and bars belong to their progress object, which the viewers show and hide.

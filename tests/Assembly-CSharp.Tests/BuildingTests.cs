@@ -85,16 +85,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheStockMarketSellsMineralsAtItsPricesThenWaitsForItsNextTime()
+        public void TheStockMarketSellsMineralsAtItsPricesThenTakesNoOrderUntilItsNextTime()
         {
             using (GameRun run = Kingdom(100000000, "MineralStockMarket"))
             {
                 run.Do("click MineralStockMarket", "wait 5", "click BuildingPanel/acceptButton", "click MineralMarketPanel/Slot1");
                 MineralMarketSlot slot = Shell.Find("MineralMarketPanel/Slot1").GetComponent<MineralMarketSlot>();
                 int amount = slot.itemData.amount;
-                run.Do("tap ViewerExchange.OnIncreaseButtonClick", "tap ViewerExchange.OnIncreaseButtonClick", "click MineralMarketPanel/exchanger/confirmButton", "wait 3");
+                string increase = "click MineralMarketPanel/exchanger/information/IncreaseButton";
+                run.Do(increase, increase, "click MineralMarketPanel/exchanger/confirmButton", "wait 3");
                 Assert.Equal((100000000d - 2 * slot.buyPrice, amount + 2), (Coin, slot.itemData.amount));
                 Assert.StartsWith("The market opens again in\n9m", run.Text("MineralMarketPanel/mineralNextTimePanel/nextAvaliableText"));
+                Assert.Contains("covered by mineralNextTimePanel", run.Do("click MineralMarketPanel/Slot1", increase, "click MineralMarketPanel/exchanger/confirmButton", "wait 3"));
+                Assert.Equal((100000000d - 2 * slot.buyPrice, amount + 2), (Coin, slot.itemData.amount));
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
@@ -158,11 +161,12 @@ namespace Tests
         {
             using (GameRun run = Kingdom(530000, null))
             {
-                run.Do("click MINER_DRONE_PANEL", "wait 5", "click MineDronePanel/purchaseButton");
+                Assert.Contains("MineDronePanel/upgradeButton is not shown", run.Do("click MINER_DRONE_PANEL", "wait 5", "click MineDronePanel/upgradeButton"));
+                run.Do("click MineDronePanel/purchaseButton");
                 Assert.Equal((30000d, 1, "$30,000"), (Coin, PlayerPrefs.GetInt("MinerDroneOwn"), run.Text("MineDronePanel/upgradePanel/upgradePriceText")));
                 run.Do("click MineDronePanel/upgradeButton", "wait 3", "click MineDronePanel/resultPanel/ResultButton");
                 Assert.Equal((0d, 2, "2"), (Coin, PlayerPrefs.GetInt("MinerDroneLevel"), run.Text("MineDronePanel/upgradePanel/levelText")));
-                run.Do("click MineDronePanel/BackButton", "wait 1", "tap HudManager.OnMinerDroneButtonClick", "wait 2");
+                run.Do("click MineDronePanel/BackButton", "wait 1", "click HudManager/menuGroup/MinerDroneButton", "wait 2");
                 Assert.True(Shell.Find("MineDronePanel/upgradePanel").activeSelf);
                 Assert.DoesNotContain("[exception]", run.Log);
             }

@@ -145,10 +145,10 @@ namespace Tests
         {
             using (var run = new GameRun())
             {
-                run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3");
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
                 for (int i = 0; i < 7; i++)
                 {
-                    run.Do("tap Tutorial.OnNextButtonClick");
+                    run.Do("click Tutorial/introPanel/NextButton");
                 }
                 Item("WoodPickax").amount = 0;
                 Item("WoodStick").amount = 0;
@@ -156,8 +156,8 @@ namespace Tests
                 run.Do("click DialogPanel/AcceptButton");
                 Assert.Equal(T("TutorialDialogEquipTool"), Talk(run, "TutorialNpcTool"));
                 run.Do("click DialogPanel/AcceptButton");
-                Assert.True(GameManager.Instance.bagPanelObject.activeSelf);
-                run.Do("tap BagPanel.OnBackButtonClick");
+                Assert.True(GameManager.Instance.bagPanelObject.activeInHierarchy);
+                run.Do("click BagPanel/BackButton");
                 Assert.Equal(T("TutorialDialogGiveSword"), Talk(run, "TutorialNpcSword"));
                 run.Do("click DialogPanel/AcceptButton");
                 Assert.Equal((1, 1), (Item("WoodPickax").amount, Item("WoodStick").amount));
@@ -165,7 +165,7 @@ namespace Tests
                 run.Do("click DialogPanel/CancelButton");
                 Assert.Equal(T("TutorialNpcLevelUpText"), Talk(run, "TutorialNpcLevelUp"));
                 run.Do("click DialogPanel/AcceptButton");
-                Assert.True(GameManager.Instance.statPanelObject.activeSelf);
+                Assert.True(GameManager.Instance.statPanelObject.activeInHierarchy);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
@@ -179,7 +179,7 @@ namespace Tests
                 run.Do("click CentralAsiaHaystack", "wait 6");
                 Assert.False(Shell.Find("QuestPanel/acceptButton").activeSelf);
                 Item("Coal").amount = 20;
-                run.Do("tap QuestPanel.OnBackButtonClick", "click CentralAsiaHaystack", "wait 6", "click QuestPanel/acceptButton");
+                run.Do("click QuestPanel/BackButton", "click CentralAsiaHaystack", "wait 6", "click QuestPanel/acceptButton");
                 Assert.Equal((0, 500d, 1, 1), (Item("Coal").amount, Player.coin, Item("IronPickax").amount, PlayerPrefs.GetInt("CentralAsiaHaystack")));
                 run.Do("click CentralAsiaHaystack", "wait 6");
                 Assert.Equal(T("CentralAsiaHaystackComplete"), run.Text("QuestPanel/contextText"));
@@ -240,8 +240,8 @@ namespace Tests
                 {
                     using (var run = new GameRun())
                     {
-                        run.Do("tap TitlePanel.OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "tap LanguagePanel.OnKoreanButtonClick", "key Escape", "wait 0.1");
-                        run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3");
+                        run.Do("click TitlePanel/OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "click LanguagePanel/OnKoreanButtonClick", "key Escape", "wait 0.1");
+                        run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
                         Assert.Equal(("확인", "취소"), (run.Text("DialogPanel/AcceptButton/Label"), run.Text("DialogPanel/CancelButton/Label")));
                         Assert.Equal(paid, DialogPanel.Instance.isOpened);
                         if (paid)
