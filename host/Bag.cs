@@ -27,7 +27,7 @@ namespace Host
             Tab(bag.bulletButton, bag.mineralMenu, bag, nameof(bag.OnBulletSlotClick));
             Button("BackButton", bag.transform, bag, nameof(bag.OnBackButtonClick));
             // The miner's menu: the bag, minerals and stats tabs, the factory PDA, the unlimited revival and the close button.
-            HandlerButtons(game.minerBagPanel.transform, hud, nameof(hud.OnBagButtonClick), nameof(hud.OnMineralButtonClick), nameof(hud.OnStatButtonClick),
+            Buttons(hud, game.minerBagPanel.transform, nameof(hud.OnBagButtonClick), nameof(hud.OnMineralButtonClick), nameof(hud.OnStatButtonClick),
                 nameof(hud.OnFactoryManagerPDAButtonClick), nameof(hud.OnUnlimitedRevivalButtonClick), nameof(hud.OnMinerCloseButtonClick));
 
             SlotViewer viewers = Make<SlotViewer>("SlotViewer", bag.transform, v =>

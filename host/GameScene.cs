@@ -99,21 +99,12 @@ namespace Host
             Under(hud.menuGroup, hud.toggleMenuButton, hud.autoHealingImage, hud.normalHudGroup.transform, hud.bottomHudGroup.transform);
             Listen(hud.toggleMenuButton.gameObject, hud, nameof(hud.OnToggleMenuButtonClick));
             Listen(hud.autoHealingImage.gameObject, hud, nameof(hud.ToggleAds));
-            HandlerButtons(hud.normalHudGroup.transform, hud, nameof(hud.OnMinerOpenButtonClick), nameof(hud.OnMissionPanelOpenClick), nameof(hud.OnDragonButtonClick));
+            Buttons(hud, hud.normalHudGroup.transform, nameof(hud.OnMinerOpenButtonClick), nameof(hud.OnMissionPanelOpenClick), nameof(hud.OnDragonButtonClick));
             Under(hud.bottomHudGroup, hud.dictionaryHud.transform);
             Listen(hud.dictionaryHud, hud, nameof(hud.OnDictionaryButtonClick));
-            HandlerButtons(hud.bottomHudGroup.transform, hud, nameof(hud.OnExitGameButtonClick));
+            Buttons(hud, hud.bottomHudGroup.transform, nameof(hud.OnExitGameButtonClick));
             hud.normalHudGroup.SetActive(false);
             hud.bottomHudGroup.SetActive(false);
-        }
-
-        // A button for each handler of the target, named after it.
-        static void HandlerButtons(Transform parent, Object target, params string[] handlers)
-        {
-            foreach (string handler in handlers)
-            {
-                Button(handler, parent, target, handler);
-            }
         }
 
         // Each GameManager panel: one object (xxxPanelObject) holding its component (xxxPanel), closed until opened.

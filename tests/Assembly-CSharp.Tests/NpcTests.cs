@@ -134,7 +134,7 @@ namespace Tests
                 Assert.Equal(T("DialogSleepInHome"), Talk(run, "Bed"));
                 run.Do("click DialogPanel/AcceptButton");
                 Assert.Equal(Player.tMaxHp, Player.hp);
-                run.Do("tap HudManager.OnExitGameButtonClick", "click DialogPanel/CancelButton", "wait 1");
+                run.Do("click HudManager/menuGroup/bottomHudGroup/OnExitGameButtonClick", "click DialogPanel/CancelButton", "wait 1");
                 Assert.True(Loaded("GameScene"));
                 Assert.DoesNotContain("[exception]", run.Log);
             }
@@ -204,9 +204,9 @@ namespace Tests
                 run.Do("click FactoryPanel/productButton", "click FactoryPanel/productPanel/upgradeButton");
                 Assert.Equal((0d, 2, "55 s", "30"), (Player.coin, PlayerPrefs.GetInt("CoalFactoryLevel"), run.Text("FactoryPanel/productPanel/rateText"), run.Text("FactoryPanel/productPanel/stockText")));
 
-                run.Do("click FactoryPanel/BackButton", "tap HudManager.OnFactoryManagerPDAButtonClick");
+                run.Do("click FactoryPanel/BackButton", "click HudManager/menuGroup/normalHudGroup/OnMinerOpenButtonClick", "click GameManager/minerBagPanel/OnFactoryManagerPDAButtonClick");
                 Assert.Equal(("Coal Factory (Central Asia)", "Lv.2"), (run.Text("FactoryManagerPanel/scrollViewTransform/0/NameText"), run.Text("FactoryManagerPanel/scrollViewTransform/0/LevelText")));
-                run.Do("click FactoryManagerPanel/BackButton", "click FactoryManager", "wait 6");
+                run.Do("click FactoryManagerPanel/BackButton", "click GameManager/minerBagPanel/OnMinerCloseButtonClick", "click FactoryManager", "wait 6");
                 Assert.True(Loaded("UIFactoryManagerPanel"));
                 Assert.Equal("0/30", run.Text("FactoryManagerPanel/scrollViewTransform/0/StorageText"));
                 Assert.DoesNotContain("[exception]", run.Log);
@@ -224,7 +224,7 @@ namespace Tests
                 Assert.Equal(DataManager.Instance.sheetQuest.sheets[0].list.Count, slots.childCount);
                 Assert.Equal(new[] { T("CentralAsiaShepherd") }, slots.GetComponentsInChildren<MissionSlot>().Select(s => s.questerText.text).ToArray());
                 Assert.Equal(T("Completed"), run.Text("MissionPanel/scrollViewTransform/1/statusText"));
-                run.Do("click MissionPanel/BackButton", "wait 1", "tap HudManager.OnMissionPanelOpenClick", "wait 1");
+                run.Do("click MissionPanel/BackButton", "wait 1", "click HudManager/menuGroup/normalHudGroup/OnMissionPanelOpenClick", "wait 1");
                 Assert.Equal(4, Shell.Find("MissionPanel/scrollViewTransform").GetComponentsInChildren<MissionSlot>().Length);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
@@ -240,7 +240,7 @@ namespace Tests
                 {
                     using (var run = new GameRun())
                     {
-                        run.Do("click TitlePanel/OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "click LanguagePanel/OnKoreanButtonClick", "key Escape", "wait 0.1");
+                        run.Do("click TitlePanel/OnConfigButtonClick", "click Config/OnLanguageButtonClick", "wait 0.1", "click LanguagePanel/OnKoreanButtonClick", "key Escape", "wait 0.1");
                         run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
                         Assert.Equal(("확인", "취소"), (run.Text("DialogPanel/AcceptButton/Label"), run.Text("DialogPanel/CancelButton/Label")));
                         Assert.Equal(paid, DialogPanel.Instance.isOpened);
