@@ -62,7 +62,7 @@ namespace Host
             Buttons(game, game.rewardPanel.transform, nameof(game.OnRewardPanelCloseButtonClick));
         }
 
-        // The water game calls GameManager, so its scene holds the game scene's objects too.
+        // The water game calls GameManager, so its scene holds the game scene's objects too. Its intro has the way out.
         static void GameWater()
         {
             GameScene();
@@ -73,7 +73,7 @@ namespace Host
             Under(game.gamePanel, game.blockHolder, game.digitCodeText, game.remainTimeText, game.prizeText, game.correctAnim, game.wrongAnim);
             Under(game.rewardPanel, game.rewardText);
             Blocks(game.blockHolder, 9);
-            Buttons(game, game.introPanel.transform, nameof(game.OnStartGameButtonClick));
+            Buttons(game, game.introPanel.transform, nameof(game.OnStartGameButtonClick), nameof(game.HideRememberGame));
             Buttons(game, game.rewardPanel.transform, nameof(game.OnRewardPanelCloseButtonClick));
         }
 

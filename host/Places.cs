@@ -41,16 +41,21 @@ namespace Host
         {
             StartingPoint(Gate.TUTORIAL_START, Vector3.zero);
             Tutorial tutorial = Make<Tutorial>("Tutorial");
-            foreach (GameObject scenario in new[] { tutorial.scenario2, tutorial.scenario3, tutorial.scenario4 })
-            {
-                scenario.SetActive(false);
-            }
             foreach (GameObject link in new[] { tutorial.link1, tutorial.link2, tutorial.link3, tutorial.link4 })
             {
                 link.SetActive(false);
             }
             tutorial.mineralHolder.name = "MineralHolder";
             tutorial.enemyHolder.name = "EnemyHolder";
+            // The minerals that the second scenario waits to see mined, and the monster that the fourth waits to see gone,
+            // made from DataManager's prefabs as the mines and fields make theirs; the monster stands past its sight of the
+            // start, the helpers and the minerals.
+            DataManager data = DataManager.Instance;
+            for (int i = 0; i < 2; i++)
+            {
+                Object.Instantiate(data.GetItemData("Copper").model, new Vector3(2f * i - 1f, 0f, 4f), Quaternion.identity, tutorial.mineralHolder);
+            }
+            Object.Instantiate(data.enemyPrefabs[data.GetEnemyPrefabIdx("Bat")], new Vector3(0f, 0f, 16f), Quaternion.identity, tutorial.enemyHolder);
             tutorial.introPanel.SetActive(false);
             tutorial.introText.transform.SetParent(tutorial.introPanel.transform, false);
             Button("NextButton", tutorial.introPanel.transform, tutorial, nameof(tutorial.OnNextButtonClick));

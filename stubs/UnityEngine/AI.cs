@@ -56,9 +56,14 @@ namespace UnityEngine.AI
             set { SetDestination(value); }
         }
 
+        // Within a hair of the destination, where the way there has no direction, the agent has arrived.
         public float remainingDistance
         {
-            get { return hasDestination ? Vector3.Distance(transform.position, target) : 0f; }
+            get
+            {
+                float distance = hasDestination ? Vector3.Distance(transform.position, target) : 0f;
+                return distance > 1e-5f ? distance : 0f;
+            }
         }
 
         public Vector3 desiredVelocity

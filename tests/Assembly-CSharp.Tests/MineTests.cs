@@ -135,7 +135,10 @@ namespace Tests
                 GameObject enemy = GameObject.Find("EnemyHolder").transform.GetChild(0).gameObject;
                 run.Do("click EnemyHolder/0", "wait 0.1");
                 Assert.Equal(enemy.transform.position.x, Object.FindObjectOfType<EnemyLockOn>().transform.position.x);
-                run.Do("wait 5");
+                for (int i = 0; i < 20 && DataManager.Instance.GetItemData("IronBullet").amount == 50; i++)
+                {
+                    run.Do("click EnemyHolder/0", "wait 1");
+                }
                 Assert.True(DataManager.Instance.GetItemData("IronBullet").amount < 50);
                 Assert.Equal(DataManager.Instance.GetItemData("IronBullet").amount.ToString(), run.Text("HudManager/remainAmmoText"));
                 Assert.NotEqual("", run.Text("HpBar/hpText"));

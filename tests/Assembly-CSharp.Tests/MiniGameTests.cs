@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -14,7 +15,7 @@ namespace Tests
         static GameRun NewGame(int citCoins = 1)
         {
             var run = new GameRun();
-            run.Do("tap TitlePanel.OnMinerButtonClick", "wait 3");
+            run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
             DataManager.Instance.GetItemData("CitCoin").amount = citCoins;
             return run;
         }
@@ -32,18 +33,35 @@ namespace Tests
             }
         }
 
-        // The blocks lit so far, as a player sees them light up.
-        static int[] Lit(string holder)
+        // The blocks of the game in the order they light up, as a player watches them: `show` prints each block's last
+        // trigger and the code gains a blank for each light; a light that lights no new block lit the one before.
+        static List<string> Watch(GameRun run, string game, int lights)
         {
-            Transform blocks = Shell.Find(holder).transform;
-            return Enumerable.Range(0, blocks.childCount).Where(i => blocks.GetChild(i).GetComponent<Animator>().triggers.Contains("Light On")).ToArray();
+            var order = new List<string>();
+            string[] lit = { };
+            while (order.Count < lights)
+            {
+                string[] now = run.Do("wait 0.1", "show " + game + "/gamePanel/blockHolder").Split('\n').Select(l => l.Trim()).Where(l => l.EndsWith("(Light On)")).Select(l => l.Split(' ')[0]).ToArray();
+                if (run.Text(game + "/gamePanel/digitCodeText").Count(c => c == '_') > order.Count)
+                {
+                    order.Add(now.Except(lit).DefaultIfEmpty(order.LastOrDefault()).First());
+                    lit = now;
+                }
+            }
+            return order;
         }
 
-        // One stage passed (the block lit), then a tap on a block never lit ends the next stage.
-        static void PlayOneStage(GameRun run, string holder, float nextStage)
+        // The stages given passed by clicking back the blocks lit, one light in the first and two in the second; then the
+        // next stage's time runs out.
+        static void Play(GameRun run, string game, int stages)
         {
-            run.Do("click " + holder + "/Block" + Lit(holder).Single(), "wait " + nextStage);
-            run.Do("click " + holder + "/Block" + Enumerable.Range(0, 9).Except(Lit(holder)).First(), "wait 1.5");
+            for (int stage = 1; stage <= stages; stage++)
+            {
+                List<string> order = Watch(run, game, stage);
+                run.Do("wait 0.4");
+                run.Do(order.Select(block => "click " + game + "/gamePanel/blockHolder/" + block).ToArray());
+            }
+            run.Do("wait 12");
         }
 
         [Fact]
@@ -69,33 +87,38 @@ namespace Tests
         }
 
         [Fact]
-        public void TheMemoryGamePaysForEachStageRepeatedUntilAWrongTap()
+        public void TheMemoryGameOfItsNpcInKoreaPaysForEachStageClickedBackUntilTheTimeRunsOut()
         {
-            using (GameRun run = NewGame())
+            using (var run = new GameRun())
             {
-                run.Do("tap DialogPanel.ShowDialog GAME_REMEMBER", "click DialogPanel/AcceptButton", "wait 1", "click GameRemember/introPanel/OnStartGameButtonClick", "wait 3");
-                Assert.Equal("_", run.Text("GameRemember/gamePanel/digitCodeText"));
-                PlayOneStage(run, "GameRemember/gamePanel/blockHolder", 5f);
-                Assert.Equal("$1,100", run.Text("GameRemember/rewardPanel/rewardText"));
+                run.Do(NewMinerAtHome);
+                DataManager.Instance.playerData.level = 3;
+                DataManager.Instance.GetItemData("CitCoin").amount = 1;
+                run.Do("click HudManager/worldmapButton", "click Canvas/worldMapPanel/scrollRect/Korea", "wait 3", "click GameRemember", "wait 8", "click DialogPanel/AcceptButton", "wait 1");
+                run.Do("click GameRemember/introPanel/OnStartGameButtonClick");
+                Play(run, "GameRemember", 2);
+                Assert.Equal("$3,600", run.Text("GameRemember/rewardPanel/rewardText"));
                 run.Do("click GameRemember/rewardPanel/OnRewardPanelCloseButtonClick", "wait 1");
-                Assert.Equal(("GameScene Tutorial", "1,100"), (Scenes(), run.Text("HudManager/coinText")));
+                Assert.Equal(("GameScene Korea", "3,600", 0), (Scenes(), run.Text("HudManager/coinText"), DataManager.Instance.GetItemData("CitCoin").amount));
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
 
         [Fact]
-        public void TheWaterGameCosts5000CoinsAndItsBlocksReportToIt()
+        public void TheWaterGameCosts5000CoinsPaysForItsStagesAndItsIntroLeadsOut()
         {
             using (GameRun run = NewGame())
             {
                 run.Do("load GameWater", "wait 3", "click GameWater/introPanel/OnStartGameButtonClick");
                 Assert.True(Shell.Find("GameWater/introPanel").activeSelf);
                 DataManager.Instance.playerData.coin = 5000;
-                run.Do("click GameWater/introPanel/OnStartGameButtonClick", "wait 4");
-                PlayOneStage(run, "GameWater/gamePanel/blockHolder", 6f);
+                run.Do("click GameWater/introPanel/OnStartGameButtonClick");
+                Play(run, "GameWater", 1);
                 Assert.Equal("$2,000", run.Text("GameWater/rewardPanel/rewardText"));
                 run.Do("click GameWater/rewardPanel/OnRewardPanelCloseButtonClick", "wait 1");
                 Assert.Equal("2,000", run.Text("HudManager/coinText"));
+                run.Do("click GameWater/introPanel/HideRememberGame");
+                Assert.Contains("is not shown", run.Do("click GameWater/introPanel/OnStartGameButtonClick"));
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }

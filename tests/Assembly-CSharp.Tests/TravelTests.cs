@@ -6,7 +6,8 @@ using Xunit;
 
 namespace Tests
 {
-    // Travel from a new game's home: the maps, the train station, the gates, the way home and the mission to Mars.
+    // Travel from a new game: the tutorial's gates to home; from home the maps, the train station, the gates, the way home
+    // and the mission to Mars.
     public class TravelTests
     {
         const string WorldMap = "Canvas/worldMapPanel";
@@ -37,10 +38,55 @@ namespace Tests
             return Enumerable.Range(0, slots.childCount).Select(i => slots.GetChild(i).GetComponent<DungeonSlot>().dungeonText.text).ToArray();
         }
 
+        // The tutorial's gates that stand open.
+        static int OpenGates()
+        {
+            Tutorial tutorial = Object.FindObjectOfType<Tutorial>();
+            return new[] { tutorial.gate1, tutorial.gate2, tutorial.gate3, tutorial.gate4 }.Count(gate => !gate.activeSelf);
+        }
+
+        // The tutorial helper's item taken, then equipped from the bag that its second dialog opens.
+        static string[] TakeAndEquip(string npc, string viewer)
+        {
+            return new[] { "click " + npc, "wait 8", "click DialogPanel/AcceptButton", "wait 1", "click " + npc, "wait 1", "click DialogPanel/AcceptButton", "wait 1",
+                "click BagPanel/scrollViewTransform/0", "click SlotViewer/" + viewer + "/equipButton", "click BagPanel/BackButton", "wait 1" };
+        }
+
+        [Fact]
+        public void TheTutorialOpensAGateForThePickaxTheMineralsMinedTheStickAndTheMonsterBeatenThenItsEndLeadsHome()
+        {
+            using (var run = new GameRun())
+            {
+                run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
+                run.Do(Enumerable.Repeat("click Tutorial/introPanel/NextButton", 7).ToArray());
+                run.Do(TakeAndEquip("TutorialNpcTool", "ViewerTool"));
+                Assert.Equal(1, OpenGates());
+                for (int i = 0; i < 10 && GameRun.Count("MineralHolder") > 0; i++)
+                {
+                    run.Do("click Tutorial/MineralHolder/0", "wait 8");
+                }
+                Assert.Equal(2, OpenGates());
+                run.Do(TakeAndEquip("TutorialNpcSword", "ViewerWeapon"));
+                Assert.Equal(3, OpenGates());
+                for (int i = 0; i < 30 && GameRun.Count("EnemyHolder") > 0; i++)
+                {
+                    run.Do("click Tutorial/EnemyHolder/0", "wait 1");
+                }
+                Assert.Equal(4, OpenGates());
+                Assert.True(Object.FindObjectOfType<Tutorial>().link4.activeSelf);
+                run.Do("click TutorialNpcEnd", "wait 8");
+                Assert.Equal("The tutorial is over. Let's go home!", run.Text("DialogPanel/messageText"));
+                run.Do("click DialogPanel/AcceptButton", "wait 3");
+                Assert.Equal("MyHome", Place());
+                Assert.DoesNotContain("[exception]", run.Log);
+                Assert.DoesNotContain("error:", run.Log);
+            }
+        }
+
         [Fact]
         public void TheWorldMapSortsItsMinesRefusesALockedCityAndTakesThePlayerToAnOpenCitysStation()
         {
-            using (GameRun run = Home("tap TitlePanel.OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "tap LanguagePanel.OnKoreanButtonClick", "key Escape", "wait 0.1"))
+            using (GameRun run = Home("click TitlePanel/OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "click LanguagePanel/OnKoreanButtonClick", "key Escape", "wait 0.1"))
             {
                 run.Do("click HudManager/worldmapButton", "click " + WorldMap + "/OnDungeonViewButtonClick", "click " + WorldMap + "/dungeonPanel/OnSortByNameButtonClick");
                 Assert.Equal(new[] { "스마트 컴퍼니", "중앙아시아 광산" }, Mines(WorldMap));
