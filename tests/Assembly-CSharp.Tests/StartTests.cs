@@ -57,25 +57,5 @@ namespace Tests
                 Assert.Equal("DataCenterScene", Scenes());
             }
         }
-
-        [Fact]
-        public void TheTutorialStepsThroughItsIntroThenEndsAtHomeWhereTheBackKeyLeadsToTheTitle()
-        {
-            using (var run = new GameRun())
-            {
-                run.Do("click TitlePanel/OnSoliderButtonClick", "wait 3");
-                Assert.Equal("Intro0", DataManager.Instance.translator.sheets[0].list.Find(r => r.English == run.Text("Tutorial/introPanel/introText")).Key);
-                for (int i = 0; i < 7; i++)
-                {
-                    run.Do("click Tutorial/introPanel/NextButton");
-                }
-                Assert.False(Host.Shell.Find("Tutorial/introPanel").activeSelf);
-                run.Do("tap Interactable.Interact", "wait 1", "click DialogPanel/AcceptButton", "wait 3");
-                Assert.Equal("GameScene MyHome", Scenes());
-                run.Do("key Escape", "wait 1", "click DialogPanel/AcceptButton", "wait 1");
-                Assert.Equal("MainScene", Scenes());
-                Assert.DoesNotContain("[exception]", run.Log);
-            }
-        }
     }
 }

@@ -58,7 +58,9 @@ namespace Tests
             using (var run = new GameRun())
             {
                 run.Do("click TitlePanel/OnMinerButtonClick", "wait 3");
+                Assert.Equal("Intro0", DataManager.Instance.translator.sheets[0].list.Find(r => r.English == run.Text("Tutorial/introPanel/introText")).Key);
                 run.Do(Enumerable.Repeat("click Tutorial/introPanel/NextButton", 7).ToArray());
+                Assert.False(Shell.Find("Tutorial/introPanel").activeSelf);
                 run.Do(TakeAndEquip("TutorialNpcTool", "ViewerTool"));
                 Assert.Equal(1, OpenGates());
                 for (int i = 0; i < 10 && GameRun.Count("MineralHolder") > 0; i++)
@@ -86,7 +88,7 @@ namespace Tests
         [Fact]
         public void TheWorldMapSortsItsMinesRefusesALockedCityAndTakesThePlayerToAnOpenCitysStation()
         {
-            using (GameRun run = Home("click TitlePanel/OnConfigButtonClick", "tap Config.OnLanguageButtonClick", "wait 0.1", "click LanguagePanel/OnKoreanButtonClick", "key Escape", "wait 0.1"))
+            using (GameRun run = Home("click TitlePanel/OnConfigButtonClick", "click Config/OnLanguageButtonClick", "wait 0.1", "click LanguagePanel/OnKoreanButtonClick", "key Escape", "wait 0.1"))
             {
                 run.Do("click HudManager/worldmapButton", "click " + WorldMap + "/OnDungeonViewButtonClick", "click " + WorldMap + "/dungeonPanel/OnSortByNameButtonClick");
                 Assert.Equal(new[] { "스마트 컴퍼니", "중앙아시아 광산" }, Mines(WorldMap));
