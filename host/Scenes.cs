@@ -74,15 +74,9 @@ namespace Host
             Config config = Make<Config>("Config", canvas.transform);
             Closed(config.gameObject);
             Closed(config.creditsPanel.gameObject);
-            Button(nameof(config.OnSoundToggleButtonClick), config.transform, config, nameof(config.OnSoundToggleButtonClick));
-            Button(nameof(config.OnMusicToggleButtonClick), config.transform, config, nameof(config.OnMusicToggleButtonClick));
-            Button(nameof(config.OnVibrateToggleButtonClick), config.transform, config, nameof(config.OnVibrateToggleButtonClick));
-            Button(nameof(config.OnCameraToggleButtonClick), config.transform, config, nameof(config.OnCameraToggleButtonClick));
-            Button(nameof(config.OnQualityToggleButtonClick), config.transform, config, nameof(config.OnQualityToggleButtonClick));
-            Button(nameof(config.OnCreditsButtonClick), config.transform, config, nameof(config.OnCreditsButtonClick));
-            Button(nameof(config.OnLanguageButtonClick), config.transform, config, nameof(config.OnLanguageButtonClick));
-            Button(nameof(config.OnDataCenterButtonClick), config.transform, config, nameof(config.OnDataCenterButtonClick));
-            Button(nameof(config.OnCloseButtonClick), config.transform, config, nameof(config.OnCloseButtonClick));
+            Buttons(config, config.transform, nameof(config.OnSoundToggleButtonClick), nameof(config.OnMusicToggleButtonClick),
+                nameof(config.OnVibrateToggleButtonClick), nameof(config.OnCameraToggleButtonClick), nameof(config.OnQualityToggleButtonClick),
+                nameof(config.OnCreditsButtonClick), nameof(config.OnLanguageButtonClick), nameof(config.OnDataCenterButtonClick), nameof(config.OnCloseButtonClick));
             CreditsPanel credits = config.creditsPanel;
             Button(nameof(credits.CloseCreditsPanel), credits.transform, credits, nameof(credits.CloseCreditsPanel));
 
@@ -135,8 +129,7 @@ namespace Host
             Button(nameof(panel.OnExitCloudPanelButtonClick), panel.transform, panel, nameof(panel.OnExitCloudPanelButtonClick));
 
             TestJson test = Make<TestJson>("TestJson");
-            Button(nameof(test.OnTestButtonClick), test.transform, test, nameof(test.OnTestButtonClick));
-            Button(nameof(test.OnMakeButtonClick), test.transform, test, nameof(test.OnMakeButtonClick));
+            Buttons(test, test.transform, nameof(test.OnTestButtonClick), nameof(test.OnMakeButtonClick));
         }
 
         static void LanguageScene()
