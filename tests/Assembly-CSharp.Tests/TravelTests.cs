@@ -49,7 +49,7 @@ namespace Tests
         static string[] TakeAndEquip(string npc, string viewer)
         {
             return new[] { "click " + npc, "wait 8", "click DialogPanel/AcceptButton", "wait 1", "click " + npc, "wait 1", "click DialogPanel/AcceptButton", "wait 1",
-                "click BagPanel/scrollViewTransform/0", "click SlotViewer/" + viewer + "/equipButton", "click BagPanel/BackButton", "wait 1" };
+                "click BagPanel/scrollViewTransform/0", "click SlotViewer/" + viewer + "/equipButton", "click BagPanel/BackButton", "click GameManager/minerBagPanel/OnMinerCloseButtonClick", "wait 1" };
         }
 
         [Fact]
