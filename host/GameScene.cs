@@ -6,7 +6,6 @@ using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Host.SceneKit;
-using Object = UnityEngine.Object;
 
 namespace Host
 {

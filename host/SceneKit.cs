@@ -132,12 +132,11 @@ namespace Host
         }
 
         // A CanvasGroup as a panel's own close code leaves it: hidden and taking no taps.
-        public static CanvasGroup Closed(GameObject go)
+        public static void Closed(GameObject go)
         {
             CanvasGroup group = go.AddComponent<CanvasGroup>();
             group.alpha = 0f;
             group.blocksRaycasts = false;
-            return group;
         }
 
         public static Text Text(string name, Transform parent, string text = "")

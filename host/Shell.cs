@@ -198,15 +198,14 @@ namespace Host
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
-            var starts = EngineLoop.Roots().Where(r => r.name == parts[0] && r.activeInHierarchy).ToList();
-            Type type = Game.GetType(parts[0]) ?? typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
-            GameObject typed = type == null ? null : (Object.FindObjectOfType(type) as Component)?.gameObject;
-            if (typed != null)
+            // Any root of that name that holds the rest of the path; else the component type's object.
+            GameObject found = EngineLoop.Roots().Where(r => r.name == parts[0] && r.activeInHierarchy).Select(r => Below(r, parts)).FirstOrDefault(go => go != null);
+            if (found != null)
             {
-                starts.Add(typed);
+                return found;
             }
-            // Any root of that name that holds the rest of the path.
-            return starts.Select(root => Below(root, parts)).FirstOrDefault(go => go != null);
+            Type type = Game.GetType(parts[0]) ?? typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
+            return Below(type == null ? null : (Object.FindObjectOfType(type) as Component)?.gameObject, parts);
         }
 
         static GameObject Below(GameObject go, string[] parts)

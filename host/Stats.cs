@@ -58,10 +58,7 @@ namespace Host
             slider.transform.SetParent(stat.quickSliderObject.transform, false);
             stat.quickSliderObject.SetActive(false);
             Listen(slider.confirmButton, slider, nameof(slider.OnConfirmButtonClick));
-            slider.exchangeSlider.onValueChanged.AddPersistentListener(slider, nameof(slider.OnSliderMove));
-            Button("IncreaseButton", slider.transform, slider, nameof(slider.OnIncreaseButtonClick));
-            Button("DecreaseButton", slider.transform, slider, nameof(slider.OnDecreaseButtonClick));
-            Button("CancelButton", slider.transform, slider, nameof(slider.OnCancelButtonClick));
+            Amount(slider, slider.exchangeSlider, slider.transform, slider.transform);
 
             RevivalPanel revival = game.revivalPanel;
             Button("AdButton", revival.revivalPanel.transform, revival, nameof(revival.OnRevivalLastSavePoint));
