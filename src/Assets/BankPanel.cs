@@ -18,7 +18,7 @@ public class BankPanel : MonoBehaviour {
 	public Slider exchangeSlider;
 	public Text casherBalanceText;
 
-	private float currentBalance;
+	private double currentBalance;
 	private bool depositMode;
 
 	private void Start() {
@@ -38,7 +38,7 @@ public class BankPanel : MonoBehaviour {
 		}
 
 		string depositString = PlayerPrefs.GetString("DepositCoin", "0");
-		currentBalance = float.Parse(depositString);
+		currentBalance = double.Parse(depositString);
 
 		balanceText.text = "$" + Services.GetCommaString(currentBalance);
 	}
@@ -50,7 +50,7 @@ public class BankPanel : MonoBehaviour {
 
 		casherModeText.text = DataManager.Instance.GetTranslation("Deposit");
 
-		float mCoin = 9900000000f - currentBalance;
+		float mCoin = 9900000000f - (float)currentBalance;
 		if(DataManager.Instance.playerData.coin < mCoin) {
 			mCoin = (float)DataManager.Instance.playerData.coin;
 		}
@@ -70,12 +70,12 @@ public class BankPanel : MonoBehaviour {
 		casherModeText.text = DataManager.Instance.GetTranslation("Withdraw");
 
 		string depositString = PlayerPrefs.GetString("DepositCoin", "0");
-		currentBalance = float.Parse(depositString);
+		currentBalance = double.Parse(depositString);
 		if(currentBalance < 0) {
 			currentBalance = 0;
 		}
-		exchangeSlider.maxValue = currentBalance;
-		exchangeSlider.value = currentBalance;
+		exchangeSlider.maxValue = (float)currentBalance;
+		exchangeSlider.value = (float)currentBalance;
 		casherBalanceText.text = "$" + Services.GetCommaString(currentBalance);
 
 		depositButton.color = defaultColor;

@@ -70,6 +70,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBankKeepsEveryCoinOfABalanceOverTenMillion()
+        {
+            using (GameRun run = Kingdom(100, "MinerBank"))
+            {
+                PlayerPrefs.SetString("DepositCoin", "20000001");
+                run.Do("click MinerBank", "wait 5", "click BuildingPanel/acceptButton", "wait 2");
+                run.Do("click BankPanel/depositButton", "click BankPanel/casherPanel/IncreaseButton", "click BankPanel/casherPanel/IncreaseButton", "click BankPanel/casherPanel/acceptButton");
+                Assert.Equal((98d, "20000003", "$20,000,003"), (Coin, PlayerPrefs.GetString("DepositCoin"), run.Text("BankPanel/balanceText")));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
         public void TheSpaceCraftCenterBuildsTheSpaceshipFromItsParts()
         {
             var parts = new[] { ("SpaceCraft", 1), ("SpaceCraftRocket", 2), ("SpaceCraftOilTank", 1), ("Oxygen", 1000), ("Meat", 2000), ("AutoPilot", 1), ("AlienBaseMap", 1), ("AlienMineral", 500), ("OxygenMask", 300) };
