@@ -116,6 +116,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBackKeyClosesTheOpenScreenAloneAndTheHiddenServicePanelsNeitherShowTheBannerNorUnpause()
+        {
+            using (GameRun run = Kingdom(0, "GuestHouse"))
+            {
+                run.Do("click HudManager/menuGroup/autoHealingImage", "wait 1", "click GuestHouse", "wait 5", "click BuildingPanel/acceptButton", "click CrafterPanel/scrollViewTransform/0");
+                Assert.DoesNotContain("banner shown", run.Do("key Escape"));
+                Assert.True(GameManager.isPaused && GameManager.isUIOpen);
+                Assert.Contains("banner shown", run.Do("key Escape"));
+                Assert.False(GameManager.isPaused || GameManager.isUIOpen);
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
         public void TheTaxiEngineerBuildsThePersonalTaxiThatCallsTheTrainStation()
         {
             var parts = new[] { ("Tire", 100), ("Leather", 300), ("Screw", 300), ("Steel", 500), ("Thread", 300), ("Wire", 200), ("Glass", 100), ("Rubber", 500), ("DriverLicense", 1) };

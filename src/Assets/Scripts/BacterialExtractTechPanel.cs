@@ -174,7 +174,7 @@ public class BacterialExtractTechPanel : MonoBehaviour
             {
                 craftPanel.SetActive(false);
             }
-            else
+            else if (canvasGroup.alpha == 1f)
             {
                 OnExitButtonClick();
             }

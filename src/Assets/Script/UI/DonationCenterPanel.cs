@@ -141,7 +141,7 @@ public class DonationCenterPanel : MonoBehaviour
 	
 	private void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape) && canvasGroup.alpha == 1)
         {
             OnExitButtonClick();
         }

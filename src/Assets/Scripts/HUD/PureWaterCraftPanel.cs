@@ -139,7 +139,7 @@ public class PureWaterCraftPanel : MonoBehaviour {
 		if (Input.GetKeyDown (KeyCode.Escape)) {
 			if(craftPanel.activeSelf){
 				craftPanel.SetActive(false);
-			}else{
+			}else if(canvasGroup.alpha == 1){
 				OnExitButtonClick();
 			}
 		}

@@ -75,7 +75,7 @@ public class MineralMarketPanel : MonoBehaviour
             {
                 dialogPanel.SetActive(false);
             }
-            else
+            else if (canvasGroup.alpha == 1f)
             {
                 OnExitButtonClick();
             }
