@@ -129,6 +129,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMeltingStoreMeltsAllButAMineralLockedInPlaceWhenTheCoinPaysForTheRest()
+        {
+            using (GameRun run = Enter(150, ("Coal", 30), ("Rock", 12)))
+            {
+                run.Do("click MELTING_STORE", "wait 3", "click MeltingPanel/lockButton", "click MeltingPanel/scrollViewTransform/1", "click MeltingPanel/lockButton");
+                run.Do("click MeltingPanel/OnMeltAllItemButtonClick", "click MeltingPanel/meltAllPanel/OnMeltAllConfirmButtonClick");
+                Assert.Equal((0d, 0, 30, 12), (DataManager.Instance.playerData.coin, Item("Coal").amount, Item("Briquette").amount, Item("Rock").amount));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
         public void TheRecycleStoreTurnsAnUnequippedSwordIntoCoinAndMinerals()
         {
             using (GameRun run = Enter(0, ("IronSword", 1)))

@@ -230,12 +230,14 @@ public class MeltingPanel : MonoBehaviour
                 if (PlayerPrefs.GetInt(currentItemData.name + "Locked", 0) == 1)
                 {
                     PlayerPrefs.SetInt(currentItemData.name + "Locked", 0);
+                    totalMeltingPrice += currentItemData.amount * currentItemData.meltingPrice;
                     currentSelected.GetComponent<Image>().color = unlockedImage;
                     currentSelected.transform.GetChild(3).gameObject.SetActive(false);
                 }
                 else
                 {
                     PlayerPrefs.SetInt(currentItemData.name + "Locked", 1);
+                    totalMeltingPrice -= currentItemData.amount * currentItemData.meltingPrice;
                     currentSelected.GetComponent<Image>().color = lockedImage;
                     currentSelected.transform.GetChild(3).gameObject.SetActive(true);
                 }
