@@ -203,7 +203,7 @@ public class ViewerExchange : MonoBehaviour
 					for(int k=0; k < itemData.OutMinerals.Count; ++k)
                     {
 						int rand = UnityEngine.Random.Range(0, 100);
-						if(itemData.OutMinerals[k].chance >= rand)
+						if(itemData.OutMinerals[k].chance > rand)
                         {
 							meltingRewards[k] += itemData.OutMinerals[k].reward;
                         }

@@ -64,7 +64,9 @@ public class MeltingPanel : MonoBehaviour
 
         SetAllItemViewMode();
 
+        exchangeViewer.OnConfirmButtonEvent -= new System.Action(OnConfirmButtonClick);
         exchangeViewer.OnConfirmButtonEvent += new System.Action(OnConfirmButtonClick);
+        exchangeViewer.OnCancelButtonEvent -= new System.Action(OnExchangeCancelButtonClick);
         exchangeViewer.OnCancelButtonEvent += new System.Action(OnExchangeCancelButtonClick);
     }
     #endregion OnEnableDisable
@@ -172,7 +174,7 @@ public class MeltingPanel : MonoBehaviour
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;
 
-        int lines = childCount / 6 + 1;
+        int lines = (childCount + 5) / 6;
         int newHeight = lines * 300 + (lines - 1) * 15 + 20;
         if (newHeight < 680)
         {
@@ -252,6 +254,7 @@ public class MeltingPanel : MonoBehaviour
                 {
                     meltViewer.GetComponent<CanvasGroup>().alpha = 1;
                     meltViewer.GetComponent<CanvasGroup>().blocksRaycasts = true;
+                    mineralViewer.OnCancelButtonEvent -= new System.Action(OnCancelButtonClick);
                     mineralViewer.OnCancelButtonEvent += new System.Action(OnCancelButtonClick);
 
                     mineralViewer.gameObject.SetActive(true);
@@ -360,7 +363,7 @@ public class MeltingPanel : MonoBehaviour
                         for (int l = 0; l < itemData.OutMinerals.Count; l++)
                         {
                             int random = UnityEngine.Random.Range(0, 100);
-                            if (itemData.OutMinerals[l].chance >= random)
+                            if (itemData.OutMinerals[l].chance > random)
                             {
                                 tmp[l] += itemData.OutMinerals[l].reward;
                             }
