@@ -62,7 +62,9 @@ public class MineralMarketPanel : MonoBehaviour
             exchangeViewer.interactable = false;
             exchangeViewer.blocksRaycasts = false;
 
+            exchanger.OnConfirmButtonEvent -= OnExchangeConfirmButtonClick;
             exchanger.OnConfirmButtonEvent += OnExchangeConfirmButtonClick;
+            exchanger.OnCancelButtonEvent -= OnExchangeCancelButtonClick;
             exchanger.OnCancelButtonEvent += OnExchangeCancelButtonClick;
         }
     }
