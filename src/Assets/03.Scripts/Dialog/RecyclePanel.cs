@@ -211,7 +211,7 @@ public class RecyclePanel : MonoBehaviour {
 		scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
 		scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;
 
-		int row = childCount / 6 + 1;
+		int row = (childCount + 5) / 6;
 		float height = (row * 300) + (row - 1) * 15 + 20;
 
 		if (height < 680)
@@ -258,6 +258,7 @@ public class RecyclePanel : MonoBehaviour {
 			equipmentViewer.GetComponent<CanvasGroup>().blocksRaycasts = true;
 			currentItemData = gameObject.GetComponent<SlotDefault>().GetItemData();
 
+			recycleViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
 			recycleViewer.OnConfirmButtonEvent += OnConfirmButtonClick;
 			recycleViewer.gameObject.SetActive(true);
 			recycleViewer.ShowRecycler(currentItemData);
@@ -277,24 +278,28 @@ public class RecyclePanel : MonoBehaviour {
 		{
 			weaponViewer.gameObject.SetActive(true);
 			weaponViewer.ShowCraftWeapon(currentItemData);
+			weaponViewer.OnCancelButtonEvent -= OnCancelButtonClick;
 			weaponViewer.OnCancelButtonEvent += OnCancelButtonClick;
 		}
 		else if (currentItemData.category == ItemCategory.ARMOR)
 		{
 			armorViewer.gameObject.SetActive(true);
 			armorViewer.ShowCraftArmor(currentItemData);
+			armorViewer.OnCancelButtonEvent -= OnCancelButtonClick;
 			armorViewer.OnCancelButtonEvent += OnCancelButtonClick;
 		}
 		else if (currentItemData.category == ItemCategory.TOOL)
 		{
 			toolViewer.gameObject.SetActive(true);
 			toolViewer.ShowCraftTool(currentItemData);
+			toolViewer.OnCancelButtonEvent -= OnCancelButtonClick;
 			toolViewer.OnCancelButtonEvent += OnCancelButtonClick;
 		}
 		else if (currentItemData.category == ItemCategory.HELMET)
 		{
 			helmetViewer.gameObject.SetActive(true);
 			helmetViewer.ShowCraftHelmet(currentItemData);
+			helmetViewer.OnCancelButtonEvent -= OnCancelButtonClick;
 			helmetViewer.OnCancelButtonEvent += OnCancelButtonClick;
 		}
 	}

@@ -319,7 +319,7 @@ public class CrafterPanel : MonoBehaviour
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;        
 
-        var row = childCount / 6 + 1;
+        var row = (childCount + 5) / 6;
 
         int height = row * 300 + (row - 1) * 15 + 20;
 
@@ -395,6 +395,7 @@ public class CrafterPanel : MonoBehaviour
             // 슬롯 마다.. 다른 아이템 데이터를 보유..
             currentItemData = clickObject.GetComponent<SlotDefault>().GetItemData();
 
+            craftingViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
             craftingViewer.OnConfirmButtonEvent += OnConfirmButtonClick;
 
             craftingViewer.gameObject.SetActive(true);
@@ -414,36 +415,42 @@ public class CrafterPanel : MonoBehaviour
         {
             weaponViewer.gameObject.SetActive(true);
             weaponViewer.ShowCraftWeapon(currentItemData);
+            weaponViewer.OnCancelButtonEvent -= OnCancelButtonClick;
             weaponViewer.OnCancelButtonEvent += OnCancelButtonClick;
         }
         else if(currentItemData.category == ItemCategory.ARMOR)
         {
             armorViewer.gameObject.SetActive(true);
             armorViewer.ShowCraftArmor(currentItemData);
+            armorViewer.OnCancelButtonEvent -= OnCancelButtonClick;
             armorViewer.OnCancelButtonEvent += OnCancelButtonClick;
         }
         else if(currentItemData.category == ItemCategory.HELMET)
         {
             helmetViewer.gameObject.SetActive(true);
             helmetViewer.ShowCraftHelmet(currentItemData);
+            helmetViewer.OnCancelButtonEvent -= OnCancelButtonClick;
             helmetViewer.OnCancelButtonEvent += OnCancelButtonClick;
         }
         else if(currentItemData.category == ItemCategory.TOOL)
         {
             toolViewer.gameObject.SetActive(true);
             toolViewer.ShowCraftTool(currentItemData);
+            toolViewer.OnCancelButtonEvent -= OnCancelButtonClick;
             toolViewer.OnCancelButtonEvent += OnCancelButtonClick;
         }
         else if(currentItemData.category == ItemCategory.MINERAL)
         {
             mineralViewer.gameObject.SetActive(true);
             mineralViewer.ShowCraftMineral(currentItemData);
+            mineralViewer.OnCancelButtonEvent -= OnCancelButtonClick;
             mineralViewer.OnCancelButtonEvent += OnCancelButtonClick;
         }
         else if(currentItemData.category == ItemCategory.BULLET)
         {
             mineralViewer.gameObject.SetActive(true);
             mineralViewer.ShowCraftMineral(currentItemData);
+            mineralViewer.OnCancelButtonEvent -= OnCancelButtonClick;
             mineralViewer.OnCancelButtonEvent += OnCancelButtonClick;
         }      
     }
