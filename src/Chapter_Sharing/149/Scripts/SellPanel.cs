@@ -120,7 +120,7 @@ public class SellPanel : MonoBehaviour {
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;
 
-        int result = (childCount / 6) + 1;
+        int result = (childCount + 5) / 6;
         int newSize = (result * 300) + ((result - 1) * 15) + 20;
         if (newSize < 680) {
             newSize = 680;
@@ -172,6 +172,7 @@ public class SellPanel : MonoBehaviour {
                 else {
                     sellViewer.GetComponent<CanvasGroup>().alpha = 1f;
                     sellViewer.GetComponent<CanvasGroup>().blocksRaycasts = true;
+                    mineralViewer.OnCancelButtonEvent -= OnCancelButtonClick;
                     mineralViewer.OnCancelButtonEvent += OnCancelButtonClick;
                     mineralViewer.gameObject.SetActive(true);
                     mineralViewer.ShowSellMineral(currentItemData);
@@ -199,7 +200,7 @@ public class SellPanel : MonoBehaviour {
                 sellCoin = item.amount * item.price;
                 GameManager.Instance.GainCoinExp(sellCoin, 0);
                 GameManager.Instance.UseItem(item, item.amount);
-                coinAmountText.text = DataManager.Instance.playerData.coin.ToString();
+                coinAmountText.text = Services.GetCommaString(DataManager.Instance.playerData.coin);
             }
         }
         LoadMinerals();
@@ -212,7 +213,9 @@ public class SellPanel : MonoBehaviour {
 
     public void OnSellButtonClick() {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK);
+        exchangeViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
         exchangeViewer.OnConfirmButtonEvent += OnConfirmButtonClick;
+        exchangeViewer.OnCancelButtonEvent -= OnExchangeCancelButtonClick;
         exchangeViewer.OnCancelButtonEvent += OnExchangeCancelButtonClick;
         mineralViewer.gameObject.SetActive(false);
         exchangeViewer.gameObject.SetActive(true);
