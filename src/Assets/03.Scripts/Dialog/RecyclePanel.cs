@@ -54,6 +54,7 @@ public class RecyclePanel : MonoBehaviour {
 		GameManager.isUIOpen = true;
 		if (HudManager.Instance.IsAdsOn()) AdmobManager.instance.HideBannerView();
 		coinAmountText.text = Services.GetCommaString(DataManager.Instance.playerData.coin);
+		recycleViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
 		recycleViewer.OnConfirmButtonEvent += OnConfirmButtonClick;
 		OnWeaponViewModeButtonClick();
 	}

@@ -102,6 +102,7 @@ public class CrafterPanel : MonoBehaviour
 
         title.text = GetCraftPanelName();        
 
+        craftingViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
         craftingViewer.OnConfirmButtonEvent += OnConfirmButtonClick;       
 
         SetAllItemViewMode();
