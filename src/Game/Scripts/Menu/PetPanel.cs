@@ -149,7 +149,7 @@ public class PetPanel : MonoBehaviour
         // 아이템 테이블 크기 조절.
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;
-        int rowCount = (childCount / 6) + 1;
+        int rowCount = (childCount + 5) / 6;
         int deltaHeight = (rowCount * 300) + ((rowCount - 1) * 15) + 20;
         if (deltaHeight < 680)
         {
