@@ -70,6 +70,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBankKeepsEveryCoinOfABalanceOverTenMillion()
+        {
+            using (GameRun run = Kingdom(100, "MinerBank"))
+            {
+                PlayerPrefs.SetString("DepositCoin", "20000001");
+                run.Do("click MinerBank", "wait 5", "click BuildingPanel/acceptButton", "wait 2");
+                run.Do("click BankPanel/depositButton", "click BankPanel/casherPanel/IncreaseButton", "click BankPanel/casherPanel/IncreaseButton", "click BankPanel/casherPanel/acceptButton");
+                Assert.Equal((98d, "20000003", "$20,000,003"), (Coin, PlayerPrefs.GetString("DepositCoin"), run.Text("BankPanel/balanceText")));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
         public void TheSpaceCraftCenterBuildsTheSpaceshipFromItsParts()
         {
             var parts = new[] { ("SpaceCraft", 1), ("SpaceCraftRocket", 2), ("SpaceCraftOilTank", 1), ("Oxygen", 1000), ("Meat", 2000), ("AutoPilot", 1), ("AlienBaseMap", 1), ("AlienMineral", 500), ("OxygenMask", 300) };
@@ -98,6 +111,20 @@ namespace Tests
                 Assert.StartsWith("The market opens again in\n9m", run.Text("MineralMarketPanel/mineralNextTimePanel/nextAvaliableText"));
                 Assert.Contains("covered by mineralNextTimePanel", run.Do("click MineralMarketPanel/Slot1", increase, "click MineralMarketPanel/exchanger/confirmButton", "wait 3"));
                 Assert.Equal((100000000d - 2 * slot.buyPrice, amount + 2), (Coin, slot.itemData.amount));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
+        public void TheBackKeyClosesTheOpenScreenAloneAndTheHiddenServicePanelsNeitherShowTheBannerNorUnpause()
+        {
+            using (GameRun run = Kingdom(0, "GuestHouse"))
+            {
+                run.Do("click HudManager/menuGroup/autoHealingImage", "wait 1", "click GuestHouse", "wait 5", "click BuildingPanel/acceptButton", "click CrafterPanel/scrollViewTransform/0");
+                Assert.DoesNotContain("banner shown", run.Do("key Escape"));
+                Assert.True(GameManager.isPaused && GameManager.isUIOpen);
+                Assert.Contains("banner shown", run.Do("key Escape"));
+                Assert.False(GameManager.isPaused || GameManager.isUIOpen);
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }

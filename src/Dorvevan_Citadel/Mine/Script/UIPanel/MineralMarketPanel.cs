@@ -62,7 +62,9 @@ public class MineralMarketPanel : MonoBehaviour
             exchangeViewer.interactable = false;
             exchangeViewer.blocksRaycasts = false;
 
+            exchanger.OnConfirmButtonEvent -= OnExchangeConfirmButtonClick;
             exchanger.OnConfirmButtonEvent += OnExchangeConfirmButtonClick;
+            exchanger.OnCancelButtonEvent -= OnExchangeCancelButtonClick;
             exchanger.OnCancelButtonEvent += OnExchangeCancelButtonClick;
         }
     }
@@ -75,7 +77,7 @@ public class MineralMarketPanel : MonoBehaviour
             {
                 dialogPanel.SetActive(false);
             }
-            else
+            else if (canvasGroup.alpha == 1f)
             {
                 OnExitButtonClick();
             }
