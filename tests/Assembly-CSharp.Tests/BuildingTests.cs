@@ -147,7 +147,8 @@ namespace Tests
                 run.Do("click DRAGON_LAB", "wait 5", "click DialogPanel/AcceptButton", "wait 2", "click DragonLabPanel/craftButton", "click DragonLabPanel/craftPanel/AcceptButton");
                 Assert.Equal((1, 1, 0), (DataManager.Instance.dragonData.hasDragon, PlayerPrefs.GetInt("DragonOwn"), Item("DinoDNA").amount));
                 Assert.Equal("$5,000,000", run.Text("DragonLabPanel/upgradePanel/priceText"));
-                run.Do("click DragonLabPanel/craftButton", "wait 3");
+                // The Back key waits out the paid progress.
+                run.Do("click DragonLabPanel/craftButton", "wait 0.5", "key Escape", "wait 3");
                 int level = DataManager.Instance.dragonData.level;
                 Assert.Equal((0d, DataManager.Instance.GetTranslation(level == 2 ? "EnchantSuccess" : "EnchantFail")), (Coin, run.Text("DragonLabPanel/resultPanel/resultText")));
                 run.Do("click DragonLabPanel/resultPanel/ResultButton", "click DragonLabPanel/ExitButton", "wait 1");
@@ -164,7 +165,7 @@ namespace Tests
                 Assert.Contains("MineDronePanel/upgradeButton is not shown", run.Do("click MINER_DRONE_PANEL", "wait 5", "click MineDronePanel/upgradeButton"));
                 run.Do("click MineDronePanel/purchaseButton");
                 Assert.Equal((30000d, 1, "$30,000"), (Coin, PlayerPrefs.GetInt("MinerDroneOwn"), run.Text("MineDronePanel/upgradePanel/upgradePriceText")));
-                run.Do("click MineDronePanel/upgradeButton", "wait 3", "click MineDronePanel/resultPanel/ResultButton");
+                run.Do("click MineDronePanel/upgradeButton", "wait 0.5", "key Escape", "wait 3", "click MineDronePanel/resultPanel/ResultButton");
                 Assert.Equal((0d, 2, "2"), (Coin, PlayerPrefs.GetInt("MinerDroneLevel"), run.Text("MineDronePanel/upgradePanel/levelText")));
                 run.Do("click MineDronePanel/BackButton", "wait 1", "click HudManager/menuGroup/MinerDroneButton", "wait 2");
                 Assert.True(Shell.Find("MineDronePanel/upgradePanel").activeSelf);

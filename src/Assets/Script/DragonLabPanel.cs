@@ -276,7 +276,7 @@ public class DragonLabPanel : MonoBehaviour
 	        {
 	            craftPanel.SetActive(false);
 	        }
-	        else
+	        else if (!enchantPanel.activeSelf || resultPanel.activeSelf)
             {
                 OnExitButtonClick();
             }

@@ -80,7 +80,7 @@ public class MineDronePanel : MonoBehaviour
             {
                 OnEnchantResultButtonClick();
             }
-            else
+            else if (!enchantPanel.activeSelf)
             {
                 OnBackButtonClick();
             }
@@ -214,7 +214,7 @@ public class MineDronePanel : MonoBehaviour
 
         int percent = 110 + enchantChanceFactor - DataManager.Instance.minerDroneData.level;
         int success = Random.Range(0, 100);
-        if (success <= percent)
+        if (success < percent)
         {
             InchantSuccess();
         }
