@@ -220,6 +220,7 @@ public class HellGenerator : MonoBehaviour
 			GameManager.Instance.GainItem(DataManager.Instance.GetItemData(rewardItemName), 1);
 		}
 		PlayerPrefs.Save();
+		completedImage.SetActive(value: false);
 		whisper.SetActive(value: true);
 		hellGatePanel.SetActive(value: false);
 	}

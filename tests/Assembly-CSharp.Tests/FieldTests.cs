@@ -80,6 +80,8 @@ namespace Tests
                     Assert.True(Object.FindObjectOfType<HellGenerator>().rewardPanel.activeSelf);
                     run.Do("click " + Gate + "rewardPanel/OnAcceptRewardButtonClick");
                 }
+                // Closing the gate again pays no stage twice.
+                run.Do("click HellGate", "wait 5", "click " + Gate + "OnCloseButtonClick");
                 Assert.Equal((2, 200000d), (PlayerPrefs.GetInt("MinerHellStage"), data.coin));
 
                 run.Do("click HellGate", "wait 5", "click " + Gate + "welcomePanel/OnAcceptButtonClick", "click " + Gate + "OnCloseButtonClick");
