@@ -71,7 +71,7 @@ public class FieldDesigner : MonoBehaviour {
             HudManager.Instance.TurnOnFieldClearHud();
           }
 
-        } else if( transform.childCount == 0 && isBossState ) {
+        } else if( enemyHolder.childCount == 0 && isBossState ) {
           HudManager.Instance.RefreshEnemy (0);
           HudManager.Instance.TurnOnStageCleaHud (false);
           isBossState = false;
@@ -281,9 +281,9 @@ public class FieldDesigner : MonoBehaviour {
     int w = (int)(mapBoundary.width / SCALE_FACTOR);
     int h = (int)(mapBoundary.height / SCALE_FACTOR);
 
-    for (int x = (int)mapBoundary.x + 1; x < w; x++) {
-      for (int y = (int)mapBoundary.y + 1; y < h; y++) {
-        tiles.Add (new Vector3 (x * SCALE_FACTOR, 0, y * SCALE_FACTOR ));
+    for (int x = 1; x < w; x++) {
+      for (int y = 1; y < h; y++) {
+        tiles.Add (new Vector3 (mapBoundary.x + x * SCALE_FACTOR, 0, mapBoundary.y + y * SCALE_FACTOR ));
       }
     }
 
