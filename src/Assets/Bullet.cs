@@ -28,7 +28,7 @@ public class Bullet : MonoBehaviour {
 	}
 
 	private void Update() {
-		if(targetLockon || isCamFollowing) {
+		if(targetLockon) {
 			Quaternion targetRotation = Quaternion.LookRotation(targetLockon.position - transform.position);
 			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 5f);
 		}

@@ -16,7 +16,10 @@ public class PetBullet : MonoBehaviour
     public void SetAttribute(int damage, Transform target = null)
     {
         targetLockon = target;
-        targetPosition = targetLockon.position + new Vector3(0, 1, 1); // 타겟의 몸통 향하도록.
+        if (targetLockon != null)
+        {
+            targetPosition = targetLockon.position + new Vector3(0, 1, 1); // 타겟의 몸통 향하도록.
+        }
         bulletDamage = damage;
     }
 
