@@ -59,7 +59,7 @@ public class Dragon : MonoBehaviour
       {
             if(target == null) return;
 
-            Quaternion targetRotation = Quaternion.FromToRotation(target.position, transform.position);
+            Quaternion targetRotation = Quaternion.LookRotation(target.position - transform.position);
             DragonBullet bullet = Instantiate(bulletPrefabs, transform.position, targetRotation) as DragonBullet;
             bullet.SetAttribute(DataManager.Instance.dragonData.power, target);
       }

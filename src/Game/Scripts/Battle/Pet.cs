@@ -122,7 +122,7 @@ public class Pet : MonoBehaviour
     {
         if (target == null) return;
 
-        Quaternion bulletLookTarget = Quaternion.FromToRotation(target.position, transform.position);
+        Quaternion bulletLookTarget = Quaternion.LookRotation(target.position - transform.position);
         PetBullet bullet = Instantiate(petBulletPrefabs, transform.position, bulletLookTarget);
         bullet.SetAttribute(skillPower, target);
     }
@@ -177,7 +177,7 @@ public class Pet : MonoBehaviour
             {
                 targetPosition = initPos;
             }
-            else if (targetPosition.y < 1.4f || targetPosition.y > 2.2f)
+            else if (targetPosition.y < 0.6f || targetPosition.y > 1.4f)
             {
                 targetPosition = initPos;
             }

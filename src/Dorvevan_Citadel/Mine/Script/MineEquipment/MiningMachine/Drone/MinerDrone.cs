@@ -134,7 +134,7 @@ public class MinerDrone : MonoBehaviour {
 
         if(ammo >= 0 && isReloading == false)
         {
-            Quaternion aimRotation = Quaternion.FromToRotation(target.position, transform.position);
+            Quaternion aimRotation = Quaternion.LookRotation(target.position - transform.position);
             MiningBullet bullet = Instantiate(bulletPrefab, transform.position, aimRotation);
             bullet.SetAttribute(DataManager.Instance.minerDroneData.miningPower, target);
         }
@@ -162,6 +162,7 @@ public class MinerDrone : MonoBehaviour {
         isReloading = true;
         ammo = 0;
         StopCoroutine("ActivateDroneAutoShot");
+        StopCoroutine("ReloadingAmmo");
         StartCoroutine("ReloadingAmmo");
     }
     public bool ToggleDroneActivate()
