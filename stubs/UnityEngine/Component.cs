@@ -139,6 +139,11 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            EngineLoop.CancelInvoke(this, methodName);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);

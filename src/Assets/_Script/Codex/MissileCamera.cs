@@ -25,6 +25,7 @@ public class MissileCamera : MonoBehaviour
     // Y드론이 미사일을 발사했기 때문에 카메라를 조정해서 출력 시작
     public void MissileLaunched(GameObject missile)
     {
+        CancelInvoke("DelayedFollowCamOff");
         cam.enabled = true;
         isActivated = true;
         followMissile = missile;
