@@ -149,7 +149,7 @@ public class PetPanel : MonoBehaviour
         // 아이템 테이블 크기 조절.
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;
-        int rowCount = (childCount / 6) + 1;
+        int rowCount = (childCount + 5) / 6;
         int deltaHeight = (rowCount * 300) + ((rowCount - 1) * 15) + 20;
         if (deltaHeight < 680)
         {
@@ -162,6 +162,10 @@ public class PetPanel : MonoBehaviour
     // 패널 불러오기 취소 버튼 클릭.
     public void OnBackButtonClick()
     {
+        if (upgradeViewer.activeSelf) // 강화 진행 중에는 닫지 않음.
+        {
+            return;
+        }
         GameManager.isPaused = false;
         GameManager.isUIOpen = false;
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK);
@@ -382,7 +386,14 @@ public class PetPanel : MonoBehaviour
             PlayerPrefs.Save();
             levelText.text = "Lv. " + level.ToString() + (level >= 9 ? " (MAX)" : string.Empty);
             GameManager.Instance.ShowTranslationMessage("PetUpgradeSuccess", Color.green);
-            RefreshPetUpgradeViewer();
+            if (viewMode == PetViewerMode.UPGRADE_VIEW)
+            {
+                RefreshPetUpgradeViewer();
+            }
+            else if (viewMode == PetViewerMode.DETAIL_VIEW)
+            {
+                RefreshPetDetailViewer();
+            }
         }
         else
         {
