@@ -259,7 +259,7 @@ public class TrainStation : MonoBehaviour {
 			stringBuilder.Append(" ");
 			stringBuilder.Append(System.Math.Floor((180d - seconds)/60d).ToString("N0"));
 			stringBuilder.Append(DataManager.Instance.GetTranslation("Minute"));
-			stringBuilder.Append(((180d - seconds)%60d).ToString("N0"));
+			stringBuilder.Append(System.Math.Floor((180d - seconds)%60d).ToString("N0"));
 			stringBuilder.Append(DataManager.Instance.GetTranslation("Second"));
 			freeTickTimeText.text = stringBuilder.ToString();
 		}

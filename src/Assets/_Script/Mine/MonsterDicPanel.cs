@@ -67,7 +67,7 @@ public class MonsterDicPanel : MonoBehaviour
         }
 
         // 아이템 세트에 따라 스크롤뷰 크기 재지정 - 자동 재지정
-        int scrollViewSize = (scrollViewTransform.childCount / 7) + 1; // 한행에 7개씩 배치하므로 7로 나눈다.
+        int scrollViewSize = (scrollViewTransform.childCount + 6) / 7; // 한행에 7개씩 배치하므로 7로 나눈다.
 
         if (scrollViewSize > 0)
         {
