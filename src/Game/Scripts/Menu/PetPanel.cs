@@ -162,6 +162,10 @@ public class PetPanel : MonoBehaviour
     // 패널 불러오기 취소 버튼 클릭.
     public void OnBackButtonClick()
     {
+        if (upgradeViewer.activeSelf) // 강화 진행 중에는 닫지 않음.
+        {
+            return;
+        }
         GameManager.isPaused = false;
         GameManager.isUIOpen = false;
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK);
@@ -382,7 +386,14 @@ public class PetPanel : MonoBehaviour
             PlayerPrefs.Save();
             levelText.text = "Lv. " + level.ToString() + (level >= 9 ? " (MAX)" : string.Empty);
             GameManager.Instance.ShowTranslationMessage("PetUpgradeSuccess", Color.green);
-            RefreshPetUpgradeViewer();
+            if (viewMode == PetViewerMode.UPGRADE_VIEW)
+            {
+                RefreshPetUpgradeViewer();
+            }
+            else if (viewMode == PetViewerMode.DETAIL_VIEW)
+            {
+                RefreshPetDetailViewer();
+            }
         }
         else
         {
