@@ -76,6 +76,8 @@ public class SceneController : MonoBehaviour
 
         // Start fading to black.
         yield return StartCoroutine(Fade(1f));
+        // Still busy until the fade back in: no other switch may start while the scenes change.
+        isFading = true;
 
         if (GameManager.Instance.isChallengeMode) {
             GameManager.Instance.DisableSummonMode();
