@@ -106,10 +106,14 @@ public class PanelController : MonoBehaviour
         }
     }
 
-    // Check if the load has been completed
+    // Allow a held-back activation once the scene has loaded, then check if the load has been completed
     private bool DoneLoading()
     {
-        return loadSceneMode == LoadSceneMode.Additive && operation.isDone;
+        if (loadSceneMode == LoadSceneMode.Single && operation.progress >= 0.9f)
+        {
+            operation.allowSceneActivation = true;
+        }
+        return operation.isDone;
     }
 
     private IEnumerator Fade(float finalAlpha)

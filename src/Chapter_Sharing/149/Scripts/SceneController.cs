@@ -182,8 +182,10 @@ public class SceneController : MonoBehaviour
     }
 
     bool DoneLoading() {
-        // Check that the correct load mode is being used and the operation is complete.
-        if (loadSceneMode == LoadSceneMode.Additive && operation.isDone)
+        // A held-back activation is allowed once the scene has loaded; then check that the operation is complete.
+        if (loadSceneMode == LoadSceneMode.Single && operation.progress >= 0.9f)
+            operation.allowSceneActivation = true;
+        if (operation.isDone)
             return true;
         else
             return false;
