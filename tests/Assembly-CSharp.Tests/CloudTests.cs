@@ -36,6 +36,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEmptyCloudSaveShowsAnEmptyServerAndLetsTheGameBeUploaded()
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            using (var run = new GameRun(Path.Combine(folder, "prefs.json")))
+            {
+                run.Do("click TitlePanel/OnSniperButtonClick", "wait 3");
+            }
+            Directory.CreateDirectory(Path.Combine(folder, "GooglePlayGames", "SavedGames"));
+            File.WriteAllBytes(Path.Combine(folder, "GooglePlayGames", "SavedGames", "Player1.bin"), new byte[0]);
+            using (var run = new GameRun(Path.Combine(folder, "prefs.json")))
+            {
+                run.Do(DataCenter);
+                Assert.Equal("Empty", run.Text("DataCenterPanel/serverJobText"));
+                run.Do("click DataCenterPanel/uploadButtonObj", "click DataCenterPanel/alertPanel/OnDialogAcceptButtonClick");
+                Assert.Equal("Sniper", run.Text("DataCenterPanel/serverJobText"));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
         public void TheJsonRoundTripOfCloudDataGivesBackWhatItWrote()
         {
             using (var run = new GameRun())

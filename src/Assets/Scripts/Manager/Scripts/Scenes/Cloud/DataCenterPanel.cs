@@ -145,15 +145,15 @@ public class DataCenterPanel : MonoBehaviour {
     }
 
     private void ReadServerData(SavedGameRequestStatus status, byte[] data) {
-        // 데이터 로드가 성공했을 때 Data load successful
-        if (status == SavedGameRequestStatus.Success)
+        // 데이터 로드가 성공했을 때 Data load successful (an empty save holds no data yet)
+        if (status == SavedGameRequestStatus.Success && data.Length > 0)
         {
             StatusMessageText(string.Empty);
             dataCenterObj.SetActive(true);
             serverSavedDataString = Encoding.UTF8.GetString(data);
             serverJsonData = JsonMapper.ToObject(serverSavedDataString);
             RefreshServerCharacterInfo();
-        }// 데이터 로드가 실패했을 때 Data Loading fails
+        }// 데이터 로드가 실패했을 때 Data Loading fails, or the save is empty
         else {
             StatusMessageText(DataManager.Instance.GetTranslation("OnReceiveServerDataFail"));
             downloadButtonObj.SetActive(false);
