@@ -98,7 +98,7 @@ public class SoundManager : MonoBehaviour
             return;
         }
         int id = (int)efxId;
-        enemyWeaponSource.clip = enemyClips[id];
+        enemyWeaponSource.clip = weaponClips[id];
         enemyWeaponSource.Play();
     }
 

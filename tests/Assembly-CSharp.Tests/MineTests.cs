@@ -156,6 +156,7 @@ namespace Tests
                 Object.Instantiate(DataManager.Instance.enemyPrefabs[DataManager.Instance.GetEnemyPrefabIdx("Skeleton")], player + new Vector3(0f, 0f, 5f), Quaternion.identity);
                 run.Do("wait 3");
                 Assert.True(DataManager.Instance.playerData.hp < 100);
+                Assert.Equal("weapon" + (int)WeaponClip.GUN, SoundManager.Instance.enemyWeaponSource.clip.name);
                 Assert.DoesNotContain("[exception]", run.Log);
                 Assert.DoesNotContain("error:", run.Log);
             }
