@@ -208,6 +208,15 @@ public class AdmobManager : MonoBehaviour
 
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
+        // Closed before the reward: the shown video is used up, so load the next one.
+        if (rewardVideoType != RewardVideo.NONE)
+        {
+            isRewardVideoReady = false;
+            isRewardVideoNotReady = false;
+            rewardVideoType = RewardVideo.NONE;
+            RequestRewardVideo();
+        }
+
         if (HudManager.Instance.IsAdsOn())
         {
             bannerView.Show();
