@@ -79,6 +79,7 @@ public class DataManager : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(this.gameObject);
+            return;
         }
         DontDestroyOnLoad(this.gameObject);
 
