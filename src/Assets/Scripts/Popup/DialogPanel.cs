@@ -475,7 +475,6 @@ public class DialogPanel : MonoBehaviour
 
 	private void OnEventRewardTelevision()
 	{
-		PlayerPrefs.SetString ("RewardTelevision", System.DateTime.Now.Ticks.ToString());
 		ShowOptions options = new ShowOptions();
 		options.resultCallback = HandleRewardTelevision;
 		Advertisement.Show("repairMinerDrone", options);
@@ -773,6 +772,7 @@ public class DialogPanel : MonoBehaviour
 		switch (result)
 		{
 		case ShowResult.Finished:
+			PlayerPrefs.SetString ("RewardTelevision", System.DateTime.Now.Ticks.ToString());
 			int giveAway = (int)(DataManager.Instance.playerData.level * 1000 * Random.Range (0.5f, 0.99f));
 			GameManager.Instance.GainCoinExp (giveAway, 0);
 			break;
