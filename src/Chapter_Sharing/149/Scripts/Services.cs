@@ -13,7 +13,7 @@ public class Services {
     }
 
     public static string GetCommaString(string amount) {
-        return string.Format("{0:#,###0}", amount);
+        return string.Format("{0:#,###0}", double.Parse(amount));
     }
 
     public static InMineral GetInMineral(string inMineralPack) {
