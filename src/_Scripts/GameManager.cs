@@ -595,6 +595,11 @@ public class GameManager : MonoBehaviour
         it.textColor = textClr;
 
         messageQueue.Enqueue(it);
+
+        if (messageQueue.Count > 10)
+        {
+            messageQueue.Dequeue();
+        }
     }
 
     public void ShowMessage(string message)
