@@ -359,6 +359,13 @@ public class CloudData
 
 		if (temp.Contains("ListStations"))
 		{
+			for (int i = 0, tempMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < tempMax; i++)
+			{
+				if (DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Type.CompareTo("COUNTRY") == 0)
+				{
+					PlayerPrefs.SetInt(DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name + "Unlocked", 0);
+				}
+			}
 			for (int i = 0, liststationsMax = saved["ListStations"].Count; i < liststationsMax; i++)
 			{
 				int temp_int = 0;
@@ -384,6 +391,10 @@ public class CloudData
 
 		if (temp.Contains("ListMonsters"))
 		{
+			for (int i = 0, listMonstersMax = DataManager.Instance.sheetEnemy.sheets[0].list.Count; i < listMonstersMax; i++)
+			{
+				PlayerPrefs.SetInt(DataManager.Instance.sheetEnemy.sheets[0].list[i].Name, 0);
+			}
 			for (int i = 0, listMonstersMax = saved["ListMonsters"].Count; i < listMonstersMax; i++)
 			{
 				// check string and int convert
@@ -400,6 +411,10 @@ public class CloudData
 
 		if (temp.Contains("ListPets"))
 		{
+			for (int i = 0, listPetsMax = DataManager.Instance.sheetPet.sheets[0].list.Count; i < listPetsMax; i++)
+			{
+				PlayerPrefs.SetInt(DataManager.Instance.sheetPet.sheets[0].list[i].Name + "Level", 1);
+			}
 			for (int i = 0, listPetsMax = saved["ListPets"].Count; i < listPetsMax; i++)
 			{
 				// check string and int convert
