@@ -256,7 +256,7 @@ public class DataManager : MonoBehaviour
         PlayerPrefs.SetInt("CharacterType", (int)playerData.characterType);
         PlayerPrefs.SetInt("Level", playerData.level);
 
-        PlayerPrefs.SetString("Money", playerData.coin.ToString("N0"));
+        PlayerPrefs.SetString("Money", playerData.coin.ToString());
 
         PlayerPrefs.SetInt("Hp", playerData.hp);
         PlayerPrefs.SetInt("MaxHp", playerData.maxHp);
@@ -673,6 +673,7 @@ public class DataManager : MonoBehaviour
         {
             //MINE
             case Gate.CENTRAL_ASIA_MINE: playerData.startSceneName = Gate.CENTRAL_ASIA; return;
+            case Gate.SIBERIA: playerData.startSceneName = Gate.RUSSIA; return;
             case Gate.MAPIA_BUILDING: playerData.startSceneName = Gate.RUSSIA; return;
             case Gate.EMPEROR_TOMB: playerData.startSceneName = Gate.CHINA; return;
             case Gate.TAJ_MAHAL: playerData.startSceneName = Gate.INDIA; return;
@@ -1462,6 +1463,10 @@ public class DataManager : MonoBehaviour
         playerData.luck = PlayerPrefs.GetInt("Luck");
         playerData.hp = PlayerPrefs.GetInt("Hp");
         playerData.maxHp = PlayerPrefs.GetInt("MaxHp");
+        if (playerData.hp > playerData.tMaxHp)
+        {
+            playerData.hp = playerData.tMaxHp;
+        }
 
     }
 
