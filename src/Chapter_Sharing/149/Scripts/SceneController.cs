@@ -76,6 +76,8 @@ public class SceneController : MonoBehaviour
 
         // Start fading to black.
         yield return StartCoroutine(Fade(1f));
+        // Still busy until the fade back in: no other switch may start while the scenes change.
+        isFading = true;
 
         if (GameManager.Instance.isChallengeMode) {
             GameManager.Instance.DisableSummonMode();
@@ -180,8 +182,10 @@ public class SceneController : MonoBehaviour
     }
 
     bool DoneLoading() {
-        // Check that the correct load mode is being used and the operation is complete.
-        if (loadSceneMode == LoadSceneMode.Additive && operation.isDone)
+        // A held-back activation is allowed once the scene has loaded; then check that the operation is complete.
+        if (loadSceneMode == LoadSceneMode.Single && operation.progress >= 0.9f)
+            operation.allowSceneActivation = true;
+        if (operation.isDone)
             return true;
         else
             return false;
