@@ -155,6 +155,32 @@ namespace Tests
             }
         }
 
+        // The player shoots each monster that comes within 10 and mines each obstacle that comes within 4, for 15 seconds:
+        // the first obstacle reaches him while the second comes behind it.
+        [Fact]
+        public void TheSniperMinesAnObstacleThatReachesHimWhileANewerOneComesBehindIt()
+        {
+            using (GameRun run = NewGame())
+            {
+                run.Do("tap DialogPanel.ShowDialog GAME_SNIPER", "click DialogPanel/AcceptButton", "wait 2", "click GameSniper/introPanel/OnStartGameButtonClick");
+                for (int i = 0; i < 150; i++)
+                {
+                    Transform[] near = Shell.Find("SniperManager/monsterHolder").transform.Cast<Transform>().Where(t => t.position.z > -10f).ToArray();
+                    if (near.Any(t => t.name.StartsWith("Monster")))
+                    {
+                        run.Do("click GameSniper/gamePanel/OnSinperButtonClick");
+                    }
+                    if (near.Any(t => t.name.StartsWith("Obstacle") && t.position.z > -4f))
+                    {
+                        run.Do("click GameSniper/gamePanel/OnMiningButtonClick");
+                    }
+                    run.Do("wait 0.1");
+                }
+                Assert.True(Shell.Find("GameSniper/gamePanel").activeSelf);
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
         [Fact]
         public void ThePirateShipSailsToTheGroundTappedWithTheCameraFollowing()
         {

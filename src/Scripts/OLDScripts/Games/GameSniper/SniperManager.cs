@@ -100,6 +100,8 @@ public class SniperManager : MonoBehaviour
     {
         miningAnim.SetTrigger("Blink");
 
+        // Any obstacle in reach, not only the newest: an earlier one may still be coming when the next spawns.
+        targetObstacle = System.Array.Find(FindObjectsOfType<SniperObstacle>(), o => miningArea.bounds.Contains(o.transform.position));
         if (targetObstacle)
         {
             if (miningArea.bounds.Contains(targetObstacle.transform.position))
