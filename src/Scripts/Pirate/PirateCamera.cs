@@ -21,6 +21,9 @@ public class PirateCamera : MonoBehaviour
 
     void LateUpdate()
     {
+        if (playerTransform == null)
+            return;
+
         Vector3 targetPosition = playerTransform.position + originPosition;
         transform.position = Vector3.SmoothDamp(transform.position, targetPosition, ref velocity, smoothTime);
     }
