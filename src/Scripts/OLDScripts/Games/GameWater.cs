@@ -139,7 +139,7 @@ public class GameWater : MonoBehaviour
 
         for (var i = 0; i < stage; i++)
         {
-            patternList.Add(UnityEngine.Random.Range(0, 8));
+            patternList.Add(UnityEngine.Random.Range(0, 9));
         }
 
         StartCoroutine("PatternGenerator");

@@ -150,7 +150,7 @@ public class GameRemember : MonoBehaviour
 
         for (var i = 0; i < stage; i++)
         {
-            patternList.Add(UnityEngine.Random.Range(0, 9));
+            patternList.Add(UnityEngine.Random.Range(0, 10));
         }
 
         StartCoroutine("PatternGenerator");
