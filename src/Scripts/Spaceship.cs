@@ -74,7 +74,7 @@ public class Spaceship : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        if (collision.gameObject.CompareTag("Obstacle"))
+        if (collision.gameObject.CompareTag("Obstacle") && isAlive)
         {
             GameOver();
         }
