@@ -16,6 +16,7 @@ public class CurlingStone: MonoBehaviour
         if(Input.GetKeyDown(KeyCode.Space))
         {
             transform.position = Vector3.zero;
+            rb.velocity = Vector3.zero;
             rb.AddForce(Vector3.forward * throwForce);            
         }
     }   
