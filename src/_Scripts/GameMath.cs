@@ -43,6 +43,7 @@ public class GameMath : MonoBehaviour {
         {
             AdmobManager.instance.ShowFullAds(false);
             GameManager.Instance.GainCoinExp(rewardCoin, 0);
+            rewardCoin = 0;
         }
 
         GameManager.isUIOpen = false;

@@ -80,6 +80,7 @@ public class GameRemember : MonoBehaviour
         if(rewardCoin > 0) {
 			GameManager.Instance.GainCoinExp(rewardCoin, 0);
             AdmobManager.instance.ShowFullAds(false);
+            rewardCoin = 0;
         }
 
         GameManager.isUIOpen = false;
