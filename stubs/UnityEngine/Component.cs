@@ -139,6 +139,11 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time);
         }
 
+        public void CancelInvoke()
+        {
+            EngineLoop.CancelInvoke(this);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);

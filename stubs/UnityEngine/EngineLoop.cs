@@ -596,6 +596,11 @@ namespace UnityEngine
             invokes.Add(new InvokeCall { Target = target, Method = method, Due = now + delay });
         }
 
+        internal static void CancelInvoke(MonoBehaviour target)
+        {
+            invokes.RemoveAll(i => i.Target == target);
+        }
+
         static void RunInvokes()
         {
             foreach (InvokeCall call in invokes.ToArray())

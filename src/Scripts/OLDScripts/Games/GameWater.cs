@@ -86,6 +86,8 @@ public class GameWater : MonoBehaviour
         StopCoroutine("PatternGenerator");
         StopCoroutine("BlockFlip");
         StopCoroutine("NextStage");
+        isReady = false;
+        CancelInvoke();
     }
 
     void Update()
@@ -237,7 +239,7 @@ public class GameWater : MonoBehaviour
 
     IEnumerator PrizeCounter()
     {
-        int reward = stage * 1100;
+        int reward = stage * 1000;
         int inc = 20;
         var waits = new WaitForSeconds(0.05f);
 
