@@ -61,8 +61,8 @@ namespace Host
                         Click(rest);
                         break;
                     case "type":
-                        int cut = rest.IndexOf(' ');
-                        (Find(rest.Substring(0, cut)) ?? throw new ArgumentException("nothing at " + rest)).GetComponent<InputField>().text = rest.Substring(cut + 1);
+                        string[] typed = rest.Split(' ', 2);
+                        (Find(typed[0]) ?? throw new ArgumentException("nothing at " + rest)).GetComponent<InputField>().text = typed.Length > 1 ? typed[1] : "";
                         break;
                     case "key":
                         EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
@@ -113,7 +113,7 @@ namespace Host
             Object instance = Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + target[0]);
             string[] args = parts.Skip(1).ToArray();
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == args.Length && m.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum))
+                .FirstOrDefault(m => target.Length > 1 && m.Name == target[1] && m.GetParameters().Length == args.Length && m.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum))
                 ?? throw new ArgumentException("no method " + parts[0] + " with " + args.Length + " arguments");
             object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             EngineLoop.Frame(() => method.Invoke(instance, values));
