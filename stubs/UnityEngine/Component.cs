@@ -139,6 +139,11 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time);
         }
 
+        public void CancelInvoke()
+        {
+            EngineLoop.CancelInvoke(this, null);
+        }
+
         public void CancelInvoke(string methodName)
         {
             EngineLoop.CancelInvoke(this, methodName);

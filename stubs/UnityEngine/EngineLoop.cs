@@ -596,9 +596,10 @@ namespace UnityEngine
             invokes.Add(new InvokeCall { Target = target, Method = method, Due = now + delay });
         }
 
+        // Drops the target's pending invokes of that method, or of every method when it is null.
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            invokes.RemoveAll(i => i.Target == target && i.Method == method);
+            invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
         }
 
         static void RunInvokes()

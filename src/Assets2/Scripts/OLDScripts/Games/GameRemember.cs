@@ -80,6 +80,7 @@ public class GameRemember : MonoBehaviour
         if(rewardCoin > 0) {
 			GameManager.Instance.GainCoinExp(rewardCoin, 0);
             AdmobManager.instance.ShowFullAds(false);
+            rewardCoin = 0;
         }
 
         GameManager.isUIOpen = false;
@@ -150,7 +151,7 @@ public class GameRemember : MonoBehaviour
 
         for (var i = 0; i < stage; i++)
         {
-            patternList.Add(UnityEngine.Random.Range(0, 9));
+            patternList.Add(UnityEngine.Random.Range(0, 10));
         }
 
         StartCoroutine("PatternGenerator");
