@@ -505,9 +505,9 @@ public class GameManager : MonoBehaviour
             while (DataManager.Instance.playerData.maxExp <= DataManager.Instance.playerData.exp)
             {
                 DataManager.Instance.playerData.level++;
-                DataManager.Instance.playerData.maxExp = DataManager.Instance.playerData.maxExp + 50;
-
                 DataManager.Instance.playerData.exp = DataManager.Instance.playerData.exp - DataManager.Instance.playerData.maxExp;
+
+                DataManager.Instance.playerData.maxExp = DataManager.Instance.playerData.maxExp + 50;
 
                 if (DataManager.Instance.playerData.exp < 0)
                 {

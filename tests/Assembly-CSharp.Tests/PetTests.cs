@@ -121,7 +121,7 @@ namespace Tests
                 Assert.Equal(("1", "130"), (run.Text("PetPanel/rewardViewer/maxLvPetsText"), run.Text("PetPanel/rewardViewer/totalExpRewardsText")));
                 Assert.StartsWith("26h (26:0:", run.Text("PetPanel/rewardViewer/timeBonusText"));
                 run.Do("click PetPanel/rewardViewer/OnRewardAcceptButtonClick", "click PetPanel/OnBackButtonClick", "wait 0.5");
-                Assert.Equal("30/100", run.Text("HudManager/expText"));
+                Assert.Equal("80/100", run.Text("HudManager/expText"));
                 Assert.False(GameManager.isPaused);
                 Assert.DoesNotContain("[exception]", run.Log);
                 Assert.DoesNotContain("error:", run.Log);

@@ -34,7 +34,7 @@ namespace Tests
                 Player.hp = 40;
                 run.Do("tap GameManager.GainCoinExp 100 60", "wait 0.2");
                 Assert.Equal((2, 3, 100), (Player.level, Player.remainPoints, Player.hp));
-                Assert.Equal("0/100", run.Text("HudManager/expText"));
+                Assert.Equal("10/100", run.Text("HudManager/expText"));
                 run.Do("click HudManager/levelUpFlag", "click LevelUpPanel/strengthButton", "click LevelUpPanel/hpButton");
                 Assert.Equal(1f, Shell.Find("LevelUpPanel").GetComponent<CanvasGroup>().alpha);
                 Assert.Equal(("5", "110", "1"), (run.Text("LevelUpPanel/strengthText"), run.Text("LevelUpPanel/hpText"), run.Text("LevelUpPanel/remainPointText")));
