@@ -76,7 +76,7 @@ namespace Tests
                 Assert.Equal((4, 100, 3), (Player.strength, Player.maxHp, Player.remainPoints));
                 Assert.True(Active("HudManager/levelUpFlag"));
                 run.Do("click ResetStatPanel/resultPanel/CompleteButton");
-                Assert.StartsWith("You can reset your stats again in\n2d 23h", run.Text("ResetStatPanel/homeworkPanel/nextAvaliableText"));
+                Assert.StartsWith("You can reset your stats again in\n29d 23h", run.Text("ResetStatPanel/homeworkPanel/nextAvaliableText"));
                 run.Do("click ResetStatPanel/homeworkPanel/BackButton", "wait 1", "tap DialogPanel.ShowDialog RESET_STAT_DEVELOPER", "click DialogPanel/AcceptButton", "wait 1");
                 Assert.True(Active("ResetStatPanel/homeworkPanel"));
                 Assert.False(Active("ResetStatPanel/introPanel"));

@@ -173,7 +173,7 @@ public class ResetStatPanel : MonoBehaviour
 			lastTick = 0;
 		}
 
-		const long thirtyDays = 2592000000000;
+		const long thirtyDays = 25920000000000;
 		long difference = thirtyDays - (DateTime.Now.Ticks - lastTick);
 
 		return difference;
