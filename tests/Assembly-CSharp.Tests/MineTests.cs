@@ -125,6 +125,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AutoPlayWithoutAToolFightsTheEnemiesThenTurnsItselfOff()
+        {
+            using (GameRun run = EnterMine(floor: 0))
+            {
+                GameManager.Instance.player.EquipTool(null);
+                run.Do("click HudManager/autoPlayButton", "wait 40");
+                Assert.Equal((0, "OFF"), (Count("EnemyHolder"), HudManager.Instance.autoPlayText.text));
+                Assert.DoesNotContain("[exception]", run.Log);
+            }
+        }
+
+        [Fact]
         public void TheGunFiresBulletsAtTheTappedEnemyAndSpendsAmmo()
         {
             using (GameRun run = EnterMine(floor: 0))

@@ -860,6 +860,9 @@ public class Player : MonoBehaviour
 
 	private Mineral GetClosestMineral()
 	{
+		if(DataManager.Instance.playerData.tool.CompareTo("UNDEFINED") == 0)
+			return null;
+
 		Mineral closest = null;
 
 		if(mineralHolder)
