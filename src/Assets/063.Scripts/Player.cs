@@ -448,7 +448,7 @@ public class Player : MonoBehaviour
 		if(!isAlive)
 			return;
 
-		Vector3 offset = new Vector3(0,interactObj.GetComponent<BoxCollider>().size.y*transform.localScale.x + 1.0f,0);
+		Vector3 offset = new Vector3(0,interactObj.GetComponent<BoxCollider>().size.y*interactObj.transform.localScale.x + 1.0f,0);
 		ArrowRotator.ShowArrow(interactObj.transform.position+offset);
 
 		if(interactable)
