@@ -197,7 +197,7 @@ public class ViewerGem : MonoBehaviour
 		}
 		if (param.MoveSpeed > 0)
 		{
-			int moveSpeed = (int)((param.MoveSpeed - 1) * 100);
+			int moveSpeed = (int)Mathf.Round((param.MoveSpeed - 1) * 100);
 			SetReservedValue(reservedCount, "MoveSpeed", moveSpeed, "%");
 			reservedCount++;
 		}

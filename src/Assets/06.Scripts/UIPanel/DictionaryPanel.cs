@@ -1705,7 +1705,7 @@ public class DictionaryPanel : MonoBehaviour
 
             if (gemParam.MoveSpeed > 0f)
             {
-                int num2 = (int)((gemParam.MoveSpeed - 1f) * 100f);
+                int num2 = (int)Mathf.Round((gemParam.MoveSpeed - 1f) * 100f);
                 SetReservedValue(idx, "MoveSpeed", num2, "%");
                 idx++;
             }
