@@ -570,7 +570,7 @@ public class BagPanel : MonoBehaviour
     {
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedColumnCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 6;
-        int row = childCount / 6 + 1;
+        int row = (childCount + 5) / 6;
         int height = row * 300 + (row - 1) * 15 + 20;
         if (height < 680)
             height = 680;
