@@ -1134,9 +1134,9 @@ public class HudManager : MonoBehaviour
         if (bombCount > 0)
         {
             bombButton.GetComponent<Button>().interactable = true;
-            bombButton.SetActive(enable);
             bombText.text = bombCount.ToString();
         }        
+        bombButton.SetActive(enable && bombCount > 0);
     }
 
     public void UseBombButtonClick()
