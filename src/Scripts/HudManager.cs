@@ -960,6 +960,7 @@ public class HudManager : MonoBehaviour
             }
             else
             {
+                GameManager.isUIOpen = true;
                 GameManager.Instance.minerBagPanel.SetActive(true);
                 GameManager.Instance.OpenBagSwordPanel();
             }
