@@ -98,7 +98,7 @@ namespace Tests
 
                 run.Do("click " + WorldMap + "/scrollRect/Korea", "wait 3");
                 Assert.Equal(("MyHome", "레벨 3 이상부터 갈 수 있습니다."), (Place(), run.Text("TextManager/messageText")));
-                run.Do("click HudManager/worldmapButton", "click " + WorldMap + "/scrollRect/CentralAsia", "wait 3");
+                run.Do("click TextManager/TextBox", "click HudManager/worldmapButton", "click " + WorldMap + "/scrollRect/CentralAsia", "wait 3");
                 Assert.Equal("CentralAsia", Place());
                 At("CENTRAL_ASIA_STATION");
                 Assert.False(GameManager.isPaused);
@@ -141,7 +141,7 @@ namespace Tests
                 Assert.Equal(new[] { "Mars Sector A Mine", "Mars Sector D Mine" }, Mines("Canvas/marsMapPanel"));
                 run.Do("click Canvas/marsMapPanel/scrollRect/MarsSectorD", "wait 3");
                 Assert.Equal(("Mars", "You need level 12 or higher to go there."), (Place(), run.Text("TextManager/messageText")));
-                run.Do("click HudManager/worldmapButton", "click Canvas/marsMapPanel/scrollRect/MarsSectorA", "wait 3");
+                run.Do("click TextManager/TextBox", "click HudManager/worldmapButton", "click Canvas/marsMapPanel/scrollRect/MarsSectorA", "wait 3");
                 Assert.Equal("MarsSectorA", Place());
                 At("MARS_SECTOR_A_STATION");
                 Assert.DoesNotContain("[exception]", run.Log);

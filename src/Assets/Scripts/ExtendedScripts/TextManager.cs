@@ -34,6 +34,7 @@ public class TextManager : MonoBehaviour {
 
     public void Locked(int minimumLevel)
     {
+        isOpened = true;
         messageDialog.position = new Vector3(messageDialog.position.x, 10, messageDialog.position.z);
         GetComponent<CanvasGroup>().alpha = 1;
         GetComponent<CanvasGroup>().blocksRaycasts = true;
