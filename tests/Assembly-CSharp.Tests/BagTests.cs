@@ -76,7 +76,7 @@ namespace Tests
             using (GameRun run = AtHome("SteelArmor", "Coal"))
             {
                 run.Do(OpenMenu, Menu + "OnBagButtonClick", "click BagPanel/equipmentMenu/armorButton", "click BagPanel/scrollViewTransform/0");
-                Assert.Equal(new[] { "Steel Armor", "", "20", "0", "+60", "10%" }, Texts("SlotViewer/ViewerArmor"));
+                Assert.Equal(new[] { "Steel Armor", "", "20", "0%", "+60", "10%" }, Texts("SlotViewer/ViewerArmor"));
                 run.Do("click SlotViewer/ViewerArmor/CancelButton", Menu + "OnMineralButtonClick", "click BagPanel/scrollViewTransform/0");
                 Assert.Equal(new[] { "Coal", "2", "5", "Briquette(1), Iron Ore(?)" }, Texts("SlotViewer/ViewerMineral"));
                 run.Do("click SlotViewer/ViewerMineral/CancelButton");

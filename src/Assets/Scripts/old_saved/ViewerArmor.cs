@@ -32,6 +32,7 @@ public class ViewerArmor : MonoBehaviour {
 		defencePercent.text = param.defencePercent.ToString("N0")+"%";
 		stringBuilder.Length = 0;
 		stringBuilder.Append(param.Avoid.ToString("N0"));
+		stringBuilder.Append("%");
 		avoid.text = stringBuilder.ToString();
 		stringBuilder.Length = 0;
 		stringBuilder.Append("+");
