@@ -960,6 +960,7 @@ public class HudManager : MonoBehaviour
             }
             else
             {
+                GameManager.isUIOpen = true;
                 GameManager.Instance.minerBagPanel.SetActive(true);
                 GameManager.Instance.OpenBagSwordPanel();
             }
@@ -1134,9 +1135,9 @@ public class HudManager : MonoBehaviour
         if (bombCount > 0)
         {
             bombButton.GetComponent<Button>().interactable = true;
-            bombButton.SetActive(enable);
             bombText.text = bombCount.ToString();
         }        
+        bombButton.SetActive(enable && bombCount > 0);
     }
 
     public void UseBombButtonClick()

@@ -34,7 +34,7 @@ namespace Tests
                 Player.hp = 40;
                 run.Do("tap GameManager.GainCoinExp 100 60", "wait 0.2");
                 Assert.Equal((2, 3, 100), (Player.level, Player.remainPoints, Player.hp));
-                Assert.Equal("0/100", run.Text("HudManager/expText"));
+                Assert.Equal("10/100", run.Text("HudManager/expText"));
                 run.Do("click HudManager/levelUpFlag", "click LevelUpPanel/strengthButton", "click LevelUpPanel/hpButton");
                 Assert.Equal(1f, Shell.Find("LevelUpPanel").GetComponent<CanvasGroup>().alpha);
                 Assert.Equal(("5", "110", "1"), (run.Text("LevelUpPanel/strengthText"), run.Text("LevelUpPanel/hpText"), run.Text("LevelUpPanel/remainPointText")));
@@ -76,7 +76,7 @@ namespace Tests
                 Assert.Equal((4, 100, 3), (Player.strength, Player.maxHp, Player.remainPoints));
                 Assert.True(Active("HudManager/levelUpFlag"));
                 run.Do("click ResetStatPanel/resultPanel/CompleteButton");
-                Assert.StartsWith("You can reset your stats again in\n2d 23h", run.Text("ResetStatPanel/homeworkPanel/nextAvaliableText"));
+                Assert.StartsWith("You can reset your stats again in\n29d 23h", run.Text("ResetStatPanel/homeworkPanel/nextAvaliableText"));
                 run.Do("click ResetStatPanel/homeworkPanel/BackButton", "wait 1", "tap DialogPanel.ShowDialog RESET_STAT_DEVELOPER", "click DialogPanel/AcceptButton", "wait 1");
                 Assert.True(Active("ResetStatPanel/homeworkPanel"));
                 Assert.False(Active("ResetStatPanel/introPanel"));

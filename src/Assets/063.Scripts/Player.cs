@@ -448,7 +448,7 @@ public class Player : MonoBehaviour
 		if(!isAlive)
 			return;
 
-		Vector3 offset = new Vector3(0,interactObj.GetComponent<BoxCollider>().size.y*transform.localScale.x + 1.0f,0);
+		Vector3 offset = new Vector3(0,interactObj.GetComponent<BoxCollider>().size.y*interactObj.transform.localScale.x + 1.0f,0);
 		ArrowRotator.ShowArrow(interactObj.transform.position+offset);
 
 		if(interactable)
@@ -860,6 +860,9 @@ public class Player : MonoBehaviour
 
 	private Mineral GetClosestMineral()
 	{
+		if(DataManager.Instance.playerData.tool.CompareTo("UNDEFINED") == 0)
+			return null;
+
 		Mineral closest = null;
 
 		if(mineralHolder)
