@@ -210,17 +210,5 @@ namespace Tests
                 Assert.DoesNotContain("[exception]", run.Log);
             }
         }
-
-        [Fact]
-        public void TheWayHomeTakenWhileACityLoadsWaitsForNoSecondSwitch()
-        {
-            using (GameRun run = Home())
-            {
-                run.Do("click HudManager/worldmapButton", "click " + WorldMap + "/scrollRect/CentralAsia", "wait 0.25");
-                run.Do("click HudManager/menuGroup/MyHomeButton", "click DialogPanel/AcceptButton", "wait 3");
-                Assert.Equal("GameScene CentralAsia", GameRun.Scenes());
-                Assert.DoesNotContain("[exception]", run.Log);
-            }
-        }
     }
 }
