@@ -173,7 +173,7 @@ public class ViewerExchange : MonoBehaviour
 		while(loop <= 100)
 		{
 			progressingText.text = loop.ToString();
-			progressBar.fillAmount = (float)loop / (float)100;
+			progressBar.fillAmount = loop / 100f;
 			loop++;
 			yield return new WaitForSeconds(0.01f);
 		}

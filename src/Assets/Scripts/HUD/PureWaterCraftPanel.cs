@@ -68,7 +68,7 @@ public class PureWaterCraftPanel : MonoBehaviour {
 						var child = scrollViewTransform.GetChild (i).gameObject;
 						child.GetComponent<SlotAssemble> ().SetAttribute (itemData, mineral.amount);
 					} else {
-						var newSlot = Instantiate (slotMineralPrefab, scrollViewTransform) as GameObject;
+						var newSlot = Instantiate (slotMineralPrefab, scrollViewTransform);
 						newSlot.GetComponent<SlotAssemble> ().SetAttribute (itemData, mineral.amount);
 					}
 				}

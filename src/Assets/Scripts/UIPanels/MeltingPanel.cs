@@ -140,7 +140,7 @@ public class MeltingPanel : MonoBehaviour
             }
             else
             {
-                GameObject obj = (GameObject)GameObject.Instantiate(slotMineralPrefab, scrollViewTransform);
+                GameObject obj = GameObject.Instantiate(slotMineralPrefab, scrollViewTransform);
                 obj.GetComponent<SlotDefault>().SetSlotAttr(items[i]);
                 obj.GetComponent<Button>().onClick.AddListener(delegate { OnMineralSlotClickEventListener(); });
             }

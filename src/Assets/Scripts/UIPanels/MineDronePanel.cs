@@ -163,7 +163,7 @@ public class MineDronePanel : MonoBehaviour
         else
         {
             price = DataManager.Instance.minerDroneData.level * 30000;
-            upgradePriceText.text = "$" + Services.GetCommaString((float)price);
+            upgradePriceText.text = "$" + Services.GetCommaString(price);
             upgradeSuccessPercentText.text = (110 + enchantChanceFactor - DataManager.Instance.minerDroneData.level).ToString() + "%";
             upgradeUpgradeBonusText.text = "+" + enchantChanceFactor.ToString() + "%";
 

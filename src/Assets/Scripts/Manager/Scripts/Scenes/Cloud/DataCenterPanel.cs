@@ -258,7 +258,7 @@ public class DataCenterPanel : MonoBehaviour {
 
         if (status == SavedGameRequestStatus.Success) {
             cloudData.MakeData();
-            JsonData saveData = (JsonData)JsonMapper.ToJson(cloudData);
+            JsonData saveData = JsonMapper.ToJson(cloudData);
             string jsonData = saveData.ToString();
 
             byte[] data = Encoding.UTF8.GetBytes(jsonData);
