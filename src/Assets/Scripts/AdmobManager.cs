@@ -175,9 +175,9 @@ public class AdmobManager : MonoBehaviour
     private void InitInterstitial()
     {
         interstitial = new InterstitialAd(fullAdsCode);
-        interstitial.OnAdLoaded += new EventHandler<EventArgs>(OnAdLoaded);
-        interstitial.OnAdClosed += new EventHandler<EventArgs>(OnFullAdClosed);
-        interstitial.OnAdFailedToLoad += new EventHandler<AdFailedToLoadEventArgs>(OnFullAdFailedToLoad);
+        interstitial.OnAdLoaded += OnAdLoaded;
+        interstitial.OnAdClosed += OnFullAdClosed;
+        interstitial.OnAdFailedToLoad += OnFullAdFailedToLoad;
     }
 
     private void InitRewardVideo()

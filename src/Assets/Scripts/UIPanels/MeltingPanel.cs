@@ -64,10 +64,10 @@ public class MeltingPanel : MonoBehaviour
 
         SetAllItemViewMode();
 
-        exchangeViewer.OnConfirmButtonEvent -= new System.Action(OnConfirmButtonClick);
-        exchangeViewer.OnConfirmButtonEvent += new System.Action(OnConfirmButtonClick);
-        exchangeViewer.OnCancelButtonEvent -= new System.Action(OnExchangeCancelButtonClick);
-        exchangeViewer.OnCancelButtonEvent += new System.Action(OnExchangeCancelButtonClick);
+        exchangeViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
+        exchangeViewer.OnConfirmButtonEvent += OnConfirmButtonClick;
+        exchangeViewer.OnCancelButtonEvent -= OnExchangeCancelButtonClick;
+        exchangeViewer.OnCancelButtonEvent += OnExchangeCancelButtonClick;
     }
     #endregion OnEnableDisable
 
@@ -254,8 +254,8 @@ public class MeltingPanel : MonoBehaviour
                 {
                     meltViewer.GetComponent<CanvasGroup>().alpha = 1;
                     meltViewer.GetComponent<CanvasGroup>().blocksRaycasts = true;
-                    mineralViewer.OnCancelButtonEvent -= new System.Action(OnCancelButtonClick);
-                    mineralViewer.OnCancelButtonEvent += new System.Action(OnCancelButtonClick);
+                    mineralViewer.OnCancelButtonEvent -= OnCancelButtonClick;
+                    mineralViewer.OnCancelButtonEvent += OnCancelButtonClick;
 
                     mineralViewer.gameObject.SetActive(true);
                     mineralViewer.ShowMeltMineral(currentItemData);
