@@ -107,8 +107,7 @@ public class BacterialExtractTechPanel : MonoBehaviour
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedRowCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 3;
 
-        int horizontalChildNumber = childCount;
-        int divider = horizontalChildNumber / 2;
+        int divider = childCount / 2;
 
         int width = divider * 600 + (divider - 1) * 20;
         if (width < 1920)

@@ -92,8 +92,7 @@ public class PureWaterCraftPanel : MonoBehaviour {
 	private void ResizingScrollViewer(int childCount){
 		scrollViewTransform.GetComponent<GridLayoutGroup> ().constraint = GridLayoutGroup.Constraint.FixedRowCount;
 		scrollViewTransform.GetComponent<GridLayoutGroup> ().constraintCount = 3;
-		int amountColumn = childCount;
-		int rows = amountColumn / 2;
+		int rows = childCount / 2;
 		int defaultX = (rows * 600) + ((rows - 1) * 20);
 		if (defaultX < 1920) {
 			defaultX = 1920;

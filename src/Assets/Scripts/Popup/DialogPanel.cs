@@ -577,8 +577,7 @@ public class DialogPanel : MonoBehaviour
 	{
 		DataManager.Instance.playerData.startSceneName = sceneName;
 		DataManager.Instance.playerData.startScenePosition = startingPoint;
-		string tempSceneName = DataManager.Instance.GetSceneNameFromGate (sceneName);
-		FindObjectOfType<SceneController> ().LoadScene (tempSceneName);
+		FindObjectOfType<SceneController> ().LoadScene (DataManager.Instance.GetSceneNameFromGate (sceneName));
 		int adsValue = Random.Range (0, 3);
 		if (adsValue == 1) {
 			AdmobManager.instance.ShowFullAds (false);
@@ -832,8 +831,6 @@ public class DialogPanel : MonoBehaviour
 	// GameTimer
 	double GetNextGameAvaiableTime(DialogEventType gameType)
 	{
-		double remainTime = -1;
-
 		string lastGamePlayTime = "0";
 		if (gameType == DialogEventType.GAME_MATH) {
 			lastGamePlayTime = PlayerPrefs.GetString ("GameMath", "0");
@@ -849,7 +846,6 @@ public class DialogPanel : MonoBehaviour
 
 		long lastGameTime = long.Parse (lastGamePlayTime);
 		long remainGameTime = System.DateTime.Now.Ticks - lastGameTime;
-		remainTime = new System.TimeSpan (remainGameTime).TotalSeconds;
-		return remainTime;
+		return new System.TimeSpan (remainGameTime).TotalSeconds;
 	}
 }

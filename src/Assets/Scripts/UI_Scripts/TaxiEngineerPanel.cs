@@ -121,8 +121,7 @@ public class TaxiEngineerPanel : MonoBehaviour
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedRowCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 3;
 
-        int tempCount = childCount;
-        int tempRow = tempCount / 2;
+        int tempRow = childCount / 2;
 
         int tempWidth = tempRow * 600 + (tempRow - 1) * 20;
         if (tempWidth < 1920)
