@@ -76,13 +76,13 @@ public class BacterialExtractTechPanel : MonoBehaviour
 
                     if (index < scrollViewTransform.childCount)
                     {
-                        GameObject gameObject = scrollViewTransform.GetChild(index).gameObject;
-                        gameObject.GetComponent<SlotAssemble>().SetAttribute(itemData, mineral.amount);
+                        GameObject slot = scrollViewTransform.GetChild(index).gameObject;
+                        slot.GetComponent<SlotAssemble>().SetAttribute(itemData, mineral.amount);
                     }
                     else
                     {
-                        GameObject newObj = Instantiate(slotMineralPrefab, scrollViewTransform);
-                        newObj.GetComponent<SlotAssemble>().SetAttribute(itemData, mineral.amount);
+                        GameObject newSlot = Instantiate(slotMineralPrefab, scrollViewTransform);
+                        newSlot.GetComponent<SlotAssemble>().SetAttribute(itemData, mineral.amount);
                     }
                 }
             }
@@ -107,9 +107,9 @@ public class BacterialExtractTechPanel : MonoBehaviour
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedRowCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 3;
 
-        int divider = childCount / 2;
+        int rows = childCount / 2;
 
-        int width = divider * 600 + (divider - 1) * 20;
+        int width = rows * 600 + (rows - 1) * 20;
         if (width < 1920)
         {
             width = 1920;

@@ -257,9 +257,9 @@ public class ViewerExchange : MonoBehaviour
 			case ExchangeMode.CRAFT:									// 크래프트는 소지한 광물에 최대치가 결정된다
 				return GetExchangeCraftItems();
             case ExchangeMode.MELT:										// 제련은 소지한 광물과 돈에 의해 수량이 최대치가 결정된다
-				float meltingPrice = (long)(DataManager.Instance.playerData.coin / itemData.meltingPrice);
-				meltingPrice = meltingPrice > itemData.amount ? itemData.amount : meltingPrice;
-				return meltingPrice;
+				float meltableAmount = (long)(DataManager.Instance.playerData.coin / itemData.meltingPrice);
+				meltableAmount = meltableAmount > itemData.amount ? itemData.amount : meltableAmount;
+				return meltableAmount;
             case ExchangeMode.SELL:										// 판매는 광물의 수량에 의해 수량이 최대치가 결정된다
                 return itemData.amount;
             case ExchangeMode.BUY:										// 거래소 최대치는 보유금액이다

@@ -4,13 +4,13 @@ public class WorldMapReaction : Reaction
 {
 	protected override void ImmediateReaction(GameObject targetObject)
     {
-        int num = DataManager.Instance.GetScenePlanetId();
+        int planetId = DataManager.Instance.GetScenePlanetId();
 
-        if (num == 0)
+        if (planetId == 0)
         {
             GameManager.Instance.OpenWorldMapPanel();
         }
-        else if (num == 1)
+        else if (planetId == 1)
         {
             GameManager.Instance.OpenMarsMapPanel();
         }

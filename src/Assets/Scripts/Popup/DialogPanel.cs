@@ -592,8 +592,8 @@ public class DialogPanel : MonoBehaviour
 		PlayerPrefs.SetInt ("PlayerPotion", DataManager.Instance.playerData.remainPotion);
 		HudManager.Instance.ToggleLevelUpFlag (true);
 		HudManager.Instance.OnRefreshHealingPotionAmount ();
-		long temp = System.DateTime.Now.Ticks - System.DateTime.Now.TimeOfDay.Ticks;
-		PlayerPrefs.SetString ("EverydayStatLastRewardTime", temp.ToString ());
+		long todayTicks = System.DateTime.Now.Ticks - System.DateTime.Now.TimeOfDay.Ticks;
+		PlayerPrefs.SetString ("EverydayStatLastRewardTime", todayTicks.ToString ());
 		PlayerPrefs.Save ();
 	}
 
@@ -845,7 +845,7 @@ public class DialogPanel : MonoBehaviour
 		}
 
 		long lastGameTime = long.Parse (lastGamePlayTime);
-		long remainGameTime = System.DateTime.Now.Ticks - lastGameTime;
-		return new System.TimeSpan (remainGameTime).TotalSeconds;
+		long elapsedTicks = System.DateTime.Now.Ticks - lastGameTime;
+		return new System.TimeSpan (elapsedTicks).TotalSeconds;
 	}
 }

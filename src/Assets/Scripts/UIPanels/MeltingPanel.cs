@@ -338,7 +338,7 @@ public class MeltingPanel : MonoBehaviour
 
     void MeltAllMineral()
     {
-        int[] tmp = new int[5];
+        int[] meltingRewards = new int[5];
         long needCoin = 0;
         ItemData itemData = null;
 
@@ -355,7 +355,7 @@ public class MeltingPanel : MonoBehaviour
 
                     for (int j = 0; j < itemData.OutMinerals.Count; j++)
                     {
-                        tmp[j] = 0;
+                        meltingRewards[j] = 0;
                     }
 
                     for (int k = 0; k < itemData.amount; k++)
@@ -365,16 +365,16 @@ public class MeltingPanel : MonoBehaviour
                             int random = UnityEngine.Random.Range(0, 100);
                             if (itemData.OutMinerals[l].chance > random)
                             {
-                                tmp[l] += itemData.OutMinerals[l].reward;
+                                meltingRewards[l] += itemData.OutMinerals[l].reward;
                             }
                         }
                     }
 
                     for (int j = 0; j < itemData.OutMinerals.Count; j++)
                     {
-                        if (tmp[j] > 0)
+                        if (meltingRewards[j] > 0)
                         {
-                            GameManager.Instance.GainItem(DataManager.Instance.GetItemData(itemData.OutMinerals[j].itemName), tmp[j]);
+                            GameManager.Instance.GainItem(DataManager.Instance.GetItemData(itemData.OutMinerals[j].itemName), meltingRewards[j]);
                         }
                     }
 

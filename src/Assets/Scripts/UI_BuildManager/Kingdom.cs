@@ -30,8 +30,8 @@ public class Kingdom : MonoBehaviour
     
     public void OpenMarsGate()
     {
-        int IsSpaceShip = PlayerPrefs.GetInt("SpaceShip", 0);
-        if (IsSpaceShip == 1)
+        int isSpaceShip = PlayerPrefs.GetInt("SpaceShip", 0);
+        if (isSpaceShip == 1)
         {
             marsGate.SetActive(true);
         }

@@ -81,7 +81,7 @@ public class TaxiEngineerPanel : MonoBehaviour
 
     private void RefreshList()
     {
-        int readyToCraft = 0;
+        int readyCount = 0;
 
         for (int i = 0; i < list.Count; i++)
         {
@@ -93,7 +93,7 @@ public class TaxiEngineerPanel : MonoBehaviour
                 {
                     if (requiredMineral.amount <= itemData.amount)
                     {
-                        readyToCraft++;
+                        readyCount++;
                     }
 
                     if (i < scrollViewTransform.childCount)
@@ -110,7 +110,7 @@ public class TaxiEngineerPanel : MonoBehaviour
             }
         }
 
-        if (readyToCraft >= list.Count)
+        if (readyCount >= list.Count)
         {
             isReadyToCraft = true;
         }
@@ -121,15 +121,15 @@ public class TaxiEngineerPanel : MonoBehaviour
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedRowCount;
         scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 3;
 
-        int tempRow = childCount / 2;
+        int rows = childCount / 2;
 
-        int tempWidth = tempRow * 600 + (tempRow - 1) * 20;
-        if (tempWidth < 1920)
+        int width = rows * 600 + (rows - 1) * 20;
+        if (width < 1920)
         {
-            tempWidth = 1920;
+            width = 1920;
         }
 
-        scrollViewTransform.sizeDelta = new Vector2(tempWidth, scrollViewTransform.sizeDelta.y);
+        scrollViewTransform.sizeDelta = new Vector2(width, scrollViewTransform.sizeDelta.y);
     }
 
     public void OnCraftTaxiButtonClick()

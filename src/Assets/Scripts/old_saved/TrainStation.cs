@@ -117,8 +117,8 @@ public class TrainStation : MonoBehaviour {
 				}
 			} else {//이동모드
 				//레벨별 접근
-				Gate article = DataManager.Instance.GetAccessCity(clickStation.name);
-				if (DataManager.Instance.IsAcceptScene (article)) {
+				Gate gate = DataManager.Instance.GetAccessCity(clickStation.name);
+				if (DataManager.Instance.IsAcceptScene (gate)) {
 					trainStation = clickStation.name;
 					if(IAPManager.Instance.inappVideo || isFreeTicket) {
 						GoFree();
