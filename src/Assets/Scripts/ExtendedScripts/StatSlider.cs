@@ -42,13 +42,13 @@ public class StatSlider : MonoBehaviour  {
             case 5:
                 return DataManager.Instance.playerData.remainPoints;
             case 3:
-                int tempAvoid = avoidMaxValue - DataManager.Instance.playerData.avoid;
-                tempAvoid = DataManager.Instance.playerData.remainPoints > tempAvoid ? tempAvoid : DataManager.Instance.playerData.remainPoints;
-                return tempAvoid;
+                int avoidPoints = avoidMaxValue - DataManager.Instance.playerData.avoid;
+                avoidPoints = DataManager.Instance.playerData.remainPoints > avoidPoints ? avoidPoints : DataManager.Instance.playerData.remainPoints;
+                return avoidPoints;
             case 4:
-                int tempLuck = luckMaxValue - DataManager.Instance.playerData.luck;
-                tempLuck = DataManager.Instance.playerData.remainPoints > tempLuck ? tempLuck : DataManager.Instance.playerData.remainPoints;
-                return tempLuck;
+                int luckPoints = luckMaxValue - DataManager.Instance.playerData.luck;
+                luckPoints = DataManager.Instance.playerData.remainPoints > luckPoints ? luckPoints : DataManager.Instance.playerData.remainPoints;
+                return luckPoints;
         }
 
         return 0;
