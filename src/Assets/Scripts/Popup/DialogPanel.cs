@@ -198,7 +198,7 @@ public class DialogPanel : MonoBehaviour
 			break;
 
 		case DialogEventType.REWARD_TELEVISION:
-			double televisionTimer = GetNextGameAvaiableTime(DialogEventType.REWARD_TELEVISION);
+			double televisionTimer = GetSecondsSinceLastGame(DialogEventType.REWARD_TELEVISION);
 			if (televisionTimer >= 3000) {
 				messageText.text = DataManager.Instance.GetTranslation ("DialogRewardTelevision");
 				OnAcceptEvent = OnEventRewardTelevision;
@@ -292,7 +292,7 @@ public class DialogPanel : MonoBehaviour
 			break;
 
 		case DialogEventType.GAME_MATH:
-			double mathTimer = GetNextGameAvaiableTime(DialogEventType.GAME_MATH);
+			double mathTimer = GetSecondsSinceLastGame(DialogEventType.GAME_MATH);
 			if (mathTimer >= 600) {
 				messageText.text = DataManager.Instance.GetTranslation ("DialogMathGame");
 				OnAcceptEvent = OnMathGameStart;
@@ -310,7 +310,7 @@ public class DialogPanel : MonoBehaviour
 			break;
 
 		case DialogEventType.GAME_REMEMBER:
-			double rememberGameTimer = GetNextGameAvaiableTime(DialogEventType.GAME_REMEMBER);
+			double rememberGameTimer = GetSecondsSinceLastGame(DialogEventType.GAME_REMEMBER);
 			if (rememberGameTimer >= 300) {
 				messageText.text = DataManager.Instance.GetTranslation ("DialogRememberGame");
 				OnAcceptEvent = OnRememberGameStart;
@@ -328,7 +328,7 @@ public class DialogPanel : MonoBehaviour
 			break;
 
 		case DialogEventType.GAME_CURLING:
-			double curlingGameTimer = GetNextGameAvaiableTime(DialogEventType.GAME_CURLING);
+			double curlingGameTimer = GetSecondsSinceLastGame(DialogEventType.GAME_CURLING);
 			if (curlingGameTimer >= 0) {
 				messageText.text = DataManager.Instance.GetTranslation ("DialogCurlingGame");
 				OnAcceptEvent = OnCurlingGameStart;
@@ -346,7 +346,7 @@ public class DialogPanel : MonoBehaviour
 			break;
 
 		case DialogEventType.GAME_SNIPER:
-			double sniperGameTimer = GetNextGameAvaiableTime(DialogEventType.GAME_SNIPER);
+			double sniperGameTimer = GetSecondsSinceLastGame(DialogEventType.GAME_SNIPER);
 			if (sniperGameTimer >= 1) {
 				messageText.text = DataManager.Instance.GetTranslation ("DialogSniperGame");
 				OnAcceptEvent = OnSniperGameStart;
@@ -829,7 +829,7 @@ public class DialogPanel : MonoBehaviour
 
 
 	// GameTimer
-	double GetNextGameAvaiableTime(DialogEventType gameType)
+	double GetSecondsSinceLastGame(DialogEventType gameType)
 	{
 		string lastGamePlayTime = "0";
 		if (gameType == DialogEventType.GAME_MATH) {
