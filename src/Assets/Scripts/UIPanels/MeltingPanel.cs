@@ -64,10 +64,10 @@ public class MeltingPanel : MonoBehaviour
 
         SetAllItemViewMode();
 
-        exchangeViewer.OnConfirmButtonEvent -= new System.Action(OnConfirmButtonClick);
-        exchangeViewer.OnConfirmButtonEvent += new System.Action(OnConfirmButtonClick);
-        exchangeViewer.OnCancelButtonEvent -= new System.Action(OnExchangeCancelButtonClick);
-        exchangeViewer.OnCancelButtonEvent += new System.Action(OnExchangeCancelButtonClick);
+        exchangeViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
+        exchangeViewer.OnConfirmButtonEvent += OnConfirmButtonClick;
+        exchangeViewer.OnCancelButtonEvent -= OnExchangeCancelButtonClick;
+        exchangeViewer.OnCancelButtonEvent += OnExchangeCancelButtonClick;
     }
     #endregion OnEnableDisable
 
@@ -140,7 +140,7 @@ public class MeltingPanel : MonoBehaviour
             }
             else
             {
-                GameObject obj = (GameObject)GameObject.Instantiate(slotMineralPrefab, scrollViewTransform);
+                GameObject obj = GameObject.Instantiate(slotMineralPrefab, scrollViewTransform);
                 obj.GetComponent<SlotDefault>().SetSlotAttr(items[i]);
                 obj.GetComponent<Button>().onClick.AddListener(delegate { OnMineralSlotClickEventListener(); });
             }
@@ -254,8 +254,8 @@ public class MeltingPanel : MonoBehaviour
                 {
                     meltViewer.GetComponent<CanvasGroup>().alpha = 1;
                     meltViewer.GetComponent<CanvasGroup>().blocksRaycasts = true;
-                    mineralViewer.OnCancelButtonEvent -= new System.Action(OnCancelButtonClick);
-                    mineralViewer.OnCancelButtonEvent += new System.Action(OnCancelButtonClick);
+                    mineralViewer.OnCancelButtonEvent -= OnCancelButtonClick;
+                    mineralViewer.OnCancelButtonEvent += OnCancelButtonClick;
 
                     mineralViewer.gameObject.SetActive(true);
                     mineralViewer.ShowMeltMineral(currentItemData);
@@ -338,7 +338,7 @@ public class MeltingPanel : MonoBehaviour
 
     void MeltAllMineral()
     {
-        int[] tmp = new int[5];
+        int[] meltingRewards = new int[5];
         long needCoin = 0;
         ItemData itemData = null;
 
@@ -355,7 +355,7 @@ public class MeltingPanel : MonoBehaviour
 
                     for (int j = 0; j < itemData.OutMinerals.Count; j++)
                     {
-                        tmp[j] = 0;
+                        meltingRewards[j] = 0;
                     }
 
                     for (int k = 0; k < itemData.amount; k++)
@@ -365,16 +365,16 @@ public class MeltingPanel : MonoBehaviour
                             int random = UnityEngine.Random.Range(0, 100);
                             if (itemData.OutMinerals[l].chance > random)
                             {
-                                tmp[l] += itemData.OutMinerals[l].reward;
+                                meltingRewards[l] += itemData.OutMinerals[l].reward;
                             }
                         }
                     }
 
                     for (int j = 0; j < itemData.OutMinerals.Count; j++)
                     {
-                        if (tmp[j] > 0)
+                        if (meltingRewards[j] > 0)
                         {
-                            GameManager.Instance.GainItem(DataManager.Instance.GetItemData(itemData.OutMinerals[j].itemName), tmp[j]);
+                            GameManager.Instance.GainItem(DataManager.Instance.GetItemData(itemData.OutMinerals[j].itemName), meltingRewards[j]);
                         }
                     }
 
