@@ -60,7 +60,7 @@ public class Dragon : MonoBehaviour
             if(target == null) return;
 
             Quaternion targetRotation = Quaternion.LookRotation(target.position - transform.position);
-            DragonBullet bullet = Instantiate(bulletPrefabs, transform.position, targetRotation) as DragonBullet;
+            DragonBullet bullet = Instantiate(bulletPrefabs, transform.position, targetRotation);
             bullet.SetAttribute(DataManager.Instance.dragonData.power, target);
       }
 

@@ -163,7 +163,7 @@ public class DragonLabPanel : MonoBehaviour
 					}
 					else
 					{
-						GameObject go = Instantiate(slotMineralPrefab, scrollViewTransform) as GameObject;
+						GameObject go = Instantiate(slotMineralPrefab, scrollViewTransform);
 						go.GetComponent<SlotAssemble>().SetAttribute(item, mineral.amount);
 					}
 				}

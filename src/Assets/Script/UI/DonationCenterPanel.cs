@@ -79,7 +79,7 @@ public class DonationCenterPanel : MonoBehaviour
     private void AddSlot(int idx)
     {
         DataSheetDonate.Param donate = DataManager.Instance.sheetDonate.sheets[0].list[idx];
-		DonateRewardSlot slot = Instantiate(rewardSlotPrefab,scrollViewTransform) as DonateRewardSlot;
+		DonateRewardSlot slot = Instantiate(rewardSlotPrefab,scrollViewTransform);
 		slot.slotButton.onClick.AddListener(OnSlotClickEventListener);
 		slot.SetDonateSlotAttr(donate);
     }

@@ -170,7 +170,7 @@ public class RecyclePanel : MonoBehaviour {
 		for (int i = 0; i < itemList.Count; i++)
 		{
 			// Instantiate n-th Slot Prefab
-			GameObject gameObject = (GameObject)Instantiate(slotPrefab, scrollViewTransform);
+			GameObject gameObject = Instantiate(slotPrefab, scrollViewTransform);
 			gameObject.GetComponent<SlotDefault>().SetSlotAttr(itemList[i]);
 			gameObject.GetComponent<Button>().onClick.AddListener(OnSlotClickEventListener);
 

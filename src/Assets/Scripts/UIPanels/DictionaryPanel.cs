@@ -929,7 +929,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
             ItemData itemData = dataManager.GetItemData(slotName);
@@ -954,7 +954,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
             OpenMonsterDictionaryPage(slotName);
@@ -965,7 +965,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
             OpenFieldDictionaryPage(slotName);
@@ -2264,7 +2264,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
             OpenFieldDictionaryPage(slotName);
@@ -2279,7 +2279,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
             OpenMonsterDictionaryPage(slotName);
@@ -2294,7 +2294,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
             ItemData itemData = dataManager.GetItemData(slotName);
@@ -2310,7 +2310,7 @@ public class DictionaryPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
         GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if ((bool)gameObject)
+        if (gameObject)
         {
             string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
             ItemData itemData = dataManager.GetItemData(slotName);
