@@ -192,8 +192,7 @@ public class DragonLabPanel : MonoBehaviour
 		scrollViewTransform.GetComponent<GridLayoutGroup>().constraint = GridLayoutGroup.Constraint.FixedRowCount;
 		
 		scrollViewTransform.GetComponent<GridLayoutGroup>().constraintCount = 3;
-		int scrollItemNumber = childCount;
-		int scrollGrow = scrollItemNumber / 2;
+		int scrollGrow = childCount / 2;
 		int height = scrollGrow * 600 + (scrollGrow - 1) * 20;
 		if (height < 1920)
 		{

@@ -251,9 +251,7 @@ public class ResetCharacterPanel : MonoBehaviour
 		}
 
 		const long threeDays = 4320000000000;
-		long difference = threeDays - (DateTime.Now.Ticks - lastTick);
-
-		return difference;
+		return threeDays - (DateTime.Now.Ticks - lastTick);
 	}
 
 	void ProcessResetPlayerCharacter(PlayerType changeType)

@@ -174,9 +174,7 @@ public class ResetStatPanel : MonoBehaviour
 		}
 
 		const long thirtyDays = 25920000000000;
-		long difference = thirtyDays - (DateTime.Now.Ticks - lastTick);
-
-		return difference;
+		return thirtyDays - (DateTime.Now.Ticks - lastTick);
 	}
 
 	void ProcessResetPlayerStat()

@@ -424,9 +424,8 @@ public class DictionaryPanel : MonoBehaviour
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMonsterClickEventListener);
             }
         }
-        int num2 = sortingMonsters.Count;
         int childCount = slotTransform.childCount;
-        for (int j = num2; j < childCount; j++)
+        for (int j = num; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -471,9 +470,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingGems.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -518,9 +516,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingTools.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -565,9 +562,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingHelmets.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -612,9 +608,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingArmors.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -659,9 +654,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingSwords.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -706,9 +700,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingGuns.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -753,9 +746,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingBullets.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -800,9 +792,8 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int count2 = sortingMinerals.Count;
         int childCount = slotTransform.childCount;
-        for (int j = count2; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -1092,8 +1083,7 @@ public class DictionaryPanel : MonoBehaviour
                         goodsSlot.GetChild(m).gameObject.SetActive(true);
                     }
 
-                    string alias;
-                    alias = dataManager.GetTranslation(list[m]);
+                    string alias = dataManager.GetTranslation(list[m]);
                     goodsSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list[m]).image, list[m], 0);
                 }
                 else
@@ -1158,8 +1148,7 @@ public class DictionaryPanel : MonoBehaviour
                         monsterSlot.GetChild(num3).gameObject.SetActive(true);
                     }
 
-                    string alias;
-                    alias = dataManager.GetTranslation(list2[num3]);
+                    string alias = dataManager.GetTranslation(list2[num3]);
                     monsterSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, list2[num3], 0);
                 }
                 else
@@ -1345,8 +1334,7 @@ public class DictionaryPanel : MonoBehaviour
                         fieldSlot.GetChild(m).gameObject.SetActive(true);
                     }
 
-                    string alias;
-                    alias = dataManager.GetTranslation(list[m]);
+                    string alias = dataManager.GetTranslation(list[m]);
                     if (alias == string.Empty)
                     {
                         alias = Services.GetMineFloor(list[m]);
@@ -1941,8 +1929,7 @@ public class DictionaryPanel : MonoBehaviour
                         fieldSlot.GetChild(num2).gameObject.SetActive(true);
                     }
 
-                    string alias;
-                    alias = dataManager.GetTranslation(list[num2]);
+                    string alias = dataManager.GetTranslation(list[num2]);
                     if (alias == string.Empty)
                     {
                         alias = Services.GetMineFloor(list[num2]);
@@ -2048,8 +2035,7 @@ public class DictionaryPanel : MonoBehaviour
                         monsterSlot.GetChild(num5).gameObject.SetActive(true);
                     }
 
-                    string alias;
-                    alias = dataManager.GetTranslation(list2[num5]);
+                    string alias = dataManager.GetTranslation(list2[num5]);
                     monsterSlot.GetChild(num5).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, list2[num5], 0);
                 }
                 else
