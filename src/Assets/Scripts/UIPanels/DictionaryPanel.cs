@@ -184,8 +184,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingMinerals.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.MINERAL)
                 {
@@ -209,8 +209,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingTools.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.TOOL)
                 {
@@ -234,8 +234,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingSwords.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.WEAPON && dataManager.items[i].WeaponParam.Type.CompareTo("SWORD") == 0)
                 {
@@ -259,8 +259,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingGuns.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.WEAPON && dataManager.items[i].WeaponParam.Type.CompareTo("GUN") == 0)
                 {
@@ -284,8 +284,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingHelmets.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.HELMET)
                 {
@@ -309,8 +309,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingArmors.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.ARMOR)
                 {
@@ -363,8 +363,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingBullets.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.BULLET)
                 {
@@ -388,8 +388,8 @@ public class DictionaryPanel : MonoBehaviour
         slotLayout.alpha = 1f;
         if (sortingGems.Count == 0)
         {
-            int num = dataManager.items.Length;
-            for (int i = 0; i < num; i++)
+            int itemCount = dataManager.items.Length;
+            for (int i = 0; i < itemCount; i++)
             {
                 if (dataManager.items[i].category == ItemCategory.GEM)
                 {
@@ -403,8 +403,8 @@ public class DictionaryPanel : MonoBehaviour
 
     private void ViewAllMonsters()
     {
-        int num = sortingMonsters.Count;
-        for (int i = 0; i < num; i++)
+        int count = sortingMonsters.Count;
+        for (int i = 0; i < count; i++)
         {
             if (i < slotTransform.childCount)
             {
@@ -425,7 +425,7 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
         int childCount = slotTransform.childCount;
-        for (int j = num; j < childCount; j++)
+        for (int j = count; j < childCount; j++)
         {
             if (slotTransform.GetChild(j).gameObject.activeSelf)
             {
@@ -433,16 +433,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num3 = sortingMonsters.Count / 7 + ((sortingMonsters.Count % 7 > 0) ? 1 : 0);
-        if (num3 > 0)
+        int rowCount = sortingMonsters.Count / 7 + ((sortingMonsters.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num4 = num3 * 220;
-            if (num4 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num4 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num4);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -479,16 +479,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingGems.Count / 7 + ((sortingGems.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingGems.Count / 7 + ((sortingGems.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -525,16 +525,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingTools.Count / 7 + ((sortingTools.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingTools.Count / 7 + ((sortingTools.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -571,16 +571,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingHelmets.Count / 7 + ((sortingHelmets.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingHelmets.Count / 7 + ((sortingHelmets.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -617,16 +617,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingArmors.Count / 7 + ((sortingArmors.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingArmors.Count / 7 + ((sortingArmors.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -663,16 +663,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingSwords.Count / 7 + ((sortingSwords.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingSwords.Count / 7 + ((sortingSwords.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -709,16 +709,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingGuns.Count / 7 + ((sortingGuns.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingGuns.Count / 7 + ((sortingGuns.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -755,16 +755,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingBullets.Count / 7 + ((sortingBullets.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingBullets.Count / 7 + ((sortingBullets.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -801,16 +801,16 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        int num = sortingMinerals.Count / 7 + ((sortingMinerals.Count % 7 > 0) ? 1 : 0);
-        if (num > 0)
+        int rowCount = sortingMinerals.Count / 7 + ((sortingMinerals.Count % 7 > 0) ? 1 : 0);
+        if (rowCount > 0)
         {
-            int num2 = num * 220;
-            if (num2 < 660)
+            int height = rowCount * 220;
+            if (height < 660)
             {
-                num2 = 660;
+                height = 660;
             }
 
-            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, num2);
+            slotTransform.sizeDelta = new Vector2(slotTransform.sizeDelta.x, height);
         }
     }
 
@@ -919,10 +919,10 @@ public class DictionaryPanel : MonoBehaviour
     public void OnDictionaryButtonMineralClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
+            string slotName = selectedObject.GetComponent<DictionaryButton>().slotName;
             ItemData itemData = dataManager.GetItemData(slotName);
             switch (itemData.category)
             {
@@ -944,10 +944,10 @@ public class DictionaryPanel : MonoBehaviour
     public void OnDictionaryButtonMonsterClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
+            string slotName = selectedObject.GetComponent<DictionaryButton>().slotName;
             OpenMonsterDictionaryPage(slotName);
         }
     }
@@ -955,10 +955,10 @@ public class DictionaryPanel : MonoBehaviour
     public void OnDictionaryButtonFieldClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionaryButton>().slotName;
+            string slotName = selectedObject.GetComponent<DictionaryButton>().slotName;
             OpenFieldDictionaryPage(slotName);
         }
     }
@@ -970,7 +970,7 @@ public class DictionaryPanel : MonoBehaviour
         objectTrans2Text.text = dataManager.GetTranslation("DictionaryMinerals");
         objectTrans3Text.text = dataManager.GetTranslation("DictionaryMonsters");
         objectTrans4Text.text = dataManager.GetTranslation("DictionaryBossMonster");
-        int num = 180;
+        int contentsHeight = 180;
         if (specBar.gameObject.activeSelf)
         {
             specBar.gameObject.SetActive(false);
@@ -1014,23 +1014,23 @@ public class DictionaryPanel : MonoBehaviour
         materialsBar.SetActive(false);
         materialsSlot.gameObject.SetActive(false);
 
-        List<string> list = new List<string>();
-        List<string> list2 = new List<string>();
+        List<string> mineralNames = new List<string>();
+        List<string> monsterNames = new List<string>();
         DataSheetField.Param fieldData = dataManager.GetFieldData(fieldName);
         DataSheetMine.Param mineData = dataManager.GetMineData(fieldName);
         if (fieldData != null)
         {
             objectImage.sprite = fieldImage;
-            string[] array = fieldData.Enemies.Split(' ');
-            for (int i = 0; i < array.Length; i++)
+            string[] enemies = fieldData.Enemies.Split(' ');
+            for (int i = 0; i < enemies.Length; i++)
             {
-                list2.Add(array[i]);
+                monsterNames.Add(enemies[i]);
             }
 
-            string[] array2 = fieldData.Minerals.Split(' ');
-            for (int j = 0; j < array2.Length; j++)
+            string[] minerals = fieldData.Minerals.Split(' ');
+            for (int j = 0; j < minerals.Length; j++)
             {
-                list.Add(array2[j]);
+                mineralNames.Add(minerals[j]);
             }
 
             objectNameText.text = dataManager.GetTranslation(fieldName);
@@ -1041,27 +1041,27 @@ public class DictionaryPanel : MonoBehaviour
         }
         else if (mineData != null)
         {
-            string[] array3 = mineData.Enemies.Split(' ');
-            for (int k = 0; k < array3.Length; k++)
+            string[] enemies = mineData.Enemies.Split(' ');
+            for (int k = 0; k < enemies.Length; k++)
             {
-                list2.Add(array3[k]);
+                monsterNames.Add(enemies[k]);
             }
 
-            string[] array4 = mineData.Minerals.Split(' ');
-            for (int l = 0; l < array4.Length; l++)
+            string[] minerals = mineData.Minerals.Split(' ');
+            for (int l = 0; l < minerals.Length; l++)
             {
-                list.Add(array4[l]);
+                mineralNames.Add(minerals[l]);
             }
 
             objectImage.sprite = mineImage;
-            string name = fieldName.Remove(fieldName.Length - 2, 2);
-            objectNameText.text = dataManager.GetTranslation(name);
-            object1Text.text = "Lv." + dataManager.GetSceneEnteringLevel(name);
+            string mineName = fieldName.Remove(fieldName.Length - 2, 2);
+            objectNameText.text = dataManager.GetTranslation(mineName);
+            object1Text.text = "Lv." + dataManager.GetSceneEnteringLevel(mineName);
             object2Text.text = mineData.MaxMinerals.ToString();
             object3Text.text = mineData.MaxEnemies.ToString();
             object4Text.text = ((mineData.Boss.CompareTo("UNDEFINED") != 0) ? dataManager.GetTranslation("DictionaryBossMonsterLive") : dataManager.GetTranslation("DictionaryBossMonsterNone"));
         }
-        if (list.Count > 0)
+        if (mineralNames.Count > 0)
         {
             if (!goodsBar.gameObject.activeSelf)
             {
@@ -1074,7 +1074,7 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             goodsText.text = dataManager.GetTranslation("DictionaryMinerals");
-            for (int m = 0; m < list.Count; m++)
+            for (int m = 0; m < mineralNames.Count; m++)
             {
                 if (m < goodsSlot.childCount)
                 {
@@ -1083,18 +1083,18 @@ public class DictionaryPanel : MonoBehaviour
                         goodsSlot.GetChild(m).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list[m]);
-                    goodsSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list[m]).image, list[m], 0);
+                    string alias = dataManager.GetTranslation(mineralNames[m]);
+                    goodsSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(mineralNames[m]).image, mineralNames[m], 0);
                 }
                 else
                 {
-                    string alias = dataManager.GetTranslation(list[m]);
+                    string alias = dataManager.GetTranslation(mineralNames[m]);
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list[m]).image, list[m], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(mineralNames[m]).image, mineralNames[m], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
             }
-            for (int n = list.Count; n < goodsSlot.childCount; n++)
+            for (int n = mineralNames.Count; n < goodsSlot.childCount; n++)
             {
                 if (goodsSlot.GetChild(n).gameObject.activeSelf)
                 {
@@ -1102,14 +1102,14 @@ public class DictionaryPanel : MonoBehaviour
                 }
             }
 
-            int num2 = list.Count / 5 * 120 + ((list.Count % 5 > 0) ? 120 : 0) + list.Count / 5 * 10;
-            if (num2 < 120)
+            int slotHeight = mineralNames.Count / 5 * 120 + ((mineralNames.Count % 5 > 0) ? 120 : 0) + mineralNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num2 = 120;
+                slotHeight = 120;
             }
 
-            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, num2);
-            num += num2 + 80;
+            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -1124,7 +1124,7 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        if (list2.Count > 0)
+        if (monsterNames.Count > 0)
         {
             if (!monsterBar.gameObject.activeSelf)
             {
@@ -1137,46 +1137,46 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             monsterText.text = dataManager.GetTranslation("DictionaryMonsters");
-            for (int num3 = 0; num3 < list2.Count; num3++)
+            for (int i = 0; i < monsterNames.Count; i++)
             {
-                if (num3 < monsterSlot.childCount)
+                if (i < monsterSlot.childCount)
                 {
-                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(list2[num3]);
+                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterNames[i]);
                     Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
-                    if (!monsterSlot.GetChild(num3).gameObject.activeSelf)
+                    if (!monsterSlot.GetChild(i).gameObject.activeSelf)
                     {
-                        monsterSlot.GetChild(num3).gameObject.SetActive(true);
+                        monsterSlot.GetChild(i).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list2[num3]);
-                    monsterSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, list2[num3], 0);
+                    string alias = dataManager.GetTranslation(monsterNames[i]);
+                    monsterSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, monsterNames[i], 0);
                 }
                 else
                 {
-                    int enemyPrefabIdx2 = dataManager.GetEnemyPrefabIdx(list2[num3]);
-                    Enemy enemy2 = dataManager.enemyPrefabs[enemyPrefabIdx2];
-                    string alias = dataManager.GetTranslation(list2[num3]);
+                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterNames[i]);
+                    Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
+                    string alias = dataManager.GetTranslation(monsterNames[i]);
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, monsterSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, enemy2.enemyImage, list2[num3], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, enemy.enemyImage, monsterNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMonsterClickEventListener);
                 }
             }
-            for (int num4 = list2.Count; num4 < monsterSlot.childCount; num4++)
+            for (int j = monsterNames.Count; j < monsterSlot.childCount; j++)
             {
-                if (monsterSlot.GetChild(num4).gameObject.activeSelf)
+                if (monsterSlot.GetChild(j).gameObject.activeSelf)
                 {
-                    monsterSlot.GetChild(num4).gameObject.SetActive(false);
+                    monsterSlot.GetChild(j).gameObject.SetActive(false);
                 }
             }
 
-            int num5 = list2.Count / 5 * 120 + ((list2.Count % 5 > 0) ? 120 : 0) + list2.Count / 5 * 10;
-            if (num5 < 120)
+            int slotHeight = monsterNames.Count / 5 * 120 + ((monsterNames.Count % 5 > 0) ? 120 : 0) + monsterNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num5 = 120;
+                slotHeight = 120;
             }
 
-            monsterSlot.sizeDelta = new Vector2(monsterSlot.sizeDelta.x, num5);
-            num += num5 + 80;
+            monsterSlot.sizeDelta = new Vector2(monsterSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -1191,17 +1191,17 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        if (num < 880)
+        if (contentsHeight < 880)
         {
-            num = 880;
+            contentsHeight = 880;
         }
 
-        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, contentsHeight);
     }
 
     private void OpenMonsterDictionaryPage(string monsterName)
     {
-        int num = 180;
+        int contentsHeight = 180;
         int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterName);
         Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
         DataSheetEnemy.Param enemyData = dataManager.GetEnemyData(monsterName);
@@ -1259,60 +1259,60 @@ public class DictionaryPanel : MonoBehaviour
         materialsBar.SetActive(false);
         materialsSlot.gameObject.SetActive(false);
 
-        List<string> list = new List<string>();
-        int count = dataManager.sheetField.sheets[0].list.Count;
-        for (int i = 0; i < count; i++)
+        List<string> fieldNames = new List<string>();
+        int fieldCount = dataManager.sheetField.sheets[0].list.Count;
+        for (int i = 0; i < fieldCount; i++)
         {
-            string[] array = dataManager.sheetField.sheets[0].list[i].Enemies.Split(' ');
-            for (int j = 0; j < array.Length; j++)
+            string[] enemies = dataManager.sheetField.sheets[0].list[i].Enemies.Split(' ');
+            for (int j = 0; j < enemies.Length; j++)
             {
-                if (array[j].CompareTo(monsterName) == 0)
+                if (enemies[j].CompareTo(monsterName) == 0)
                 {
-                    string item = dataManager.sheetField.sheets[0].list[i].Name;
-                    if (!list.Contains(item))
+                    string fieldName = dataManager.sheetField.sheets[0].list[i].Name;
+                    if (!fieldNames.Contains(fieldName))
                     {
-                        list.Add(item);
+                        fieldNames.Add(fieldName);
                     }
                 }
             }
 
             if (dataManager.sheetField.sheets[0].list[i].BossPercent > 0f && monsterName.CompareTo(dataManager.sheetField.sheets[0].list[i].Boss) == 0)
             {
-                string item2 = dataManager.sheetField.sheets[0].list[i].Name;
-                if (!list.Contains(item2))
+                string fieldName = dataManager.sheetField.sheets[0].list[i].Name;
+                if (!fieldNames.Contains(fieldName))
                 {
-                    list.Add(item2);
+                    fieldNames.Add(fieldName);
                 }
             }
         }
 
-        int count2 = dataManager.sheetMine.sheets[0].list.Count;
-        for (int k = 0; k < count2; k++)
+        int mineCount = dataManager.sheetMine.sheets[0].list.Count;
+        for (int k = 0; k < mineCount; k++)
         {
-            string[] array = dataManager.sheetMine.sheets[0].list[k].Enemies.Split(' ');
-            for (int l = 0; l < array.Length; l++)
+            string[] enemies = dataManager.sheetMine.sheets[0].list[k].Enemies.Split(' ');
+            for (int l = 0; l < enemies.Length; l++)
             {
-                if (array[l].CompareTo(monsterName) == 0)
+                if (enemies[l].CompareTo(monsterName) == 0)
                 {
-                    string item3 = dataManager.sheetMine.sheets[0].list[k].Name;
-                    if (!list.Contains(item3))
+                    string fieldName = dataManager.sheetMine.sheets[0].list[k].Name;
+                    if (!fieldNames.Contains(fieldName))
                     {
-                        list.Add(item3);
+                        fieldNames.Add(fieldName);
                     }
                 }
             }
 
             if (dataManager.sheetMine.sheets[0].list[k].BossPercent > 0f && monsterName.CompareTo(dataManager.sheetMine.sheets[0].list[k].Boss) == 0)
             {
-                string item4 = dataManager.sheetMine.sheets[0].list[k].Name;
-                if (!list.Contains(item4))
+                string fieldName = dataManager.sheetMine.sheets[0].list[k].Name;
+                if (!fieldNames.Contains(fieldName))
                 {
-                    list.Add(item4);
+                    fieldNames.Add(fieldName);
                 }
             }
         }
 
-        if (list.Count > 0)
+        if (fieldNames.Count > 0)
         {
             if (!fieldBar.gameObject.activeSelf)
             {
@@ -1325,7 +1325,7 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             fieldText.text = dataManager.GetTranslation("DictionaryRespawnField");
-            for (int m = 0; m < list.Count; m++)
+            for (int m = 0; m < fieldNames.Count; m++)
             {
                 if (m < fieldSlot.childCount)
                 {
@@ -1334,28 +1334,28 @@ public class DictionaryPanel : MonoBehaviour
                         fieldSlot.GetChild(m).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list[m]);
+                    string alias = dataManager.GetTranslation(fieldNames[m]);
                     if (alias == string.Empty)
                     {
-                        alias = Services.GetMineFloor(list[m]);
+                        alias = Services.GetMineFloor(fieldNames[m]);
                     }
 
-                    fieldSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, fieldImage, list[m], 0);
+                    fieldSlot.GetChild(m).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, fieldImage, fieldNames[m], 0);
                 }
                 else
                 {
-                    string alias = dataManager.GetTranslation(list[m]);
+                    string alias = dataManager.GetTranslation(fieldNames[m]);
                     if (alias == string.Empty)
                     {
-                        alias = Services.GetMineFloor(list[m]);
+                        alias = Services.GetMineFloor(fieldNames[m]);
                     }
 
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, fieldSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, list[m], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, fieldNames[m], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonFieldClickEventListener);
                 }
             }
-            for (int n = list.Count; n < fieldSlot.childCount; n++)
+            for (int n = fieldNames.Count; n < fieldSlot.childCount; n++)
             {
                 if (fieldSlot.GetChild(n).gameObject.activeSelf)
                 {
@@ -1363,14 +1363,14 @@ public class DictionaryPanel : MonoBehaviour
                 }
             }
 
-            int num2 = list.Count / 5 * 120 + ((list.Count % 5 > 0) ? 120 : 0) + list.Count / 5 * 10;
-            if (num2 < 120)
+            int slotHeight = fieldNames.Count / 5 * 120 + ((fieldNames.Count % 5 > 0) ? 120 : 0) + fieldNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num2 = 120;
+                slotHeight = 120;
             }
 
-            fieldSlot.sizeDelta = new Vector2(fieldSlot.sizeDelta.x, num2);
-            num += num2 + 80;
+            fieldSlot.sizeDelta = new Vector2(fieldSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -1385,33 +1385,33 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        List<RewardItem> list2 = new List<RewardItem>();
+        List<RewardItem> rewards = new List<RewardItem>();
         if (enemyData.Reward1.CompareTo("UNDEFINED") != 0)
         {
-            list2.Add(Services.GetRewardItem(enemyData.Reward1));
+            rewards.Add(Services.GetRewardItem(enemyData.Reward1));
         }
 
         if (enemyData.Reward2.CompareTo("UNDEFINED") != 0)
         {
-            list2.Add(Services.GetRewardItem(enemyData.Reward2));
+            rewards.Add(Services.GetRewardItem(enemyData.Reward2));
         }
 
         if (enemyData.Reward3.CompareTo("UNDEFINED") != 0)
         {
-            list2.Add(Services.GetRewardItem(enemyData.Reward3));
+            rewards.Add(Services.GetRewardItem(enemyData.Reward3));
         }
 
         if (enemyData.Reward4.CompareTo("UNDEFINED") != 0)
         {
-            list2.Add(Services.GetRewardItem(enemyData.Reward4));
+            rewards.Add(Services.GetRewardItem(enemyData.Reward4));
         }
 
         if (enemyData.Reward5.CompareTo("UNDEFINED") != 0)
         {
-            list2.Add(Services.GetRewardItem(enemyData.Reward5));
+            rewards.Add(Services.GetRewardItem(enemyData.Reward5));
         }
 
-        if (list2.Count > 0)
+        if (rewards.Count > 0)
         {
             if (!goodsBar.gameObject.activeSelf)
             {
@@ -1424,57 +1424,57 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             goodsText.text = dataManager.GetTranslation("DictionaryRewardMineral");
-            for (int num3 = 0; num3 < list2.Count; num3++)
+            for (int i = 0; i < rewards.Count; i++)
             {
-                if (num3 < goodsSlot.childCount)
+                if (i < goodsSlot.childCount)
                 {
-                    if (!goodsSlot.GetChild(num3).gameObject.activeSelf)
+                    if (!goodsSlot.GetChild(i).gameObject.activeSelf)
                     {
-                        goodsSlot.GetChild(num3).gameObject.SetActive(true);
+                        goodsSlot.GetChild(i).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list2[num3].itemName);
-                    if (list2[num3].chance == 100)
+                    string alias = dataManager.GetTranslation(rewards[i].itemName);
+                    if (rewards[i].chance == 100)
                     {
-                        goodsSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, list2[num3].reward);
+                        goodsSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(rewards[i].itemName).image, rewards[i].itemName, rewards[i].reward);
                     }
                     else
                     {
-                        goodsSlot.GetChild(num3).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, -1);
+                        goodsSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(rewards[i].itemName).image, rewards[i].itemName, -1);
                     }
                 }
                 else
                 {
-                    string alias = dataManager.GetTranslation(list2[num3].itemName);
+                    string alias = dataManager.GetTranslation(rewards[i].itemName);
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
-                    if (list2[num3].chance == 100)
+                    if (rewards[i].chance == 100)
                     {
-                        dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, list2[num3].reward);
+                        dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(rewards[i].itemName).image, rewards[i].itemName, rewards[i].reward);
                     }
                     else
                     {
-                        dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list2[num3].itemName).image, list2[num3].itemName, -1);
+                        dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(rewards[i].itemName).image, rewards[i].itemName, -1);
                     }
 
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
             }
-            for (int num4 = list2.Count; num4 < goodsSlot.childCount; num4++)
+            for (int j = rewards.Count; j < goodsSlot.childCount; j++)
             {
-                if (goodsSlot.GetChild(num4).gameObject.activeSelf)
+                if (goodsSlot.GetChild(j).gameObject.activeSelf)
                 {
-                    goodsSlot.GetChild(num4).gameObject.SetActive(false);
+                    goodsSlot.GetChild(j).gameObject.SetActive(false);
                 }
             }
 
-            int num5 = list2.Count / 5 * 120 + ((list2.Count % 5 > 0) ? 120 : 0) + list2.Count / 5 * 10;
-            if (num5 < 120)
+            int slotHeight = rewards.Count / 5 * 120 + ((rewards.Count % 5 > 0) ? 120 : 0) + rewards.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num5 = 120;
+                slotHeight = 120;
             }
 
-            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, num5);
-            num += num5 + 80;
+            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -1489,17 +1489,17 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        if (num < 880)
+        if (contentsHeight < 880)
         {
-            num = 880;
+            contentsHeight = 880;
         }
 
-        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, contentsHeight);
     }
 
     private void OpenEquipmentDictionaryPage(ItemData data)
     {
-        int num = 180;
+        int contentsHeight = 180;
         if (!specBar.gameObject.activeSelf)
         {
             specBar.gameObject.SetActive(true);
@@ -1693,20 +1693,20 @@ public class DictionaryPanel : MonoBehaviour
 
             if (gemParam.MoveSpeed > 0f)
             {
-                int num2 = (int)Mathf.Round((gemParam.MoveSpeed - 1f) * 100f);
-                SetReservedValue(idx, "MoveSpeed", num2, "%");
+                int moveSpeedPercent = (int)Mathf.Round((gemParam.MoveSpeed - 1f) * 100f);
+                SetReservedValue(idx, "MoveSpeed", moveSpeedPercent, "%");
                 idx++;
             }
         }
 
-        num += 200;
-        num += LoadDictionaryPage(data);
-        if (num < 880)
+        contentsHeight += 200;
+        contentsHeight += LoadDictionaryPage(data);
+        if (contentsHeight < 880)
         {
-            num = 880;
+            contentsHeight = 880;
         }
 
-        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, contentsHeight);
     }
 
     private void SetReservedValue(int idx, string type, int value, string percent = "")
@@ -1723,7 +1723,7 @@ public class DictionaryPanel : MonoBehaviour
 
     private void OpenMineralDictionaryPage(ItemData data)
     {
-        int num = 180;
+        int contentsHeight = 180;
         if (specBar.gameObject.activeSelf)
         {
             specBar.gameObject.SetActive(false);
@@ -1734,18 +1734,18 @@ public class DictionaryPanel : MonoBehaviour
             specSlot.gameObject.SetActive(false);
         }
 
-        num += LoadDictionaryPage(data);
-        if (num < 880)
+        contentsHeight += LoadDictionaryPage(data);
+        if (contentsHeight < 880)
         {
-            num = 880;
+            contentsHeight = 880;
         }
 
-        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, num);
+        dictionaryContents.sizeDelta = new Vector2(dictionaryContents.sizeDelta.x, contentsHeight);
     }
 
     private int LoadDictionaryPage(ItemData data)
     {
-        int num = 0;
+        int contentsHeight = 0;
         string sceneNameFromGate = dataManager.GetSceneNameFromGate(data.accessCity);
         if (sceneNameFromGate.CompareTo("MyHome") == 0)
         {
@@ -1805,7 +1805,7 @@ public class DictionaryPanel : MonoBehaviour
                 }
             }
 
-            num += 200;
+            contentsHeight += 200;
         }
         else
         {
@@ -1841,14 +1841,14 @@ public class DictionaryPanel : MonoBehaviour
                         meltSlot.GetChild(j).gameObject.SetActive(true);
                     }
 
-                    ItemData itemData2 = dataManager.GetItemData(data.OutMinerals[j].itemName);
+                    ItemData itemData = dataManager.GetItemData(data.OutMinerals[j].itemName);
                     if (data.OutMinerals[j].chance == 100)
                     {
-                        meltSlot.GetChild(j).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData2.itemAlias, itemData2.image, itemData2.name, data.OutMinerals[j].reward);
+                        meltSlot.GetChild(j).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData.itemAlias, itemData.image, itemData.name, data.OutMinerals[j].reward);
                     }
                     else
                     {
-                        meltSlot.GetChild(j).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData2.itemAlias, itemData2.image, itemData2.name, -1);
+                        meltSlot.GetChild(j).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(itemData.itemAlias, itemData.image, itemData.name, -1);
                     }
                 }
                 else if (meltSlot.GetChild(j).gameObject.activeSelf)
@@ -1857,7 +1857,7 @@ public class DictionaryPanel : MonoBehaviour
                 }
             }
 
-            num += 200;
+            contentsHeight += 200;
         }
         else
         {
@@ -1872,42 +1872,42 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        List<string> list = new List<string>();
-        int count = dataManager.sheetField.sheets[0].list.Count;
-        for (int k = 0; k < count; k++)
+        List<string> fieldNames = new List<string>();
+        int fieldCount = dataManager.sheetField.sheets[0].list.Count;
+        for (int k = 0; k < fieldCount; k++)
         {
-            string[] array = dataManager.sheetField.sheets[0].list[k].Minerals.Split(' ');
-            for (int l = 0; l < array.Length; l++)
+            string[] minerals = dataManager.sheetField.sheets[0].list[k].Minerals.Split(' ');
+            for (int l = 0; l < minerals.Length; l++)
             {
-                if (array[l].CompareTo(data.name) == 0)
+                if (minerals[l].CompareTo(data.name) == 0)
                 {
-                    string item = dataManager.sheetField.sheets[0].list[k].Name;
-                    if (!list.Contains(item))
+                    string fieldName = dataManager.sheetField.sheets[0].list[k].Name;
+                    if (!fieldNames.Contains(fieldName))
                     {
-                        list.Add(item);
+                        fieldNames.Add(fieldName);
                     }
                 }
             }
         }
 
-        int count2 = dataManager.sheetMine.sheets[0].list.Count;
-        for (int m = 0; m < count2; m++)
+        int mineCount = dataManager.sheetMine.sheets[0].list.Count;
+        for (int m = 0; m < mineCount; m++)
         {
-            string[] array = dataManager.sheetMine.sheets[0].list[m].Minerals.Split(' ');
-            for (int n = 0; n < array.Length; n++)
+            string[] minerals = dataManager.sheetMine.sheets[0].list[m].Minerals.Split(' ');
+            for (int n = 0; n < minerals.Length; n++)
             {
-                if (array[n].CompareTo(data.name) == 0)
+                if (minerals[n].CompareTo(data.name) == 0)
                 {
-                    string item2 = dataManager.sheetMine.sheets[0].list[m].Name;
-                    if (!list.Contains(item2))
+                    string fieldName = dataManager.sheetMine.sheets[0].list[m].Name;
+                    if (!fieldNames.Contains(fieldName))
                     {
-                        list.Add(item2);
+                        fieldNames.Add(fieldName);
                     }
                 }
             }
         }
 
-        if (list.Count > 0)
+        if (fieldNames.Count > 0)
         {
             if (!fieldBar.gameObject.activeSelf)
             {
@@ -1920,52 +1920,52 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             fieldText.text = dataManager.GetTranslation("DictionaryGatherField");
-            for (int num2 = 0; num2 < list.Count; num2++)
+            for (int i = 0; i < fieldNames.Count; i++)
             {
-                if (num2 < fieldSlot.childCount)
+                if (i < fieldSlot.childCount)
                 {
-                    if (!fieldSlot.GetChild(num2).gameObject.activeSelf)
+                    if (!fieldSlot.GetChild(i).gameObject.activeSelf)
                     {
-                        fieldSlot.GetChild(num2).gameObject.SetActive(true);
+                        fieldSlot.GetChild(i).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list[num2]);
+                    string alias = dataManager.GetTranslation(fieldNames[i]);
                     if (alias == string.Empty)
                     {
-                        alias = Services.GetMineFloor(list[num2]);
+                        alias = Services.GetMineFloor(fieldNames[i]);
                     }
 
-                    fieldSlot.GetChild(num2).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, fieldImage, list[num2], 0);
+                    fieldSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, fieldImage, fieldNames[i], 0);
                 }
                 else
                 {
-                    string alias = dataManager.GetTranslation(list[num2]);
+                    string alias = dataManager.GetTranslation(fieldNames[i]);
                     if (alias == string.Empty)
                     {
-                        alias = Services.GetMineFloor(list[num2]);
+                        alias = Services.GetMineFloor(fieldNames[i]);
                     }
 
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, fieldSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, list[num2], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, fieldNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonFieldClickEventListener);
                 }
             }
-            for (int num3 = list.Count; num3 < fieldSlot.childCount; num3++)
+            for (int j = fieldNames.Count; j < fieldSlot.childCount; j++)
             {
-                if (fieldSlot.GetChild(num3).gameObject.activeSelf)
+                if (fieldSlot.GetChild(j).gameObject.activeSelf)
                 {
-                    fieldSlot.GetChild(num3).gameObject.SetActive(false);
+                    fieldSlot.GetChild(j).gameObject.SetActive(false);
                 }
             }
 
-            int num4 = list.Count / 5 * 120 + ((list.Count % 5 > 0) ? 120 : 0) + list.Count / 5 * 10;
-            if (num4 < 120)
+            int slotHeight = fieldNames.Count / 5 * 120 + ((fieldNames.Count % 5 > 0) ? 120 : 0) + fieldNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num4 = 120;
+                slotHeight = 120;
             }
 
-            fieldSlot.sizeDelta = new Vector2(fieldSlot.sizeDelta.x, num4);
-            num += num4 + 80;
+            fieldSlot.sizeDelta = new Vector2(fieldSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -1980,38 +1980,38 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        List<string> list2 = new List<string>();
-        int count3 = dataManager.sheetEnemy.sheets[0].list.Count;
-        for (int num5 = 0; num5 < count3; num5++)
+        List<string> monsterNames = new List<string>();
+        int enemyCount = dataManager.sheetEnemy.sheets[0].list.Count;
+        for (int i = 0; i < enemyCount; i++)
         {
-            DataSheetEnemy.Param param = dataManager.sheetEnemy.sheets[0].list[num5];
-            if (IsContainRewardItem(param.Reward1, data.name) && !list2.Contains(param.Name))
+            DataSheetEnemy.Param param = dataManager.sheetEnemy.sheets[0].list[i];
+            if (IsContainRewardItem(param.Reward1, data.name) && !monsterNames.Contains(param.Name))
             {
-                list2.Add(param.Name);
+                monsterNames.Add(param.Name);
             }
 
-            if (IsContainRewardItem(param.Reward2, data.name) && !list2.Contains(param.Name))
+            if (IsContainRewardItem(param.Reward2, data.name) && !monsterNames.Contains(param.Name))
             {
-                list2.Add(param.Name);
+                monsterNames.Add(param.Name);
             }
 
-            if (IsContainRewardItem(param.Reward3, data.name) && !list2.Contains(param.Name))
+            if (IsContainRewardItem(param.Reward3, data.name) && !monsterNames.Contains(param.Name))
             {
-                list2.Add(param.Name);
+                monsterNames.Add(param.Name);
             }
 
-            if (IsContainRewardItem(param.Reward4, data.name) && !list2.Contains(param.Name))
+            if (IsContainRewardItem(param.Reward4, data.name) && !monsterNames.Contains(param.Name))
             {
-                list2.Add(param.Name);
+                monsterNames.Add(param.Name);
             }
 
-            if (IsContainRewardItem(param.Reward5, data.name) && !list2.Contains(param.Name))
+            if (IsContainRewardItem(param.Reward5, data.name) && !monsterNames.Contains(param.Name))
             {
-                list2.Add(param.Name);
+                monsterNames.Add(param.Name);
             }
         }
 
-        if (list2.Count > 0)
+        if (monsterNames.Count > 0)
         {
             if (!monsterBar.gameObject.activeSelf)
             {
@@ -2024,46 +2024,46 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             monsterText.text = dataManager.GetTranslation("DictionaryDropMonster");
-            for (int num5 = 0; num5 < list2.Count; num5++)
+            for (int i = 0; i < monsterNames.Count; i++)
             {
-                if (num5 < monsterSlot.childCount)
+                if (i < monsterSlot.childCount)
                 {
-                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(list2[num5]);
+                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterNames[i]);
                     Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
-                    if (!monsterSlot.GetChild(num5).gameObject.activeSelf)
+                    if (!monsterSlot.GetChild(i).gameObject.activeSelf)
                     {
-                        monsterSlot.GetChild(num5).gameObject.SetActive(true);
+                        monsterSlot.GetChild(i).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list2[num5]);
-                    monsterSlot.GetChild(num5).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, list2[num5], 0);
+                    string alias = dataManager.GetTranslation(monsterNames[i]);
+                    monsterSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, enemy.enemyImage, monsterNames[i], 0);
                 }
                 else
                 {
-                    int enemyPrefabIdx2 = dataManager.GetEnemyPrefabIdx(list2[num5]);
-                    Enemy enemy2 = dataManager.enemyPrefabs[enemyPrefabIdx2];
-                    string alias = dataManager.GetTranslation(list2[num5]);
+                    int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterNames[i]);
+                    Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
+                    string alias = dataManager.GetTranslation(monsterNames[i]);
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, monsterSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, enemy2.enemyImage, list2[num5], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, enemy.enemyImage, monsterNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMonsterClickEventListener);
                 }
             }
-            for (int num6 = list2.Count; num6 < monsterSlot.childCount; num6++)
+            for (int j = monsterNames.Count; j < monsterSlot.childCount; j++)
             {
-                if (monsterSlot.GetChild(num6).gameObject.activeSelf)
+                if (monsterSlot.GetChild(j).gameObject.activeSelf)
                 {
-                    monsterSlot.GetChild(num6).gameObject.SetActive(false);
+                    monsterSlot.GetChild(j).gameObject.SetActive(false);
                 }
             }
 
-            int num7 = list2.Count / 5 * 120 + ((list2.Count % 5 > 0) ? 120 : 0) + list2.Count / 5 * 10;
-            if (num7 < 120)
+            int slotHeight = monsterNames.Count / 5 * 120 + ((monsterNames.Count % 5 > 0) ? 120 : 0) + monsterNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num7 = 120;
+                slotHeight = 120;
             }
 
-            monsterSlot.sizeDelta = new Vector2(monsterSlot.sizeDelta.x, num7);
-            num += num7 + 80;
+            monsterSlot.sizeDelta = new Vector2(monsterSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -2078,19 +2078,19 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        List<string> list3 = new List<string>();
-        for (int num8 = 0; num8 < sortingMinerals.Count; num8++)
+        List<string> goodsNames = new List<string>();
+        for (int i = 0; i < sortingMinerals.Count; i++)
         {
-            for (int num9 = 0; num9 < sortingMinerals[num8].InMinerals.Count; num9++)
+            for (int j = 0; j < sortingMinerals[i].InMinerals.Count; j++)
             {
-                if (sortingMinerals[num8].InMinerals[num9].mineralName.CompareTo(data.name) == 0 && !list3.Contains(sortingMinerals[num8].name))
+                if (sortingMinerals[i].InMinerals[j].mineralName.CompareTo(data.name) == 0 && !goodsNames.Contains(sortingMinerals[i].name))
                 {
-                    list3.Add(sortingMinerals[num8].name);
+                    goodsNames.Add(sortingMinerals[i].name);
                 }
             }
         }
 
-        if (list3.Count > 0)
+        if (goodsNames.Count > 0)
         {
             if (!goodsBar.gameObject.activeSelf)
             {
@@ -2103,42 +2103,42 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             goodsText.text = dataManager.GetTranslation("DictionaryGoods");
-            for (int num10 = 0; num10 < list3.Count; num10++)
+            for (int i = 0; i < goodsNames.Count; i++)
             {
-                if (num10 < goodsSlot.childCount)
+                if (i < goodsSlot.childCount)
                 {
-                    if (!goodsSlot.GetChild(num10).gameObject.activeSelf)
+                    if (!goodsSlot.GetChild(i).gameObject.activeSelf)
                     {
-                        goodsSlot.GetChild(num10).gameObject.SetActive(true);
+                        goodsSlot.GetChild(i).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list3[num10]);
-                    goodsSlot.GetChild(num10).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list3[num10]).image, list3[num10], 0);
+                    string alias = dataManager.GetTranslation(goodsNames[i]);
+                    goodsSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(goodsNames[i]).image, goodsNames[i], 0);
                 }
                 else
                 {
-                    string alias = dataManager.GetTranslation(list3[num10]);
+                    string alias = dataManager.GetTranslation(goodsNames[i]);
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list3[num10]).image, list3[num10], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(goodsNames[i]).image, goodsNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
             }
-            for (int num11 = list3.Count; num11 < goodsSlot.childCount; num11++)
+            for (int j = goodsNames.Count; j < goodsSlot.childCount; j++)
             {
-                if (goodsSlot.GetChild(num11).gameObject.activeSelf)
+                if (goodsSlot.GetChild(j).gameObject.activeSelf)
                 {
-                    goodsSlot.GetChild(num11).gameObject.SetActive(false);
+                    goodsSlot.GetChild(j).gameObject.SetActive(false);
                 }
             }
 
-            int num12 = list3.Count / 5 * 120 + ((list3.Count % 5 > 0) ? 120 : 0) + list3.Count / 5 * 10;
-            if (num12 < 120)
+            int slotHeight = goodsNames.Count / 5 * 120 + ((goodsNames.Count % 5 > 0) ? 120 : 0) + goodsNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num12 = 120;
+                slotHeight = 120;
             }
 
-            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, num12);
-            num += num12 + 80;
+            goodsSlot.sizeDelta = new Vector2(goodsSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -2153,19 +2153,19 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        List<string> list4 = new List<string>();
-        for (int num13 = 0; num13 < sortingMinerals.Count; num13++)
+        List<string> materialNames = new List<string>();
+        for (int i = 0; i < sortingMinerals.Count; i++)
         {
-            for (int num14 = 0; num14 < sortingMinerals[num13].OutMinerals.Count; num14++)
+            for (int j = 0; j < sortingMinerals[i].OutMinerals.Count; j++)
             {
-                if (sortingMinerals[num13].OutMinerals[num14].itemName.CompareTo(data.name) == 0 && !list4.Contains(sortingMinerals[num13].name))
+                if (sortingMinerals[i].OutMinerals[j].itemName.CompareTo(data.name) == 0 && !materialNames.Contains(sortingMinerals[i].name))
                 {
-                    list4.Add(sortingMinerals[num13].name);
+                    materialNames.Add(sortingMinerals[i].name);
                 }
             }
         }
 
-        if (list4.Count > 0)
+        if (materialNames.Count > 0)
         {
             if (!materialsBar.gameObject.activeSelf)
             {
@@ -2178,42 +2178,42 @@ public class DictionaryPanel : MonoBehaviour
             }
 
             materialsText.text = dataManager.GetTranslation("DictionaryMaterials");
-            for (int num15 = 0; num15 < list4.Count; num15++)
+            for (int i = 0; i < materialNames.Count; i++)
             {
-                if (num15 < materialsSlot.childCount)
+                if (i < materialsSlot.childCount)
                 {
-                    if (!materialsSlot.GetChild(num15).gameObject.activeSelf)
+                    if (!materialsSlot.GetChild(i).gameObject.activeSelf)
                     {
-                        materialsSlot.GetChild(num15).gameObject.SetActive(true);
+                        materialsSlot.GetChild(i).gameObject.SetActive(true);
                     }
 
-                    string alias = dataManager.GetTranslation(list4[num15]);
-                    materialsSlot.GetChild(num15).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(list4[num15]).image, list4[num15], 0);
+                    string alias = dataManager.GetTranslation(materialNames[i]);
+                    materialsSlot.GetChild(i).GetComponent<DictionaryButton>().SetDictionaryButtonAttr(alias, dataManager.GetItemData(materialNames[i]).image, materialNames[i], 0);
                 }
                 else
                 {
-                    string alias = dataManager.GetTranslation(list4[num15]);
+                    string alias = dataManager.GetTranslation(materialNames[i]);
                     DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, materialsSlot);
-                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(list4[num15]).image, list4[num15], 0);
+                    dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(materialNames[i]).image, materialNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
             }
-            for (int num16 = list4.Count; num16 < materialsSlot.childCount; num16++)
+            for (int j = materialNames.Count; j < materialsSlot.childCount; j++)
             {
-                if (materialsSlot.GetChild(num16).gameObject.activeSelf)
+                if (materialsSlot.GetChild(j).gameObject.activeSelf)
                 {
-                    materialsSlot.GetChild(num16).gameObject.SetActive(false);
+                    materialsSlot.GetChild(j).gameObject.SetActive(false);
                 }
             }
 
-            int num17 = list4.Count / 5 * 120 + ((list4.Count % 5 > 0) ? 120 : 0) + list4.Count / 5 * 10;
-            if (num17 < 120)
+            int slotHeight = materialNames.Count / 5 * 120 + ((materialNames.Count % 5 > 0) ? 120 : 0) + materialNames.Count / 5 * 10;
+            if (slotHeight < 120)
             {
-                num17 = 120;
+                slotHeight = 120;
             }
 
-            materialsSlot.sizeDelta = new Vector2(materialsSlot.sizeDelta.x, num17);
-            num += num17 + 80;
+            materialsSlot.sizeDelta = new Vector2(materialsSlot.sizeDelta.x, slotHeight);
+            contentsHeight += slotHeight + 80;
         }
         else
         {
@@ -2228,7 +2228,7 @@ public class DictionaryPanel : MonoBehaviour
             }
         }
 
-        return num;
+        return contentsHeight;
     }
 
     private bool IsContainRewardItem(string monsterReward, string item)
@@ -2249,10 +2249,10 @@ public class DictionaryPanel : MonoBehaviour
     private void OnFieldClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            string slotName = selectedObject.GetComponent<DictionarySlot>().slotName;
             OpenFieldDictionaryPage(slotName);
             dictionaryLayout.blocksRaycasts = true;
             dictionaryLayout.alpha = 1f;
@@ -2264,10 +2264,10 @@ public class DictionaryPanel : MonoBehaviour
     private void OnMonsterClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            string slotName = selectedObject.GetComponent<DictionarySlot>().slotName;
             OpenMonsterDictionaryPage(slotName);
             dictionaryLayout.blocksRaycasts = true;
             dictionaryLayout.alpha = 1f;
@@ -2279,10 +2279,10 @@ public class DictionaryPanel : MonoBehaviour
     private void OnMineralClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            string slotName = selectedObject.GetComponent<DictionarySlot>().slotName;
             ItemData itemData = dataManager.GetItemData(slotName);
             OpenMineralDictionaryPage(itemData);
             dictionaryLayout.blocksRaycasts = true;
@@ -2295,10 +2295,10 @@ public class DictionaryPanel : MonoBehaviour
     private void OnEquipmentClickEventListener()
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-        GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-        if (gameObject)
+        GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+        if (selectedObject)
         {
-            string slotName = gameObject.GetComponent<DictionarySlot>().slotName;
+            string slotName = selectedObject.GetComponent<DictionarySlot>().slotName;
             ItemData itemData = dataManager.GetItemData(slotName);
             OpenEquipmentDictionaryPage(itemData);
             dictionaryLayout.blocksRaycasts = true;
