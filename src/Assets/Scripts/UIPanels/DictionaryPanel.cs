@@ -419,7 +419,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingMonsters[i].monsterAlias, sortingMonsters[i].monsterImage, sortingMonsters[i].monsterName);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMonsterClickEventListener);
             }
@@ -464,7 +464,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingGems[i].itemAlias, sortingGems[i].image, sortingGems[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
             }
@@ -510,7 +510,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingTools[i].itemAlias, sortingTools[i].image, sortingTools[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
             }
@@ -556,7 +556,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingHelmets[i].itemAlias, sortingHelmets[i].image, sortingHelmets[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
             }
@@ -602,7 +602,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingArmors[i].itemAlias, sortingArmors[i].image, sortingArmors[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
             }
@@ -648,7 +648,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingSwords[i].itemAlias, sortingSwords[i].image, sortingSwords[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
             }
@@ -694,7 +694,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingGuns[i].itemAlias, sortingGuns[i].image, sortingGuns[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnEquipmentClickEventListener);
             }
@@ -740,7 +740,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingBullets[i].itemAlias, sortingBullets[i].image, sortingBullets[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMineralClickEventListener);
             }
@@ -786,7 +786,7 @@ public class DictionaryPanel : MonoBehaviour
             }
             else
             {
-                DictionarySlot dictionarySlot = UnityEngine.Object.Instantiate(slotPrefab, slotTransform);
+                DictionarySlot dictionarySlot = Instantiate(slotPrefab, slotTransform);
                 dictionarySlot.SetDictionarySlotAttr(sortingMinerals[i].itemAlias, sortingMinerals[i].image, sortingMinerals[i].name);
                 dictionarySlot.GetComponent<Button>().onClick.AddListener(OnMineralClickEventListener);
             }
@@ -1089,7 +1089,7 @@ public class DictionaryPanel : MonoBehaviour
                 else
                 {
                     string alias = dataManager.GetTranslation(mineralNames[m]);
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, goodsSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(mineralNames[m]).image, mineralNames[m], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
@@ -1156,7 +1156,7 @@ public class DictionaryPanel : MonoBehaviour
                     int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterNames[i]);
                     Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
                     string alias = dataManager.GetTranslation(monsterNames[i]);
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, monsterSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, monsterSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, enemy.enemyImage, monsterNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMonsterClickEventListener);
                 }
@@ -1350,7 +1350,7 @@ public class DictionaryPanel : MonoBehaviour
                         alias = Services.GetMineFloor(fieldNames[m]);
                     }
 
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, fieldSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, fieldSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, fieldNames[m], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonFieldClickEventListener);
                 }
@@ -1446,7 +1446,7 @@ public class DictionaryPanel : MonoBehaviour
                 else
                 {
                     string alias = dataManager.GetTranslation(rewards[i].itemName);
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, goodsSlot);
                     if (rewards[i].chance == 100)
                     {
                         dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(rewards[i].itemName).image, rewards[i].itemName, rewards[i].reward);
@@ -1945,7 +1945,7 @@ public class DictionaryPanel : MonoBehaviour
                         alias = Services.GetMineFloor(fieldNames[i]);
                     }
 
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, fieldSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, fieldSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, fieldImage, fieldNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonFieldClickEventListener);
                 }
@@ -2043,7 +2043,7 @@ public class DictionaryPanel : MonoBehaviour
                     int enemyPrefabIdx = dataManager.GetEnemyPrefabIdx(monsterNames[i]);
                     Enemy enemy = dataManager.enemyPrefabs[enemyPrefabIdx];
                     string alias = dataManager.GetTranslation(monsterNames[i]);
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, monsterSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, monsterSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, enemy.enemyImage, monsterNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMonsterClickEventListener);
                 }
@@ -2118,7 +2118,7 @@ public class DictionaryPanel : MonoBehaviour
                 else
                 {
                     string alias = dataManager.GetTranslation(goodsNames[i]);
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, goodsSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, goodsSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(goodsNames[i]).image, goodsNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
@@ -2193,7 +2193,7 @@ public class DictionaryPanel : MonoBehaviour
                 else
                 {
                     string alias = dataManager.GetTranslation(materialNames[i]);
-                    DictionaryButton dictionaryButton = UnityEngine.Object.Instantiate(buttonPrefab, materialsSlot);
+                    DictionaryButton dictionaryButton = Instantiate(buttonPrefab, materialsSlot);
                     dictionaryButton.SetDictionaryButtonAttr(alias, dataManager.GetItemData(materialNames[i]).image, materialNames[i], 0);
                     dictionaryButton.GetComponent<Button>().onClick.AddListener(OnDictionaryButtonMineralClickEventListener);
                 }
