@@ -18,12 +18,12 @@ public class ItemDataCraftPriceComparaer : IComparer<ItemData>   //아이템 정
 		{
 			return 1;
 		}
-		int num = x.craftPrice - y.craftPrice;
-		if (num < 0)
+		int difference = x.craftPrice - y.craftPrice;
+		if (difference < 0)
 		{
 			return -1;
 		}
-		if (num > 0)
+		if (difference > 0)
 		{
 			return 1;
 		}

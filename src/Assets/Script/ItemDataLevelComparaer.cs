@@ -18,12 +18,12 @@ public class ItemDataLevelComparaer : IComparer<ItemData>   //아이템 정렬(�
 		{
 			return 1;
 		}
-		int num = x.GemParam.Level - y.GemParam.Level;
-		if (num < 0)
+		int difference = x.GemParam.Level - y.GemParam.Level;
+		if (difference < 0)
 		{
 			return -1;
 		}
-		if (num > 0)
+		if (difference > 0)
 		{
 			return 1;
 		}

@@ -18,12 +18,12 @@ public class ItemDataPriceComparaer : IComparer<ItemData>   //아이템 정렬(�
 		{
 			return 1;
 		}
-		int num = x.price - y.price;
-		if (num < 0)
+		int difference = x.price - y.price;
+		if (difference < 0)
 		{
 			return -1;
 		}
-		if (num > 0)
+		if (difference > 0)
 		{
 			return 1;
 		}

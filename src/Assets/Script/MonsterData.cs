@@ -45,12 +45,12 @@ public class MonsterPowerComparaer : IComparer<MonsterData>   //몬스터 도감
 		{
 			return 1;
 		}
-		int num = x.power - y.power;
-		if (num < 0)
+		int difference = x.power - y.power;
+		if (difference < 0)
 		{
 			return -1;
 		}
-		if (num > 0)
+		if (difference > 0)
 		{
 			return 1;
 		}
@@ -73,12 +73,12 @@ public class MonsterLevelComparaer : IComparer<MonsterData>   //몬스터 도감
 		{
 			return 1;
 		}
-		int num = x.level - y.level;
-		if (num < 0)
+		int difference = x.level - y.level;
+		if (difference < 0)
 		{
 			return -1;
 		}
-		if (num > 0)
+		if (difference > 0)
 		{
 			return 1;
 		}
