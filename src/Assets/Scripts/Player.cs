@@ -123,8 +123,8 @@ public class Player : MonoBehaviour
 
 	public void Heal()
 	{
-		Object obj = Instantiate (healParticlePrefab, FindObjectOfType<Player>().transform.position, healParticlePrefab.transform.rotation);
-		Destroy (obj, 5.0f);
+		Object healParticle = Instantiate (healParticlePrefab, FindObjectOfType<Player>().transform.position, healParticlePrefab.transform.rotation);
+		Destroy (healParticle, 5.0f);
 	}
 
 
@@ -778,8 +778,8 @@ public class Player : MonoBehaviour
 		damageText.SetDamage (calcDemage, isCritical);
 
 
-		GameObject obj = Instantiate(hitParticle, location, Quaternion.identity);
-		Destroy (obj, 0.5f);
+		GameObject hitEffect = Instantiate(hitParticle, location, Quaternion.identity);
+		Destroy (hitEffect, 0.5f);
 
 		if(DataManager.Instance.playerData.hp <= 0)
 		{

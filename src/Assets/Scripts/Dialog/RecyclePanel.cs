@@ -170,37 +170,37 @@ public class RecyclePanel : MonoBehaviour {
 		for (int i = 0; i < itemList.Count; i++)
 		{
 			// Instantiate n-th Slot Prefab
-			GameObject gameObject = Instantiate(slotPrefab, scrollViewTransform);
-			gameObject.GetComponent<SlotDefault>().SetSlotAttr(itemList[i]);
-			gameObject.GetComponent<Button>().onClick.AddListener(OnSlotClickEventListener);
+			GameObject slot = Instantiate(slotPrefab, scrollViewTransform);
+			slot.GetComponent<SlotDefault>().SetSlotAttr(itemList[i]);
+			slot.GetComponent<Button>().onClick.AddListener(OnSlotClickEventListener);
 
 			if (itemList[i].name.CompareTo(DataManager.Instance.playerData.weapon) == 0)
 			{
 				// skip
-				gameObject.GetComponent<Button>().interactable = false;
+				slot.GetComponent<Button>().interactable = false;
 				continue;
 			}
 			else if (itemList[i].name.CompareTo(DataManager.Instance.playerData.tool) == 0)
 			{
 				// skip
-				gameObject.GetComponent<Button>().interactable = false;
+				slot.GetComponent<Button>().interactable = false;
 				continue;
 			}
 			else if (itemList[i].name.CompareTo(DataManager.Instance.playerData.armor) == 0)
 			{
 				// skip
-				gameObject.GetComponent<Button>().interactable = false;
+				slot.GetComponent<Button>().interactable = false;
 				continue;
 			}
 			else if (itemList[i].name.CompareTo(DataManager.Instance.playerData.helmet) == 0)
 			{
 				// skip
-				gameObject.GetComponent<Button>().interactable = false;
+				slot.GetComponent<Button>().interactable = false;
 				continue;
 			}
 			else
 			{
-				gameObject.GetComponent<Button>().interactable = true;
+				slot.GetComponent<Button>().interactable = true;
 			}
 		}
 
@@ -252,12 +252,12 @@ public class RecyclePanel : MonoBehaviour {
 	public void OnSlotClickEventListener()
 	{
 		SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
-		GameObject gameObject = EventSystem.current.currentSelectedGameObject;
-		if (gameObject)
+		GameObject selectedSlot = EventSystem.current.currentSelectedGameObject;
+		if (selectedSlot)
 		{
 			equipmentViewer.GetComponent<CanvasGroup>().alpha = 1;
 			equipmentViewer.GetComponent<CanvasGroup>().blocksRaycasts = true;
-			currentItemData = gameObject.GetComponent<SlotDefault>().GetItemData();
+			currentItemData = selectedSlot.GetComponent<SlotDefault>().GetItemData();
 
 			recycleViewer.OnConfirmButtonEvent -= OnConfirmButtonClick;
 			recycleViewer.OnConfirmButtonEvent += OnConfirmButtonClick;

@@ -39,9 +39,9 @@ public class ResetCharacterPanel : MonoBehaviour
 		if (HudManager.Instance.IsAdsOn()) AdmobManager.instance.HideBannerView();
 		GameManager.isSceneOpen = true;
 		GameManager.isPaused = true;
-		GameObject gameObject = new GameObject("TextHolder");
-		gameObject.transform.SetParent(transform);
-		textHolder = gameObject.transform;
+		GameObject holder = new GameObject("TextHolder");
+		holder.transform.SetParent(transform);
+		textHolder = holder.transform;
 		GameManager.Instance.messageHolder = textHolder;
 
 		selectMode = false;
