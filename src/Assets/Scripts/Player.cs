@@ -54,11 +54,11 @@ public class Player : MonoBehaviour
 		followingCam = FindObjectOfType<CameraController>();
 		enemyLockOn = FindObjectOfType<EnemyLockOn>();
 
-		ItemData playerData = DataManager.Instance.GetItemData(DataManager.Instance.playerData.weapon);
+		ItemData weaponData = DataManager.Instance.GetItemData(DataManager.Instance.playerData.weapon);
 
-		if(playerData)
+		if(weaponData)
 		{
-			if(playerData.WeaponParam.Type.CompareTo("SWORD") == 0)
+			if(weaponData.WeaponParam.Type.CompareTo("SWORD") == 0)
 			{
 				EquipWeapon(DataManager.Instance.GetItemData(DataManager.Instance.playerData.sword));
 			}

@@ -193,20 +193,20 @@ public class DonationCenterPanel : MonoBehaviour
 		if(exchangeSlider.value > 0)
 		{
 			string	myDonate	= PlayerPrefs.GetString("DonationCenter");
-			long	intDonate	= 0;
-			if( long.TryParse(myDonate, out intDonate) == false)
+			long	totalDonate	= 0;
+			if( long.TryParse(myDonate, out totalDonate) == false)
 			{
-				intDonate = 0;
+				totalDonate = 0;
 			}
 			
 			long usingCoin	= (int)exchangeSlider.value*100000000L;
 			GameManager.Instance.UseCoin(usingCoin);
 			DataManager.Instance.SavePlayerData();
 			
-			intDonate	+= (int)exchangeSlider.value*100000000L;
-			PlayerPrefs.SetString("DonationCenter", intDonate.ToString());
+			totalDonate	+= (int)exchangeSlider.value*100000000L;
+			PlayerPrefs.SetString("DonationCenter", totalDonate.ToString());
 
-			totalDonateText.text = "$"+ Services.GetCommaString(intDonate);
+			totalDonateText.text = "$"+ Services.GetCommaString(totalDonate);
 			PlayerPrefs.Save();
 		}
       

@@ -8,14 +8,14 @@ public class MissileCamera : MonoBehaviour
     public Camera cam;
 
     private bool isActivated;       // Y드론요격 미사일 카메라 상태
-    const float smoothTime = 0.3f;  // 미사일 카메라 뷰포트의 폭
+    const float viewportWidth = 0.3f;  // 미사일 카메라 뷰포트의 폭
     Rect hideViewport;
     Rect showViewport;
 
     // Use this for initialization
     void Start()
     {
-        showViewport = new Rect(0, 0.25f, smoothTime, 0.4f);
+        showViewport = new Rect(0, 0.25f, viewportWidth, 0.4f);
         hideViewport = new Rect(0, 0, 0, 0);
         cam.enabled = false;
         isActivated = false;

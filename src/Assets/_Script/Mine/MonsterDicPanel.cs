@@ -231,9 +231,9 @@ public class MonsterDicPanel : MonoBehaviour
 
     private void GetEnemyLocationInMine(Gate mine, string enemyName)
     {
-        string mineralFloor = DataManager.Instance.GetTranslation("Floor");
+        string floorSuffix = DataManager.Instance.GetTranslation("Floor");
         int mineFloors = DataManager.Instance.GetMaxFloors(mine);
-        string mineralTitle = DataManager.Instance.GetTranslation(DataManager.Instance.GetSceneNameFromGate(mine));
+        string mineTitle = DataManager.Instance.GetTranslation(DataManager.Instance.GetSceneNameFromGate(mine));
 
         for (int i = 0; i < mineFloors; i++)
         {
@@ -245,10 +245,10 @@ public class MonsterDicPanel : MonoBehaviour
                 if (monsterList[j].CompareTo(enemyName) == 0)
                 {
                     stringBuilder.Length = 0;
-                    stringBuilder.Append(mineralTitle);
+                    stringBuilder.Append(mineTitle);
                     stringBuilder.Append(" ");
                     stringBuilder.Append((i + 1).ToString());
-                    stringBuilder.Append(mineralFloor);
+                    stringBuilder.Append(floorSuffix);
                     string location = stringBuilder.ToString();
 
                     if (!locations.Contains(location))
