@@ -50,12 +50,12 @@ public class BankPanel : MonoBehaviour {
 
 		casherModeText.text = DataManager.Instance.GetTranslation("Deposit");
 
-		float mCoin = 9900000000f - (float)currentBalance;
-		if(DataManager.Instance.playerData.coin < mCoin) {
-			mCoin = (float)DataManager.Instance.playerData.coin;
+		float maxDeposit = 9900000000f - (float)currentBalance;
+		if(DataManager.Instance.playerData.coin < maxDeposit) {
+			maxDeposit = (float)DataManager.Instance.playerData.coin;
 		}
 		exchangeSlider.value = 0;
-		exchangeSlider.maxValue = mCoin;
+		exchangeSlider.maxValue = maxDeposit;
 		casherBalanceText.text = "0";
 
 		depositButton.color = selectedColor;

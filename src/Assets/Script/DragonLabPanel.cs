@@ -44,7 +44,7 @@ public class DragonLabPanel : MonoBehaviour
     public GameObject failImage;
     #endregion
 
-    private List<string> list = new List<string>();
+    private List<string> materials = new List<string>();
 
 	private bool	isReadyToCraft = false;
 
@@ -66,16 +66,16 @@ public class DragonLabPanel : MonoBehaviour
         canvasGroup.alpha	= 0;
         canvasGroup.blocksRaycasts	= false;
 
-		list.Clear();
-		list.Add("GemDragonFoot 1");
-		list.Add("GemRedRing 1");
-        list.Add("DoctoralDegree 1");
-        list.Add("GemHorseRideTicket 1");
-		list.Add("DinoDNA 300");
-		list.Add("MarsBone 500");
-		list.Add("Leather 500");
-		list.Add("Gold 500");
-		list.Add("FrozenMeat 500");
+		materials.Clear();
+		materials.Add("GemDragonFoot 1");
+		materials.Add("GemRedRing 1");
+        materials.Add("DoctoralDegree 1");
+        materials.Add("GemHorseRideTicket 1");
+		materials.Add("DinoDNA 300");
+		materials.Add("MarsBone 500");
+		materials.Add("Leather 500");
+		materials.Add("Gold 500");
+		materials.Add("FrozenMeat 500");
 
 		coinAmountText.text = Services.GetCommaString(DataManager.Instance.playerData.coin);
 		ShowDragonCraft();
@@ -141,9 +141,9 @@ public class DragonLabPanel : MonoBehaviour
 	private void RefreshList()
 	{
 		int count = 0;
-		for(int i = 0;i<list.Count;i++)
+		for(int i = 0;i<materials.Count;i++)
 		{
-			InMineral mineral = Services.GetInMineral(list[i]);
+			InMineral mineral = Services.GetInMineral(materials[i]);
 			
 			if(mineral != null)
 			{
@@ -170,7 +170,7 @@ public class DragonLabPanel : MonoBehaviour
 			}
 		}
 		
-		if(count >= list.Count)
+		if(count >= materials.Count)
 		{
 			isReadyToCraft = true;
 		}
@@ -239,9 +239,9 @@ public class DragonLabPanel : MonoBehaviour
 	
 	private void CraftDragon()
 	{
-		for(int i = 0;i<list.Count;i++)
+		for(int i = 0;i<materials.Count;i++)
 		{
-			InMineral mineral = Services.GetInMineral(list[i]);
+			InMineral mineral = Services.GetInMineral(materials[i]);
 			if(mineral != null)
 			{
 				ItemData item = DataManager.Instance.GetItemData(mineral.mineralName);
