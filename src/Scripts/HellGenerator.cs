@@ -52,7 +52,7 @@ public class HellGenerator : MonoBehaviour
 
 	private List<MonsterData> sortingMonsters = new List<MonsterData>();
 
-	private MonsterLevelComparaer sortMonsterPowerComparaer = new MonsterLevelComparaer();
+	private MonsterLevelComparaer sortMonsterLevelComparaer = new MonsterLevelComparaer();
 
 	private int rewardType;
 
@@ -74,11 +74,11 @@ public class HellGenerator : MonoBehaviour
 			monsterData.monsterName = DataManager.Instance.sheetEnemy.sheets[0].list[i].Name;
 			monsterData.monsterAlias = DataManager.Instance.GetTranslation(monsterData.monsterName);
 			int enemyPrefabIdx = DataManager.Instance.GetEnemyPrefabIdx(monsterData.monsterName);
-			Enemy enemy = DataManager.Instance.enemyPrefabs[enemyPrefabIdx];
-			monsterData.monsterImage = enemy.enemyImage;
+			Enemy enemyPrefab = DataManager.Instance.enemyPrefabs[enemyPrefabIdx];
+			monsterData.monsterImage = enemyPrefab.enemyImage;
 			sortingMonsters.Add(monsterData);
 		}
-		sortingMonsters.Sort(sortMonsterPowerComparaer);
+		sortingMonsters.Sort(sortMonsterLevelComparaer);
 	}
 
 	private void Start()
@@ -257,10 +257,10 @@ public class HellGenerator : MonoBehaviour
 		DataManager.Instance.playerData.hp = DataManager.Instance.playerData.maxHp;
 		door.SetActive(value: false);
 		battleFieldBox.enabled = true;
-		Transform child = enemyRespawnPoint.GetChild(Random.Range(0, enemyRespawnPoint.childCount));
+		Transform respawnPoint = enemyRespawnPoint.GetChild(Random.Range(0, enemyRespawnPoint.childCount));
 		GameManager.Instance.isChallengeMode = true;
 		int enemyPrefabIdx = DataManager.Instance.GetEnemyPrefabIdx(sortingMonsters[stage].monsterName);
-		enemy = Object.Instantiate(DataManager.Instance.enemyPrefabs[enemyPrefabIdx], child.position, child.rotation, enemyHolder);
+		enemy = Object.Instantiate(DataManager.Instance.enemyPrefabs[enemyPrefabIdx], respawnPoint.position, respawnPoint.rotation, enemyHolder);
 		isPlaying = true;
 		hellGatePanel.SetActive(value: false);
 		whisper.SetActive(value: false);

@@ -96,14 +96,14 @@ public class PiratePlayer : MonoBehaviour
         if (!isAlive)
             return;
 
-        PointerEventData pdata2 = (PointerEventData)data;
+        PointerEventData pointerData = (PointerEventData)data;
 
         NavMeshHit navMeshHit;
 
-        if (NavMesh.SamplePosition(pdata2.pointerCurrentRaycast.worldPosition, out navMeshHit, navMeshSampleDistance, -1))
+        if (NavMesh.SamplePosition(pointerData.pointerCurrentRaycast.worldPosition, out navMeshHit, navMeshSampleDistance, -1))
             destination = navMeshHit.position;
         else
-            destination = pdata2.pointerCurrentRaycast.worldPosition;
+            destination = pointerData.pointerCurrentRaycast.worldPosition;
 
         agent.SetDestination(destination);
         agent.isStopped = false;
