@@ -100,7 +100,7 @@ public class PiratePlayer : MonoBehaviour
 
         NavMeshHit navMeshHit;
 
-        if (NavMesh.SamplePosition(pointerData.pointerCurrentRaycast.worldPosition, out navMeshHit, navMeshSampleDistance, -1))
+        if (NavMesh.SamplePosition(pointerData.pointerCurrentRaycast.worldPosition, out navMeshHit, navMeshSampleDistance, NavMesh.AllAreas))
             destination = navMeshHit.position;
         else
             destination = pointerData.pointerCurrentRaycast.worldPosition;
