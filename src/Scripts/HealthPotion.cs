@@ -8,7 +8,7 @@ public class HealthPotion : MonoBehaviour
 		{
 			return;
 		}
-		int gainhp = (int)((float)DataManager.Instance.playerData.tMaxHp * 0.5f);
+		int gainhp = (int)(DataManager.Instance.playerData.tMaxHp * 0.5f);
 		GameManager.Instance.GainHp(gainhp);
 		GameManager.Instance.ShowTranslationMessage("TakePotionToHeal");
 		GameManager.Instance.player.Heal();

@@ -164,7 +164,7 @@ public class HellGenerator : MonoBehaviour
 		else
 		{
 			rewardType = 0;
-			rewardAmount = (long)((stage + 1) * 100000);
+			rewardAmount = (stage + 1) * 100000;
 		}
 		if (rewardType == 1)
 		{
@@ -195,7 +195,7 @@ public class HellGenerator : MonoBehaviour
 	public void RespawnPlayerPosition()
 	{
 		isPlaying = false;
-		if ((bool)enemy)
+		if (enemy)
 		{
 			Object.Destroy(enemy.gameObject);
 		}

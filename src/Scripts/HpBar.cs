@@ -43,7 +43,7 @@ public class HpBar : MonoBehaviour
 
 	public void RefreshHpBar(bool isEnemy, string itemName, long max, long current, int colorType = 0)
 	{
-		hpBar.fillAmount = (float)current / (float)max;
+		hpBar.fillAmount = (float)current / max;
 		canvasGroup.alpha = ((!(hpBar.fillAmount <= 0f)) ? 1 : 0);
 		nameText.text = itemName;
 		if (colorType == 1)

@@ -360,7 +360,7 @@ public class HudManager : MonoBehaviour
 
     private IEnumerator AutoHealingSystem()
     {
-        int healAmount = (int)(DataManager.Instance.playerData.tMaxHp / 100);
+        int healAmount = DataManager.Instance.playerData.tMaxHp / 100;
         healAmount = healAmount + DataManager.Instance.playerData.gemRecovery;
 
         if (healAmount <= 2)

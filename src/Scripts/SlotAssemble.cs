@@ -18,7 +18,7 @@ public class SlotAssemble : MonoBehaviour
         itemNameText.text = DataManager.Instance.GetTranslation(itemData.name);
         itemRequireText.text = itemData.amount.ToString() + "/" + amount.ToString();
 
-        int rate = (int)((float)itemData.amount / (float)amount * 100);
+        int rate = (int)((float)itemData.amount / amount * 100);
         progressText.text = rate.ToString("N0")+"%";
         progressBar.fillAmount = rate * 0.01f;
 

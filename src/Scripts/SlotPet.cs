@@ -54,7 +54,7 @@ public class SlotPet : MonoBehaviour
             lockedObject.SetActive(true);
             unlockedObject.SetActive(false);
 
-            float progressRate = (float)hiredCount / (float)param.Hire;
+            float progressRate = (float)hiredCount / param.Hire;
 
             remainBar.fillAmount = progressRate;
             remainText.text = (progressRate * 100.0f).ToString("N0") + "%";

@@ -25,7 +25,7 @@ public class HandsController : MonoBehaviour
         if(equippedGun)
             Destroy(equippedGun.gameObject);
         
-        equippedGun = Instantiate(gun, gunHolder) as Gun;
+        equippedGun = Instantiate(gun, gunHolder);
     }
 
     public void EquippedTool(GameObject tool)
@@ -33,7 +33,7 @@ public class HandsController : MonoBehaviour
         if (equippedTool)
             Destroy(equippedTool);
         
-        equippedTool = Instantiate(tool, toolHolder) as GameObject;
+        equippedTool = Instantiate(tool, toolHolder);
     }
 
     public void EquippedSword(GameObject sword)
@@ -41,7 +41,7 @@ public class HandsController : MonoBehaviour
         if (equippedSword)
             Destroy(equippedSword);
         
-        equippedSword = Instantiate(sword, swordHolder) as GameObject;
+        equippedSword = Instantiate(sword, swordHolder);
     }
     
     public void Fire(Transform target)
