@@ -532,7 +532,7 @@ public class HudManager : MonoBehaviour
         }
         else
         {
-            if (count > 0 && enemyHud.gameObject.activeSelf == false)
+            if (count > 0 && enemyHud.activeSelf == false)
             {
                 enemyHud.SetActive(true);
             }
@@ -548,7 +548,7 @@ public class HudManager : MonoBehaviour
         }
         else 
         {
-            if (count > 0 && mineralHud.gameObject.activeSelf == false)
+            if (count > 0 && mineralHud.activeSelf == false)
             {
                 mineralHud.SetActive(true);
             }
@@ -565,7 +565,7 @@ public class HudManager : MonoBehaviour
 		}
         else
         {
-            if (count > 0 && ammoHud.gameObject.activeSelf == false)
+            if (count > 0 && ammoHud.activeSelf == false)
             {
                 ammoHud.SetActive(true);
             }
@@ -925,7 +925,7 @@ public class HudManager : MonoBehaviour
         if (gun)
         {
             gunSlot.sprite = gun.image;
-            gunSlot.GetComponent<Image>().color = Color.white;
+            gunSlot.color = Color.white;
             if (equip)
             {
                 swordButton.color = Color.white;
@@ -940,7 +940,7 @@ public class HudManager : MonoBehaviour
         if (sword)
         {
             swordSlot.sprite = sword.image;
-            swordSlot.GetComponent<Image>().color = Color.white;
+            swordSlot.color = Color.white;
             if (equip)
             {
                 swordButton.color = new Color(0.0f, 0.8f, 1.0f, 1.0f);

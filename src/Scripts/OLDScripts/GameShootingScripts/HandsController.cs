@@ -58,11 +58,11 @@ public class HandsController : MonoBehaviour
 
     public void HoldTool(bool isHold) {
         if(equippedTool)
-            equippedTool.gameObject.SetActive(isHold);
+            equippedTool.SetActive(isHold);
     }
     
     public void HoldSword(bool isHold) {
         if(equippedSword)
-            equippedSword.gameObject.SetActive(isHold);
+            equippedSword.SetActive(isHold);
     }
 }

@@ -88,7 +88,7 @@ public class SniperManager : MonoBehaviour
         {
             if (sniperArea.bounds.Contains(targetMonster.transform.position))
             {
-                targetMonster.GetComponent<SniperMonster>().TakeDamage();
+                targetMonster.TakeDamage();
                 killMonsters++;
                 
                 RespawnMonster();
@@ -106,7 +106,7 @@ public class SniperManager : MonoBehaviour
         {
             if (miningArea.bounds.Contains(targetObstacle.transform.position))
             {
-                targetObstacle.GetComponent<SniperObstacle>().TakeDamage();
+                targetObstacle.TakeDamage();
             }
         }
     }
