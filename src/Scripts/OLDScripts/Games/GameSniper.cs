@@ -54,9 +54,6 @@ public class GameSniper : MonoBehaviour
     {
         gamePanel.SetActive(false);
         
-        int level = DataManager.Instance.playerData.level;
-        
-        rewardCoin = 0;
         rewardCoin = sniperManager.killMonsters * 1000;
         rewardText.text = "$" + rewardCoin.ToString();
 

@@ -127,7 +127,7 @@ public class GameWater : MonoBehaviour
         stage++;
         step++;
 
-        prizeText.text = "$" + Services.GetCommaString(((stage*1000)));
+        prizeText.text = "$" + Services.GetCommaString(stage*1000);
     }
 
     public void GeneratePattern()
