@@ -1,4 +1,4 @@
-// Stand-in for the Google Play services Java bindings (Com.Google.Android.Gms): the types that src/Google2uPlugin/GooglePlayGames/generated/MotionApiManifest.cs names.
+// Stand-in for the Google Play services Java bindings (Com.Google.Android.Gms): the types that src/Com/Google/Android/Gms/ApiAndStatsInterfaces.cs names.
 namespace Com.Google.Android.Gms.Common.Api
 {
     public class Status
