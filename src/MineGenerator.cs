@@ -48,7 +48,7 @@ public class MineGenerator : MazeBase
 	public void Update()
 	{
 		var dist = Vector3.Distance(player.position, mineEnterance.transform.position);
-		HudManager.Instance.RefreshExitDistance((float)dist);
+		HudManager.Instance.RefreshExitDistance(dist);
 
 		if (chestLocation)
 		{
@@ -69,7 +69,7 @@ public class MineGenerator : MazeBase
 		height = currentMap.Height;
 
 		openCoords.Clear();
-		pseudoRandom = new System.Random(Random.Range(0, 1000).GetHashCode());
+		pseudoRandom = new System.Random(Random.Range(0, 1000));
 		for (int i = transform.childCount - 1; i >= 0; --i)
 		{
 			DestroyImmediate(transform.GetChild(i).gameObject);

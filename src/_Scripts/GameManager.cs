@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour
         isPaused = false;
         isSceneOpen = false;
 
-        playerObject = Instantiate(players[(int)DataManager.Instance.playerData.characterType - 1]) as GameObject;
+        playerObject = Instantiate(players[(int)DataManager.Instance.playerData.characterType - 1]);
         player = playerObject.GetComponent<Player>();
 
         queueMessageText = new Queue<MessageText>();
