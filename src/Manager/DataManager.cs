@@ -1141,12 +1141,11 @@ public class DataManager : MonoBehaviour
         string[] tokens = requiredPack.Split(' ');
         if (tokens.Length > 1)
         {
-            InMineral inMine = new InMineral
+            return new InMineral
             {
                 mineralName = tokens[0],
                 amount = int.Parse(tokens[1])
             };
-            return inMine;
         }
         return null;
     }

@@ -824,7 +824,7 @@ public class GameManager : MonoBehaviour
 
     public void DropHealthPotion(Transform holder, Vector3 location)
     {
-        GameObject item = Instantiate(healthPotionPrefab, location, Quaternion.identity, holder);
+        Instantiate(healthPotionPrefab, location, Quaternion.identity, holder);
     }
 
     public void DisableSummonMode()
@@ -872,8 +872,6 @@ public class GameManager : MonoBehaviour
         if (mineralHolder)
         {
             Transform holder = mineralHolder.transform;
-
-            int NbOfMinerals = holder.childCount;
 
             while (holder.childCount > 0)
             {

@@ -31,7 +31,7 @@ public class PetBullet : MonoBehaviour
             targetLockon = Pet.MissileReroute();
             if (targetLockon != null)
             {
-                targetPosition = targetLockon.position + middlePosition; ;
+                targetPosition = targetLockon.position + middlePosition;
             }
         }
 

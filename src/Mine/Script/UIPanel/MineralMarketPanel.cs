@@ -215,9 +215,7 @@ public class MineralMarketPanel : MonoBehaviour
             lng = 0;
         }
 
-        long nextRandomNPCWaitTime = 60L*10* 1000 * 1000 * 10 - (DateTime.Now.Ticks - lng);
-
-        return nextRandomNPCWaitTime;
+        return 60L*10* 1000 * 1000 * 10 - (DateTime.Now.Ticks - lng);
     }
 
 }

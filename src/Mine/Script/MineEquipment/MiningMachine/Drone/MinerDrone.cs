@@ -108,7 +108,6 @@ public class MinerDrone : MonoBehaviour {
         isReloading = false;
         StopCoroutine("ActivateDroneAutoShot");
 
-        waits = null;
         waits = new WaitForSeconds(DataManager.Instance.minerDroneData.fireRate);
         StartCoroutine("ActivateDroneAutoShot");
     }
