@@ -162,7 +162,7 @@ public class MineGenerator : MazeBase
 			var randomCoord = GetRandomCoord();
 			var point = Random.insideUnitCircle;
 			var itemData = DataManager.Instance.GetItemData(minerals[Random.Range(0, minerals.Length)]);
-			Instantiate(itemData.model, new Vector3(randomCoord.x * 3.2f + point.x, height, randomCoord.y * 3.2f + point.y), Quaternion.identity, mineralHolder);
+			Instantiate(itemData.model, new Vector3(randomCoord.x * tileSize + point.x, height, randomCoord.y * tileSize + point.y), Quaternion.identity, mineralHolder);
 		}
 
 		StartCoroutine("ActivateMineralWatcher");
@@ -436,7 +436,7 @@ public class MineGenerator : MazeBase
 		{
 			var randomPosition = GetRandomCoord();
 			NavMeshHit hit;
-			if (NavMesh.SamplePosition(new Vector3(randomPosition.x * 3.2f, 5, randomPosition.y * 3.2f), out hit, 30.0f, NavMesh.AllAreas))
+			if (NavMesh.SamplePosition(new Vector3(randomPosition.x * tileSize, 5, randomPosition.y * tileSize), out hit, 30.0f, NavMesh.AllAreas))
 			{
 				randomChest.transform.localPosition = hit.position;
 				chestLocation = randomChest.transform;
