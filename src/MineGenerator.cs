@@ -140,8 +140,8 @@ public class MineGenerator : MazeBase
 			}
 		}
 
-		var rotation = GetComponent<BoxCollider>().size.y / 2 + GetComponent<BoxCollider>().center.y;
-		mineEnterance.transform.localPosition = new Vector3(exit.x * tileSize, rotation, exit.y * tileSize);
+		var height = GetComponent<BoxCollider>().size.y / 2 + GetComponent<BoxCollider>().center.y;
+		mineEnterance.transform.localPosition = new Vector3(exit.x * tileSize, height, exit.y * tileSize);
 	}
 
 	void RespawnMinerals()
@@ -193,11 +193,11 @@ public class MineGenerator : MazeBase
 		for (var i = 0; i < mineralHolder.childCount; i++)
 		{
 			var mineralPos = mineralHolder.GetChild(i).transform.position;
-			var Dist = Vector3.Distance(player.position, mineralPos);
+			var dist = Vector3.Distance(player.position, mineralPos);
 
-			if (Dist < closestDist)
+			if (dist < closestDist)
 			{
-				closestDist = Dist;
+				closestDist = dist;
 			}
 		}
 

@@ -165,10 +165,10 @@ public class MineralDicPanel : MonoBehaviour
     {
         SoundManager.Instance.EfxEnviroment(EnviromentClip.CLICK_POP);
 
-        GameObject g = EventSystem.current.currentSelectedGameObject;
-        if (g)
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
+        if (selected)
         {
-            itemData = DataManager.Instance.GetItemData(g.GetComponent<MineralDic>().mineralName);
+            itemData = DataManager.Instance.GetItemData(selected.GetComponent<MineralDic>().mineralName);
             detailViewPanel.SetActive(true);
 
             RefreshSpecViewer();
@@ -204,45 +204,45 @@ public class MineralDicPanel : MonoBehaviour
         for (int i = 0; i < size; ++i)
         {
             DataSheetEnemy.Param param = DataManager.Instance.sheetEnemy.sheets[0].list[i];
-            string eName = DataManager.Instance.GetTranslation(param.Name);
+            string enemyName = DataManager.Instance.GetTranslation(param.Name);
 
             if (IsContainRewardItem(param.Reward1, mineral) == true)
             {
-                if (!locations.Contains(eName))
+                if (!locations.Contains(enemyName))
                 {
-                    locations.Add(eName);
+                    locations.Add(enemyName);
                 }
             }
 
             if (IsContainRewardItem(param.Reward2, mineral) == true)
             {
-                if (!locations.Contains(eName))
+                if (!locations.Contains(enemyName))
                 {
-                    locations.Add(eName);
+                    locations.Add(enemyName);
                 }
             }
 
             if (IsContainRewardItem(param.Reward3, mineral) == true)
             {
-                if (!locations.Contains(eName))
+                if (!locations.Contains(enemyName))
                 {
-                    locations.Add(eName);
+                    locations.Add(enemyName);
                 }
             }
 
             if (IsContainRewardItem(param.Reward4, mineral) == true)
             {
-                if (!locations.Contains(eName))
+                if (!locations.Contains(enemyName))
                 {
-                    locations.Add(eName);
+                    locations.Add(enemyName);
                 }
             }
 
             if (IsContainRewardItem(param.Reward5, mineral) == true)
             {
-                if (!locations.Contains(eName))
+                if (!locations.Contains(enemyName))
                 {
-                    locations.Add(eName);
+                    locations.Add(enemyName);
                 }
             }
         }
@@ -276,10 +276,10 @@ public class MineralDicPanel : MonoBehaviour
             {
                 if (mineralNames[j].CompareTo(itemData.name) == 0)
                 {
-                    string aName = DataManager.Instance.GetTranslation(DataManager.Instance.sheetField.sheets[0].list[i].Name);
-                    if (!locations.Contains(aName))
+                    string locationName = DataManager.Instance.GetTranslation(DataManager.Instance.sheetField.sheets[0].list[i].Name);
+                    if (!locations.Contains(locationName))
                     {
-                        locations.Add(aName);
+                        locations.Add(locationName);
                     }
                 }
             }
@@ -325,8 +325,8 @@ public class MineralDicPanel : MonoBehaviour
         if (monsterReward.CompareTo("UNDEFINED") == 0)
             return false;
 
-        RewardItem r = Services.GetRewardItem(monsterReward);
-        if (r.itemName.CompareTo(item) == 0)
+        RewardItem rewardItem = Services.GetRewardItem(monsterReward);
+        if (rewardItem.itemName.CompareTo(item) == 0)
         {
             return true;
         }
@@ -337,10 +337,10 @@ public class MineralDicPanel : MonoBehaviour
     void GetMineralLocationInMine(Gate mine)
     {
         string floorString = DataManager.Instance.GetTranslation("Floor");
-        int fLoors = DataManager.Instance.GetMaxFloors(mine);
+        int floors = DataManager.Instance.GetMaxFloors(mine);
         string name = DataManager.Instance.GetTranslation(DataManager.Instance.GetSceneNameFromGate(mine));
         
-        for (int f = 0; f < fLoors; ++f)
+        for (int f = 0; f < floors; ++f)
         {
             DataSheetMine.Param mineParam = DataManager.Instance.GetMineData(mine, f);
             string[] mineralNames = mineParam.Minerals.Split(' ');
@@ -354,11 +354,11 @@ public class MineralDicPanel : MonoBehaviour
                     stringBuilder.Append(' ');
                     stringBuilder.Append((f + 1).ToString());
                     stringBuilder.Append(floorString);
-                    string aName = stringBuilder.ToString();
+                    string locationName = stringBuilder.ToString();
 
-                    if (!locations.Contains(aName))
+                    if (!locations.Contains(locationName))
                     {
-                        locations.Add(aName);
+                        locations.Add(locationName);
                     }
                 }
             }

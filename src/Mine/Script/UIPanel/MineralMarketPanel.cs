@@ -145,10 +145,10 @@ public class MineralMarketPanel : MonoBehaviour
 
     public void OnStockItemSlotClick()
     {
-        GameObject g = EventSystem.current.currentSelectedGameObject;
-        if (g)
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
+        if (selected)
         {
-            MineralMarketSlot slot = g.GetComponent<MineralMarketSlot>();
+            MineralMarketSlot slot = selected.GetComponent<MineralMarketSlot>();
 
             exchangeViewer.alpha = 1f;
             exchangeViewer.interactable = true;
@@ -208,14 +208,14 @@ public class MineralMarketPanel : MonoBehaviour
     long GetNextAvaliableTime()
     {
         string value = PlayerPrefs.GetString("MineralMarketNextTime", "0");
-        long lng = 0;
+        long lastTicks = 0;
 
-        if (!long.TryParse(value, out lng))
+        if (!long.TryParse(value, out lastTicks))
         {
-            lng = 0;
+            lastTicks = 0;
         }
 
-        return 60L*10* 1000 * 1000 * 10 - (DateTime.Now.Ticks - lng);
+        return 60L*10* 1000 * 1000 * 10 - (DateTime.Now.Ticks - lastTicks);
     }
 
 }
