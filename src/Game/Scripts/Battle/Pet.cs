@@ -152,8 +152,8 @@ public class Pet : MonoBehaviour
     void GetPetParam()
     {
         petLevel = PlayerPrefs.GetInt(petName + "Level", 1);
-        int cn = DataManager.Instance.sheetPet.sheets[0].list.Count;
-        for (int i = 0; i < cn; i++)
+        int petCount = DataManager.Instance.sheetPet.sheets[0].list.Count;
+        for (int i = 0; i < petCount; i++)
         {
             if (DataManager.Instance.sheetPet.sheets[0].list[i].Name.CompareTo(petName) == 0)
             {

@@ -6,7 +6,7 @@ public class PetManager : MonoBehaviour
     public GameObject currentPet;
     public GameObject[] petPrefabs;
 
-    private string pet = string.Empty;
+    private string partyPetName = string.Empty;
 
     public static PetManager Instance
     {
@@ -42,7 +42,7 @@ public class PetManager : MonoBehaviour
                     DestroyPet();
                 }
                 PlayerPrefs.SetString("PartyPetName", petName);
-                pet = petName;
+                partyPetName = petName;
 
                 currentPet = Instantiate(petPrefabs[i], GameManager.Instance.playerObject.transform, false);
                 currentPet.transform.localPosition = new Vector3(0.3f, 1f, 0.3f);
@@ -55,7 +55,7 @@ public class PetManager : MonoBehaviour
     {
         if (currentPet)
         {
-            pet = string.Empty;
+            partyPetName = string.Empty;
             PlayerPrefs.SetString("PartyPetName", string.Empty);
 
             Destroy(currentPet);
@@ -70,7 +70,7 @@ public class PetManager : MonoBehaviour
         if (currentPet == null)
             return false;
 
-        if (petName.CompareTo(pet) == 0)
+        if (petName.CompareTo(partyPetName) == 0)
         {
             return true;
         }
@@ -92,7 +92,7 @@ public class PetManager : MonoBehaviour
 
     public bool IsSamePet(string petName)
     {
-        if (petName.CompareTo(pet) == 0)
+        if (petName.CompareTo(partyPetName) == 0)
         {
             return true;
         }

@@ -121,22 +121,22 @@ public class PetPanel : MonoBehaviour
     // 펫 리스트(스크롤) 초기화.
     void LoadPets()
     {
-        int cn = DataManager.Instance.sheetPet.sheets[0].list.Count;
-        for (int i = 0; i < cn; i++)
+        int petCount = DataManager.Instance.sheetPet.sheets[0].list.Count;
+        for (int i = 0; i < petCount; i++)
         {
             GameObject slot = Instantiate(slotPetPrefab, scrollViewTransform);
             slot.GetComponent<SlotPet>().SetSlotAttr(DataManager.Instance.sheetPet.sheets[0].list[i]);
             slot.GetComponent<Button>().onClick.AddListener(OnSlotClickEventListener);
         }
 
-        ResizingScrollViewer(cn);
+        ResizingScrollViewer(petCount);
     }
 
     // 펫 리스트 리프레쉬.
     void RefreshPets()
     {
-        int cn = scrollViewTransform.childCount;
-        for (int i = 0; i < cn; i++)
+        int slotCount = scrollViewTransform.childCount;
+        for (int i = 0; i < slotCount; i++)
         {
             SlotPet slotPet = scrollViewTransform.GetChild(i).GetComponent<SlotPet>();
             slotPet.SetSlotAttr(DataManager.Instance.sheetPet.sheets[0].list[i]);
@@ -472,16 +472,16 @@ public class PetPanel : MonoBehaviour
     // 보상 하기.
     public void OnRewardButtonClick()
     {
-        int cn = 0;
+        int maxLevelPets = 0;
         int count = DataManager.Instance.sheetPet.sheets[0].list.Count;
         for (int i = 0; i < count; i++)
         {
             if (9 <= PlayerPrefs.GetInt(DataManager.Instance.sheetPet.sheets[0].list[i].Name + "Level", 1))
             {
-                cn++;
+                maxLevelPets++;
             }
         }
-        maxLvPetsText.text = cn.ToString();
+        maxLvPetsText.text = maxLevelPets.ToString();
 
         System.TimeSpan elapsedTime = new System.TimeSpan(GetElapsedTime());
         elapsedHours = (int)elapsedTime.TotalHours;
@@ -497,7 +497,7 @@ public class PetPanel : MonoBehaviour
         stringBuilder.Append(")");
         timeBonusText.text = stringBuilder.ToString();
 
-        totalExpRewards = cn * 5 * elapsedHours;
+        totalExpRewards = maxLevelPets * 5 * elapsedHours;
         totalExpRewardsText.text = totalExpRewards.ToString("N0");
 
         rewardViewer.SetActive(true);
@@ -528,19 +528,19 @@ public class PetPanel : MonoBehaviour
     // 경과 시간 확인.
     long GetElapsedTime()
     {
-        string temp = PlayerPrefs.GetString("PetExpRewardTime", string.Empty);
-        if (temp.Length == 0)
+        string rewardTime = PlayerPrefs.GetString("PetExpRewardTime", string.Empty);
+        if (rewardTime.Length == 0)
         {
             PlayerPrefs.SetString("PetExpRewardTime", System.DateTime.Now.Ticks.ToString());
-            temp = System.DateTime.Now.Ticks.ToString();
+            rewardTime = System.DateTime.Now.Ticks.ToString();
         }
 
-        long result = System.DateTime.Now.Ticks;
-        if (!long.TryParse(temp, out result))
+        long rewardTicks = System.DateTime.Now.Ticks;
+        if (!long.TryParse(rewardTime, out rewardTicks))
         {
-            result = System.DateTime.Now.Ticks;
+            rewardTicks = System.DateTime.Now.Ticks;
         }
 
-        return System.DateTime.Now.Ticks - result;
+        return System.DateTime.Now.Ticks - rewardTicks;
     }
 }
