@@ -183,42 +183,42 @@ public class GameManager : MonoBehaviour
 
     public DamageText GetPlayerDamageText()
     {
-        DamageText temp = queuePlayerDamageText.Dequeue();
-        queuePlayerDamageText.Enqueue(temp);
+        DamageText damageText = queuePlayerDamageText.Dequeue();
+        queuePlayerDamageText.Enqueue(damageText);
 
-        return temp;
+        return damageText;
     }
 
     public DamageText GetEnemyDamageText()
     {
-        DamageText temp = queueEnemyDamageText.Dequeue();
-        queueEnemyDamageText.Enqueue(temp);
+        DamageText damageText = queueEnemyDamageText.Dequeue();
+        queueEnemyDamageText.Enqueue(damageText);
 
-        return temp;
+        return damageText;
     }
 
     public DamageText GetMineralDamageText()
     {
-        DamageText temp = queueMineralDamageText.Dequeue();
-        queueMineralDamageText.Enqueue(temp);
+        DamageText damageText = queueMineralDamageText.Dequeue();
+        queueMineralDamageText.Enqueue(damageText);
 
-        return temp;
+        return damageText;
     }
 
     MessageTemplete GetMessageTemplete()
     {
-        MessageTemplete temp = queueMessageTemplete.Dequeue();
-        queueMessageTemplete.Enqueue(temp);
+        MessageTemplete template = queueMessageTemplete.Dequeue();
+        queueMessageTemplete.Enqueue(template);
 
-        return temp;
+        return template;
     }
 
     MessageText GetMessageText()
     {
-        MessageText temp = queueMessageText.Dequeue();
-        queueMessageText.Enqueue(temp);
+        MessageText messageText = queueMessageText.Dequeue();
+        queueMessageText.Enqueue(messageText);
 
-        return temp;
+        return messageText;
     }
 
     public void ActivatePlayer()
@@ -574,11 +574,11 @@ public class GameManager : MonoBehaviour
     {
         string message = DataManager.Instance.GetTranslation(code);
 
-        MessageTemplete it = GetMessageTemplete();
-        it.message = message;
-        it.textColor = Color.white;
+        MessageTemplete template = GetMessageTemplete();
+        template.message = message;
+        template.textColor = Color.white;
 
-        messageQueue.Enqueue(it);
+        messageQueue.Enqueue(template);
 
         if (messageQueue.Count > 10)
         {
@@ -590,11 +590,11 @@ public class GameManager : MonoBehaviour
     {
         string message = DataManager.Instance.GetTranslation(code);
 
-        MessageTemplete it = GetMessageTemplete();
-        it.message = message;
-        it.textColor = textClr;
+        MessageTemplete template = GetMessageTemplete();
+        template.message = message;
+        template.textColor = textClr;
 
-        messageQueue.Enqueue(it);
+        messageQueue.Enqueue(template);
 
         if (messageQueue.Count > 10)
         {
@@ -604,11 +604,11 @@ public class GameManager : MonoBehaviour
 
     public void ShowMessage(string message)
     {
-        MessageTemplete it = GetMessageTemplete();
-        it.message = message;
-        it.textColor = Color.white;
+        MessageTemplete template = GetMessageTemplete();
+        template.message = message;
+        template.textColor = Color.white;
 
-        messageQueue.Enqueue(it);
+        messageQueue.Enqueue(template);
 
         if (messageQueue.Count > 10)
         {
@@ -618,11 +618,11 @@ public class GameManager : MonoBehaviour
 
     public void ShowMessage(string msg, Color textClr)
     {
-        MessageTemplete it = GetMessageTemplete();
-        it.message = msg;
-        it.textColor = textClr;
+        MessageTemplete template = GetMessageTemplete();
+        template.message = msg;
+        template.textColor = textClr;
 
-        messageQueue.Enqueue(it);
+        messageQueue.Enqueue(template);
 
         if (messageQueue.Count > 10)
         {
@@ -636,7 +636,7 @@ public class GameManager : MonoBehaviour
         {
             if (messageQueue.Count > 0)
             {
-                MessageTemplete mt = messageQueue.Dequeue();
+                MessageTemplete template = messageQueue.Dequeue();
 
                 MessageText target = GetMessageText();
 
@@ -646,7 +646,7 @@ public class GameManager : MonoBehaviour
                 }
 
                 target.transform.SetParent(messageHolder);
-                target.ShowMessage(mt.message, mt.textColor);
+                target.ShowMessage(template.message, template.textColor);
             }
 
             yield return waitNextMessage;
