@@ -83,8 +83,8 @@ public class CloudData
 	{
 		CharacterType = PlayerPrefs.GetInt("CharacterType");
 		Level = PlayerPrefs.GetInt("Level");
-		String Tempmoney = PlayerPrefs.GetString("Money", "0");
-		Money = double.Parse(Tempmoney);
+		String money = PlayerPrefs.GetString("Money", "0");
+		Money = double.Parse(money);
 		Hp = PlayerPrefs.GetInt("Hp");
 		MaxHp = PlayerPrefs.GetInt("MaxHp");
 		CurrentExp = PlayerPrefs.GetInt("CurrentExp");
@@ -179,12 +179,12 @@ public class CloudData
 		}
 
 		ListMines.Clear();
-		for (int i = 0, tempMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < tempMax; i++)
+		for (int i = 0, scenesMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < scenesMax; i++)
 		{
 			if (DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Type.CompareTo("MINE") == 0) {
-				string temp = "unlocked" + DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name;
-				if (PlayerPrefs.GetInt(temp, 0) > 0) {
-					ListMines.Add(new CloudMine { name = temp, unlocked = PlayerPrefs.GetInt(temp, 0) });
+				string mineKey = "unlocked" + DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name;
+				if (PlayerPrefs.GetInt(mineKey, 0) > 0) {
+					ListMines.Add(new CloudMine { name = mineKey, unlocked = PlayerPrefs.GetInt(mineKey, 0) });
 				}
 			}
 		}
@@ -204,9 +204,9 @@ public class CloudData
 		for (int i = 0, listStationMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < listStationMax; i++)
 		{
 			if (DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Type.CompareTo("COUNTRY") == 0) {
-				int temp = PlayerPrefs.GetInt("" + DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name + "Unlocked", 0);
-				if (temp > 0) {
-					ListStations.Add(new CloudStation { name = "" + DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name + "Unlocked", status = temp });
+				int status = PlayerPrefs.GetInt("" + DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name + "Unlocked", 0);
+				if (status > 0) {
+					ListStations.Add(new CloudStation { name = "" + DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Name + "Unlocked", status = status });
 				}
 			}
 		}
@@ -214,28 +214,28 @@ public class CloudData
 		ListMonsters.Clear();
 		for (int i = 0, listMonsterMax = DataManager.Instance.sheetEnemy.sheets[0].list.Count; i < listMonsterMax; i++)
 		{
-			int temp = PlayerPrefs.GetInt(DataManager.Instance.sheetEnemy.sheets[0].list[i].Name, 0);
-			if (temp > 0) {
-				ListMonsters.Add(new CloudMonster { name = DataManager.Instance.sheetEnemy.sheets[0].list[i].Name, killed = temp });
+			int killed = PlayerPrefs.GetInt(DataManager.Instance.sheetEnemy.sheets[0].list[i].Name, 0);
+			if (killed > 0) {
+				ListMonsters.Add(new CloudMonster { name = DataManager.Instance.sheetEnemy.sheets[0].list[i].Name, killed = killed });
 			}
 		}
 
 		ListPets.Clear();
 		for (int i = 0, listPetMax = DataManager.Instance.sheetPet.sheets[0].list.Count; i < listPetMax; i++)
 		{
-			int temp = PlayerPrefs.GetInt(DataManager.Instance.sheetPet.sheets[0].list[i].Name + "Level", 0);
-			if (temp > 0) {
-				ListPets.Add(new CloudPet { name = DataManager.Instance.sheetPet.sheets[0].list[i].Name + "Level", level = temp });
+			int level = PlayerPrefs.GetInt(DataManager.Instance.sheetPet.sheets[0].list[i].Name + "Level", 0);
+			if (level > 0) {
+				ListPets.Add(new CloudPet { name = DataManager.Instance.sheetPet.sheets[0].list[i].Name + "Level", level = level });
 			}
 		}
 
 		ListDonateReward.Clear();
 		for (int i = 0, listDonateMax = DataManager.Instance.sheetDonate.sheets[0].list.Count; i < listDonateMax; i++)
 		{
-			int temp = PlayerPrefs.GetInt("MyDonate" + DataManager.Instance.sheetDonate.sheets[0].list[i].Donate.ToString(), 0);
-			if (temp > 0)
+			int state = PlayerPrefs.GetInt("MyDonate" + DataManager.Instance.sheetDonate.sheets[0].list[i].Donate.ToString(), 0);
+			if (state > 0)
 			{
-				ListDonateReward.Add(new CloudDonateReward { name = "MyDonate" + DataManager.Instance.sheetDonate.sheets[0].list[i].Donate.ToString(), state = temp });
+				ListDonateReward.Add(new CloudDonateReward { name = "MyDonate" + DataManager.Instance.sheetDonate.sheets[0].list[i].Donate.ToString(), state = state });
 			}
 		}
 	}
@@ -323,7 +323,7 @@ public class CloudData
 			PlayerPrefs.SetInt(saved["ListQuests"][i]["name"].ToString(), int.Parse(saved["ListQuests"][i]["status"].ToString()));
 		}
 
-		for (int i = 0, tempMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < tempMax; i++)
+		for (int i = 0, scenesMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < scenesMax; i++)
 		{
 			if (DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Type.CompareTo("MINE") == 0)
 			{
@@ -345,21 +345,21 @@ public class CloudData
 			PlayerPrefs.SetInt(saved["ListBuildings"][i]["name"].ToString(), int.Parse(saved["ListBuildings"][i]["status"].ToString()));
 		}
 
-		IDictionary temp = (IDictionary)saved;
-		if (temp.Contains("MinerHellStage"))
+		IDictionary savedFields = (IDictionary)saved;
+		if (savedFields.Contains("MinerHellStage"))
 		{
-			int temp_int = 0;
-			if (!int.TryParse(saved["MinerHellStage"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["MinerHellStage"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("MinerHellStage", temp_int);
+			PlayerPrefs.SetInt("MinerHellStage", value);
 		}
 
-		if (temp.Contains("ListStations"))
+		if (savedFields.Contains("ListStations"))
 		{
-			for (int i = 0, tempMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < tempMax; i++)
+			for (int i = 0, scenesMax = DataManager.Instance.sheetSceneLevel.sheets[0].list.Count; i < scenesMax; i++)
 			{
 				if (DataManager.Instance.sheetSceneLevel.sheets[0].list[i].Type.CompareTo("COUNTRY") == 0)
 				{
@@ -368,28 +368,28 @@ public class CloudData
 			}
 			for (int i = 0, liststationsMax = saved["ListStations"].Count; i < liststationsMax; i++)
 			{
-				int temp_int = 0;
-				if (!int.TryParse(saved["ListStations"][i]["status"].ToString(), out temp_int))
+				int value = 0;
+				if (!int.TryParse(saved["ListStations"][i]["status"].ToString(), out value))
 				{
-					temp_int = 0;
+					value = 0;
 				}
 
-				PlayerPrefs.SetInt(saved["ListStations"][i]["name"].ToString(), temp_int);
+				PlayerPrefs.SetInt(saved["ListStations"][i]["name"].ToString(), value);
 			}
 		}
 
-		if (temp.Contains("TaxiCompleted"))
+		if (savedFields.Contains("TaxiCompleted"))
 		{
-			int temp_int = 0;
-			if (!int.TryParse(saved["TaxiCompleted"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["TaxiCompleted"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("TaxiCompleted", temp_int);
+			PlayerPrefs.SetInt("TaxiCompleted", value);
 		}
 
-		if (temp.Contains("ListMonsters"))
+		if (savedFields.Contains("ListMonsters"))
 		{
 			for (int i = 0, listMonstersMax = DataManager.Instance.sheetEnemy.sheets[0].list.Count; i < listMonstersMax; i++)
 			{
@@ -399,17 +399,17 @@ public class CloudData
 			{
 				// check string and int convert
 				string monstername = saved["ListMonsters"][i]["name"].ToString();
-				int temp_int = 0;
-				if (!int.TryParse(saved["ListMonsters"][i]["killed"].ToString(), out temp_int))
+				int value = 0;
+				if (!int.TryParse(saved["ListMonsters"][i]["killed"].ToString(), out value))
 				{
-					temp_int = 0;
+					value = 0;
 				}
 
-				PlayerPrefs.SetInt(monstername, temp_int);
+				PlayerPrefs.SetInt(monstername, value);
 			}
 		}
 
-		if (temp.Contains("ListPets"))
+		if (savedFields.Contains("ListPets"))
 		{
 			for (int i = 0, listPetsMax = DataManager.Instance.sheetPet.sheets[0].list.Count; i < listPetsMax; i++)
 			{
@@ -419,118 +419,118 @@ public class CloudData
 			{
 				// check string and int convert
 				string petname = saved["ListPets"][i]["name"].ToString();
-				int temp_int = 0;
-				if (!int.TryParse(saved["ListPets"][i]["level"].ToString(), out temp_int))
+				int value = 0;
+				if (!int.TryParse(saved["ListPets"][i]["level"].ToString(), out value))
 				{
-					temp_int = 0;
+					value = 0;
 				}
 
-				PlayerPrefs.SetInt(petname, temp_int);
+				PlayerPrefs.SetInt(petname, value);
 			}
 		}
 
-		if (temp.Contains("PetExpRewardTime"))
+		if (savedFields.Contains("PetExpRewardTime"))
 		{
 			PlayerPrefs.SetString("PetExpRewardTime", saved["PetExpRewardTime"].ToString());
 		}
 
-		if (temp.Contains("CouponFreeMinerDrone"))
+		if (savedFields.Contains("CouponFreeMinerDrone"))
 		{
 			// check string and int convert
-			int temp_int = 0;
-			if (!int.TryParse(saved["CouponFreeMinerDrone"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["CouponFreeMinerDrone"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("CouponFreeMinerDrone", temp_int);
+			PlayerPrefs.SetInt("CouponFreeMinerDrone", value);
 		}
 
-		if (temp.Contains("CouponElectionDay"))
+		if (savedFields.Contains("CouponElectionDay"))
 		{
 			// check string and int convert
-			int temp_int = 0;
-			if (!int.TryParse(saved["CouponElectionDay"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["CouponElectionDay"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("CouponElectionDay", temp_int);
+			PlayerPrefs.SetInt("CouponElectionDay", value);
 		}
 
-		if (temp.Contains("CouponNoInternetConnectionMode"))
+		if (savedFields.Contains("CouponNoInternetConnectionMode"))
 		{
 			// check string and int convert
-			int temp_int = 0;
-			if (!int.TryParse(saved["CouponNoInternetConnectionMode"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["CouponNoInternetConnectionMode"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("CouponNoInternetConnectionMode", temp_int);
+			PlayerPrefs.SetInt("CouponNoInternetConnectionMode", value);
 		}
 
-		if (temp.Contains("DonationCenter"))
+		if (savedFields.Contains("DonationCenter"))
 		{
-			long temp_lng = 0;
-			if (!long.TryParse(saved["DonationCenter"].ToString(), out temp_lng))
+			long value = 0;
+			if (!long.TryParse(saved["DonationCenter"].ToString(), out value))
 			{
-				temp_lng = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetString("DonationCenter", temp_lng.ToString());
+			PlayerPrefs.SetString("DonationCenter", value.ToString());
 		}
 
-		if (temp.Contains("ListDonateReward"))
+		if (savedFields.Contains("ListDonateReward"))
 		{
 			for (int i = 0, listMax = saved["ListDonateReward"].Count; i < listMax; i++)
 			{
 				// check string and int convert
 				string keyname = saved["ListDonateReward"][i]["name"].ToString();
-				int temp_int = 0;
-				if (!int.TryParse(saved["ListDonateReward"][i]["state"].ToString(), out temp_int))
+				int value = 0;
+				if (!int.TryParse(saved["ListDonateReward"][i]["state"].ToString(), out value))
 				{
-					temp_int = 0;
+					value = 0;
 				}
 
-				PlayerPrefs.SetInt(keyname, temp_int);
+				PlayerPrefs.SetInt(keyname, value);
 			}
 		}
 
-		if (temp.Contains("DonationMigration"))
+		if (savedFields.Contains("DonationMigration"))
 		{
 			// check string and int convert
-			int temp_int = 0;
-			if (!int.TryParse(saved["DonationMigration"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["DonationMigration"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("DonationMigration", temp_int);
+			PlayerPrefs.SetInt("DonationMigration", value);
 		}
 
-		if (temp.Contains("DragonOwn"))
+		if (savedFields.Contains("DragonOwn"))
 		{
 			// check string and int convert
-			int temp_int = 0;
-			if (!int.TryParse(saved["DragonOwn"].ToString(), out temp_int))
+			int value = 0;
+			if (!int.TryParse(saved["DragonOwn"].ToString(), out value))
 			{
-				temp_int = 0;
+				value = 0;
 			}
 
-			PlayerPrefs.SetInt("DragonOwn", temp_int);
+			PlayerPrefs.SetInt("DragonOwn", value);
 		}
 
-		if (temp.Contains("DragonLevel"))
+		if (savedFields.Contains("DragonLevel"))
 		{
 			// check string and int convert
-			int temp_int = 1;
-			if (!int.TryParse(saved["DragonLevel"].ToString(), out temp_int))
+			int value = 1;
+			if (!int.TryParse(saved["DragonLevel"].ToString(), out value))
 			{
-				temp_int = 1;
+				value = 1;
 			}
 
-			PlayerPrefs.SetInt("DragonLevel", temp_int);
+			PlayerPrefs.SetInt("DragonLevel", value);
 		}
 
 		PlayerPrefs.Save();
