@@ -49,16 +49,16 @@ public class ShareRating : MonoBehaviour {
     private IEnumerator ShareAndroidText() {
         yield return new WaitForEndOfFrame();
 
-        string SUBJECT = ENG_SUBJECT;
+        string subject = ENG_SUBJECT;
         if (DataManager.Instance.configData.language.CompareTo("Korean") == 0) {
-            SUBJECT = KOR_SUBJECT;
+            subject = KOR_SUBJECT;
         }
 
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
         intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
         intentObject.Call<AndroidJavaObject>("setType", "text/plain");
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), SUBJECT);
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject);
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), sendBody);
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

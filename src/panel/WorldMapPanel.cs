@@ -152,9 +152,9 @@ public class WorldMapPanel : MonoBehaviour
 		scrollViewTransform.DetachChildren();
 	}
 	
-	private void ResizeScrollViewer(int child)
+	private void ResizeScrollViewer(int childCount)
 	{
-		int height = child * 150 + (child - 1) * 5;
+		int height = childCount * 150 + (childCount - 1) * 5;
 		if(height < 580)
 			height = 580;
 		scrollViewTransform.sizeDelta = new Vector2(scrollViewTransform.sizeDelta.x, height);
