@@ -48,7 +48,7 @@ public class MineGenerator : MazeBase
 	public void Update()
 	{
 		var dist = Vector3.Distance(player.position, mineEnterance.transform.position);
-		HudManager.Instance.RefreshExitDistance((float)dist);
+		HudManager.Instance.RefreshExitDistance(dist);
 
 		if (chestLocation)
 		{
@@ -69,7 +69,7 @@ public class MineGenerator : MazeBase
 		height = currentMap.Height;
 
 		openCoords.Clear();
-		pseudoRandom = new System.Random(Random.Range(0, 1000).GetHashCode());
+		pseudoRandom = new System.Random(Random.Range(0, 1000));
 		for (int i = transform.childCount - 1; i >= 0; --i)
 		{
 			DestroyImmediate(transform.GetChild(i).gameObject);
@@ -140,8 +140,8 @@ public class MineGenerator : MazeBase
 			}
 		}
 
-		var rotation = GetComponent<BoxCollider>().size.y / 2 + GetComponent<BoxCollider>().center.y;
-		mineEnterance.transform.localPosition = new Vector3(exit.x * tileSize, rotation, exit.y * tileSize);
+		var height = GetComponent<BoxCollider>().size.y / 2 + GetComponent<BoxCollider>().center.y;
+		mineEnterance.transform.localPosition = new Vector3(exit.x * tileSize, height, exit.y * tileSize);
 	}
 
 	void RespawnMinerals()
@@ -162,7 +162,7 @@ public class MineGenerator : MazeBase
 			var randomCoord = GetRandomCoord();
 			var point = Random.insideUnitCircle;
 			var itemData = DataManager.Instance.GetItemData(minerals[Random.Range(0, minerals.Length)]);
-			Instantiate(itemData.model, new Vector3(randomCoord.x * 3.2f + point.x, height, randomCoord.y * 3.2f + point.y), Quaternion.identity, mineralHolder);
+			Instantiate(itemData.model, new Vector3(randomCoord.x * tileSize + point.x, height, randomCoord.y * tileSize + point.y), Quaternion.identity, mineralHolder);
 		}
 
 		StartCoroutine("ActivateMineralWatcher");
@@ -193,11 +193,11 @@ public class MineGenerator : MazeBase
 		for (var i = 0; i < mineralHolder.childCount; i++)
 		{
 			var mineralPos = mineralHolder.GetChild(i).transform.position;
-			var Dist = Vector3.Distance(player.position, mineralPos);
+			var dist = Vector3.Distance(player.position, mineralPos);
 
-			if (Dist < closestDist)
+			if (dist < closestDist)
 			{
-				closestDist = Dist;
+				closestDist = dist;
 			}
 		}
 
@@ -436,7 +436,7 @@ public class MineGenerator : MazeBase
 		{
 			var randomPosition = GetRandomCoord();
 			NavMeshHit hit;
-			if (NavMesh.SamplePosition(new Vector3(randomPosition.x * 3.2f, 5, randomPosition.y * 3.2f), out hit, 30.0f, NavMesh.AllAreas))
+			if (NavMesh.SamplePosition(new Vector3(randomPosition.x * tileSize, 5, randomPosition.y * tileSize), out hit, 30.0f, NavMesh.AllAreas))
 			{
 				randomChest.transform.localPosition = hit.position;
 				chestLocation = randomChest.transform;
