@@ -54,7 +54,5 @@ namespace Host
             Button(nameof(panel.OnRewardAcceptButtonClick), panel.rewardViewer.transform, panel, nameof(panel.OnRewardAcceptButtonClick));
             Button(nameof(panel.OnRewardCancelButtonClick), panel.rewardViewer.transform, panel, nameof(panel.OnRewardCancelButtonClick));
         }
-
-        // A homing missile: a trigger box carried by a kinematic body.
     }
 }
