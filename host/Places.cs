@@ -68,7 +68,7 @@ namespace Host
 
         static void MyHome()
         {
-            StartingPoint(Gate.CENTRAL_ASIA, new Vector3(0f, 0f, 0f));
+            StartingPoint(Gate.CENTRAL_ASIA, Vector3.zero);
             Npcs("MyHome");
         }
     }
