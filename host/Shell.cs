@@ -1,4 +1,4 @@
-// The host's typed commands: tap, click, key, wait, show, load, prefs, scenes, quit.
+// The host's typed commands: tap, click, type, key, wait, show, load, prefs, scenes, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
