@@ -145,7 +145,7 @@ namespace UnityEngine
             }
             if (original is ScriptableObject so)
             {
-                ScriptableObject copy = (ScriptableObject)CopyFields(so, (ScriptableObject)Activator.CreateInstance(so.GetType(), true), null);
+                ScriptableObject copy = (ScriptableObject)CopyFields(so, Activator.CreateInstance(so.GetType(), true), null);
                 copy.name = so.name + "(Clone)";
                 return copy;
             }
@@ -159,7 +159,7 @@ namespace UnityEngine
                 {
                     if (pair.Key is Component from && !(from is Transform))
                     {
-                        CopyFields(from, (Component)pair.Value, map);
+                        CopyFields(from, pair.Value, map);
                     }
                 }
                 clone.name = source.name + "(Clone)";
