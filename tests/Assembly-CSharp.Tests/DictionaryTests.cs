@@ -23,7 +23,7 @@ namespace Tests
             return DataManager.Instance.items.Where(which).Select(i => i.itemAlias).OrderBy(a => a, StringComparer.CurrentCulture).ToArray();
         }
 
-        static ItemData Item(string alias)
+        static ItemData ItemByAlias(string alias)
         {
             return DataManager.Instance.items.First(i => i.itemAlias == alias);
         }
@@ -62,9 +62,9 @@ namespace Tests
                     run.Do("key Escape");
                 }
                 run.Do("click DictionaryPanel/menuLayout/MenuGemButton", "click DictionaryPanel/sortByLevelButton");
-                Assert.Equal(new[] { 2, 3, 8 }, Entries("DictionaryPanel/slotTransform").Select(a => Item(a).GemParam.Level));
+                Assert.Equal(new[] { 2, 3, 8 }, Entries("DictionaryPanel/slotTransform").Select(a => ItemByAlias(a).GemParam.Level));
                 run.Do("key Escape", "click DictionaryPanel/menuLayout/MenuGunButton", "click DictionaryPanel/sortByPriceButton");
-                Assert.Equal(new[] { 3000, 6000, 25000, 30000, 50000 }, Entries("DictionaryPanel/slotTransform").Select(a => Item(a).price));
+                Assert.Equal(new[] { 3000, 6000, 25000, 30000, 50000 }, Entries("DictionaryPanel/slotTransform").Select(a => ItemByAlias(a).price));
                 run.Do("click DictionaryPanel/slotTransform/0");
                 Assert.Equal(("Pistol", "Gun spec", "Iron Bullet"), (run.Text("DictionaryPanel/objectNameText"), run.Text("DictionaryPanel/specBar/specTitleText"), run.Text("DictionaryPanel/specSlot/4/1")));
 
