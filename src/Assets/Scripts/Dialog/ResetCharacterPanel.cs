@@ -250,8 +250,8 @@ public class ResetCharacterPanel : MonoBehaviour
 			lastTick = 0;
 		}
 
-		const long threeDays = 4320000000000;
-		return threeDays - (DateTime.Now.Ticks - lastTick);
+		const long fiveDays = 4320000000000;
+		return fiveDays - (DateTime.Now.Ticks - lastTick);
 	}
 
 	void ProcessResetPlayerCharacter(PlayerType changeType)
